@@ -1,0 +1,19 @@
+namespace naplodotnet.Properties {
+    
+    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
+    internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        /// <summary>
+        ///   A Settings alapértelmezett módosítási példánya erre mutat.
+        /// </summary>
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+    }
+}
