@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace naplodotnet
 {
-    public class naplodataprovider
+    public partial class naplodataprovider
     {
         //Összes partner, szűrhetően
         [MethodImpl(MethodImplOptions.NoInlining)]

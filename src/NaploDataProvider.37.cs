@@ -6,12 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Windows;
 using System.Windows.Forms;
-using naplodotnet.Class;
-using naplodotnet.Classes;
 using System.Runtime.CompilerServices;
-using naplodotnet.Src;
-using MoreLinq;
-using Camelot.Utilities;
 namespace naplodotnet
 {
   public partial class naplodataprovider

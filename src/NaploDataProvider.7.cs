@@ -13,9 +13,7 @@ namespace naplodotnet {
     /// összes SQL utasítás van benne illetve átvezet a DB réteghez
     /// SQL DB szükséges a működéshez
     /// </summary>
-    public class naplodataprovider {
-        public kontirdataEntities wkdc;
-        private string ConnString;
+    public partial class naplodataprovider {
         /// <summary>
         /// Kiolvassa a haszanló adatait amik a tábla ermezhetők attól függően, hogy a user jogokra is kíváncsiak vagyunk-e vagy sem
         /// </summary>

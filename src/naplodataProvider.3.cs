@@ -20,7 +20,6 @@ using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using System.Windows.Xps.Serialization;
 using System.Printing;
-using System.Printing.Configuration;
 using System.Windows.Documents.Serialization;
 using System.Windows.Input.StylusPlugIns;
 
@@ -43,7 +42,6 @@ using System.Runtime.Versioning;
 
 using Ionic.Zip;
 
-using System.Data.Objects;
 
 namespace naplodotnet {
   //A teljes adatot betöltő rutin

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Collections.ObjectModel;
-using System.Data.EntityClient;
 using System.Data.Entity;
 using System.Windows;
 

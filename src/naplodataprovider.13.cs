@@ -1,9 +1,3 @@
-using Microsoft.SqlServer.Management.Common;
-using Microsoft.SqlServer.Management.Smo;
-using naplodotnet.cbarcsoport;
-using naplodotnet.Data;
-using naplodotnet.Data.TvrAdatFormatums.SE;
-using Spire.Xls;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

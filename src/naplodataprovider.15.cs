@@ -7,12 +7,8 @@ using System.Runtime.CompilerServices;
 
 namespace naplodotnet
 {
-    public class naplodataprovider
+    public partial class naplodataprovider
     {
-        /// <summary>
-        /// Context used when the caller passes null to GettAllFokonyvitorzsertek.
-        /// </summary>
-        public  kontirdataEntities wkdc;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<fokonyvitorzsertek> GettAllFokonyvitorzsertek(kontirdataEntities wkdcx, Listaparams par)

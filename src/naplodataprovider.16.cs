@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Runtime.CompilerServices;
-using adatmodell;
 namespace naplodotnet
 {
     /// <summary>
     /// Supplies ledger data from the kontirdata database. The shared context in wkdc is used
     /// whenever a caller passes none.
     /// </summary>
-    public class naplodataprovider
+    public partial class naplodataprovider
     {
-        public kontirdataEntities wkdc;
         /// <summary>
         /// NoInlining keeps this method as its own stack frame instead of letting the JIT merge it
         /// into callers.

@@ -2,8 +2,6 @@ using System;
 using System.ServiceModel;
 using System.Linq;
 using System.Collections.Generic;
-using Microsoft.SqlServer.Management.Smo;
-using Microsoft.SqlServer.Management.Common;
 using System.Windows.Forms;
 using System.Data;
 using System.Data.SqlClient;

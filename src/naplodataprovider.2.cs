@@ -4,13 +4,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.IO;
-using naplofunkcio;
-using ebevwinf;
 using Microsoft.Win32;
-using KifejezesKiertekeloLib;
 using System.Xml.Linq;
-using Nyomtat;
-using specproc;
 
 namespace naplodotnet
 {

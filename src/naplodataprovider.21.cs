@@ -19,10 +19,8 @@ namespace naplodotnet
     using System.Data.SqlClient;
     using System.Data.Common;
 
-    public class naplodataprovider
+    public partial class naplodataprovider
     {
-        public kontirdataEntities wkdc;
-        private string ConnString = "";
 
         #region Partnerek
 

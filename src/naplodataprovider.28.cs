@@ -1,18 +1,10 @@
 using System;
 using System.Linq;
-using System.Data.Objects;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.ServiceModel;
-using ktdatalib;
-using ufunc;
-using Scriptum;
-using ProdLibrary;
-using System.Data.Objects.DataClasses;
 using System.Transactions;
-using KontirLib;
-using ExtensionMethods;
 
 namespace naplodotnet
 {

@@ -14,8 +14,6 @@ using System.Xml.XPath;
 
 using Ionic.Zip;
 
-using Microsoft.SqlServer.Management.Smo;
-using Microsoft.SqlServer.Management.Common;
 
 namespace naplodotnet
 {

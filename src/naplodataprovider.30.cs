@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using KifejezesKiertekelo;
 using System.IO;
 using System.Runtime.CompilerServices;
 

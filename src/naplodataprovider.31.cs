@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using System.Data;
 using System.Data.Entity;
 using System.Data.SqlClient;
-using naplofunkcio;
 using NetTemplate;
 
 

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using KifejezesKiertekeloLib;
 using System.Xml.Linq;
 using System.Data.SqlClient;
 using Ionic.Zip;

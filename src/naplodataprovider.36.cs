@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
-using windcab;
 using System.Data;
-using ____cbar;
 using System.Linq;
-using ________dotnetcommon.Funkciok;
-using naplodotnet.osztalyok;
-using ________dotnetcommon.Filealap;
-using ________dotnetcommon;
 using System.Data.Entity;
 
 namespace naplodotnet

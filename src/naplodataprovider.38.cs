@@ -6,11 +6,9 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using AdatbazisLib.Adatmodel;
 using naplodotnet.ProgressDialog;
 using SpeziLista;
 using Kartonclass = SpeziLista.Kartonclass;
-using searchProject;
 
 namespace naplodotnet
 {

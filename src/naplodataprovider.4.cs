@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Data;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
-using KontIRDataModell;
 using System.Linq.Expressions;
 using System.Xml;
 using System.Data.SqlClient;

@@ -1,4 +1,3 @@
-using elszamolaslib;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,7 +10,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Net.Mail;
 using Ionic.Zip;
-using NÁPLÓdotNET;
 
 namespace naplodotnet
 {

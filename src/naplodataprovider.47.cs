@@ -1,4 +1,3 @@
-using naplodotnet.classSchemaImport.Contextus;
 using naplodotnet.ProgressDialog;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Microsoft.SqlServer.Management.Smo;
 using System.Xml;
 
 namespace naplodotnet
@@ -395,19 +393,6 @@ namespace naplodotnet
                 parx.err = "Hiba: " + e.Message + (e.InnerException != null ? Environment.NewLine + e.InnerException.Message : string.Empty);
                 return false;
             }
-        }
-
-        /// <summary>
-        /// Sums tors_eft_so for one account number. Tipus 0 and 1 keep only rows with Tho from
-        /// evhonaptol to evhonapig, both ends included; any other tipus sums every month. Returns 0
-        /// when nothing matches.
-        /// </summary>
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public double FokszamErtek(List<fokonyvitorzsertek> sorok, string fokszam, short tipus, int evhonaptol, int evhonapig)
-        {
-            List<fokonyvitorzsertek> res = sorok.Where(p => p.fokszam == fokszam).ToList();
-            if (tipus == 0 || tipus == 1) res = res.Where(c => c.Tho >= evhonaptol && c.Tho <= evhonapig).ToList();
-            return Convert.ToDouble(res.Sum(r => r.tors_eft_so));
         }
 
         /// <summary>

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using Spire.Xls;
 
 using System.Xml.Schema;
 using System.ServiceModel;

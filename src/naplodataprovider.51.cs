@@ -1,16 +1,10 @@
-using CommonLib;
-using KezelesLib;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using naplodotnet.ProgressDialog;
-using kontir;
-using strprocc;
-using kontirsegedklass;
 using System.Data.Entity;
 using System.Collections.ObjectModel;
-using kontiradatok;
 
 namespace naplodotnet
 {

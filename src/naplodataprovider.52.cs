@@ -2,8 +2,6 @@ using System;
 using System.ServiceModel;
 using System.IO.Compression;
 using Ionic.Zip;
-using cbar;
-using naplodotnet.Modell;
 
 
 namespace naplodotnet

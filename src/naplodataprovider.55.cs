@@ -12,37 +12,13 @@ using System.Windows.Controls;
 
 using System.Xml.Schema;
 
-using AxAcroPDFLibObject;
-using dNetConnections;
-using KifejezesKiertekeloLib;
 using Microsoft.Win32;
-using naplodotnet.Codes;
-using naplodotnet.dataset1TableAdapters;
-using naplodotnet.EgyszerusitettNapló;
-using naplodotnet.EgyszerusitettNapló_2016;
-using naplodotnet.EgyszerusitettNapló_2019;
-using naplodotnet.NAVSoapService;
-using naplodotnet.NAV_3_0_SoapService;
-using naplodotnet.NAV_37T_SoapService;
-using naplodotnet.NAVXMLsoapService;
-using naplodotnet.ServiceReference1;
-using naplodotnet.SzamlaDataXML;
-using naplodotnet.XSD.invoiceData_3_0;
-using naplodotnet.XSD.invoiceExchange_3_0;
-using naplodotnet.XSD.invoiceOpenData_3_0;
-using Spire.licence;
-using Spire.XLS;
 using Ionic.Zip;
 
-using Microsoft.SqlServer.Management.Common;
-using Microsoft.SqlServer.Management.Smo;
-using SecureBlackbox.XMLSecurity;
 
-using naplodotnet.Classes.FileTransfer;
 using System.Security.Policy;
 using System.Xml.XPath;
 using System.Collections.ObjectModel;
-using VirLib_11;
 using System.Xml.Xsl;
 using System.Dynamic;
 using System.Security.Cryptography;
@@ -51,21 +27,10 @@ using System.Windows.Controls.Primitives;
 
 
 using static naplodotnet.HttpHandlerLib;
-using NAPLO01;
-using naplodotnet.Base;
-using JalrobexOnline;
-using JalrobexOnline.Classes.Procedures;
 
-using ClassNAV_online_invoice_srv = naplodotnet.NAV_online_invoice_srv.ClassNAV_online_invoice_srv;
 using Ionic.Zlib;
 
-using DiagTexts = naplodotnet.diagnostics.Texts;
-using DiagLogger = naplodotnet.diagnostics.Logger;
-using DiagEventKind = naplodotnet.diagnostics.EventKind;
 using Path = System.IO.Path;
-using DigitalSignature;
-using JalrobexOnline.Classes.NAVOnlineSzamlaAPIv3;
-using JalrobexOnline.Classes.Szamlak;
 
 
 
@@ -246,115 +211,6 @@ namespace naplodotnet
             return sql;
 
         }
-
-        /// <summary>
-        /// Draws into table 2 of the report the detail rows of the analysis items that share
-        /// aktsor's source. The rows are filtered by item type and sorted as par asks.
-        /// </summary>
-        public void afaanallistareszletes(TPDFReport PDFReport, ObservableCollection<afaanalclass> colafaanal, Listaparams par, afaanalclass aktsor)
-        {
-            // Multiplier in the net amount formula; it treats s55 as a percentage.
-            int el = 100;
-
-            // If teteltipus is neither 0 nor 1, this list stays empty and no rows are drawn.
-            List<afaanalclass> colresz = new List<afaanalclass>();
-            //szűrés
-            if (par.teteltipus == 0)
-            {
-                // Only rows of the same eredet as aktsor are kept, so each call prints the detail
-                // of one source.
-                colresz = colafaanal.Where(q => q.tip == 0 && q.eredet == aktsor.eredet).ToList();
-            }
-            else if (par.teteltipus == 1)
-            {
-                colresz = colafaanal.Where(q => q.tip == 1 && q.eredet == aktsor.eredet).ToList();
-            }
-
-            //sorrendezés
-            if (par.sorrend == 0)
-                colresz = colresz.OrderBy(q => q.teljdat).ThenBy(q => q.s35).ToList();
-            // These branches are independent ifs. A sorrend outside 0 to 2 leaves the filtered
-            // order unchanged.
-            if (par.sorrend == 1)
-                colresz = colresz.OrderBy(q => q.teljdat).ThenBy(q => q.s14).ToList();
-            // Sorts by s35 alone, with no date key, unlike orders 0 and 1.
-            if (par.sorrend == 2)
-                colresz = colresz.OrderBy(q => q.s35).ToList();
-
-
-
-            // The table layout is set up only while the table has no columns yet. Later calls
-            // reuse the first call's headers and widths, so changing them here has no effect after
-            // the first detail block.
-            if (PDFReport.r[2].oszlopokszama == 0)
-            {
-                PDFReport.r[2].fejfontsize = 8;
-                PDFReport.r[2].fontsize = 8;
-                PDFReport.r[2].fejfontstyle = 0;
-                PDFReport.r[2].fontstyle = 0;
-                PDFReport.r[2].balmargo = 0;
-                // The column widths 5+8+18+25+2+12+6+12+12 add up to 100, matching this table
-                // width. Keep that sum when adding or resizing columns.
-                PDFReport.r[2].tablaszelesseg = 100;
-                // Must match the number of fejlecadat, szelesseg and adat slots filled below,
-                // indices 0 to 8.
-                PDFReport.r[2].oszlopokszama = 9;
-                PDFReport.r[2].fejlecadat[0] = ""; PDFReport.r[2].szelesseg[0] = 5;
-                PDFReport.r[2].fejlecadat[1] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49306); PDFReport.r[2].szelesseg[1] = 8;
-                PDFReport.r[2].fejlecadat[2] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49320); PDFReport.r[2].szelesseg[2] = 18;
-                PDFReport.r[2].fejlecadat[3] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49350); PDFReport.r[2].szelesseg[3] = 25;
-                PDFReport.r[2].fejlecadat[4] = ""; PDFReport.r[2].szelesseg[4] = 2;
-                PDFReport.r[2].fejlecadat[5] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49400); PDFReport.r[2].szelesseg[5] = 12;
-                PDFReport.r[2].fejlecadat[6] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49420); PDFReport.r[2].szelesseg[6] = 6;
-                PDFReport.r[2].fejlecadat[7] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49434); PDFReport.r[2].szelesseg[7] = 12;
-                PDFReport.r[2].fejlecadat[8] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49444); PDFReport.r[2].szelesseg[8] = 12;
-                // Columns 5 to 8 hold amounts and the rate, and are all given alignment 2. The
-                // text columns keep their default alignment.
-                PDFReport.r[2].igazitas[5] = 2;
-                PDFReport.r[2].igazitas[6] = 2;
-                PDFReport.r[2].igazitas[7] = 2;
-                PDFReport.r[2].igazitas[8] = 2;
-            }
-            // Only the first drawn row is passed true. Every later row in this call is drawn with
-            // false.
-            bool next = true;
-
-            foreach (afaanalclass item in colresz)
-            {
-                // The first column is filled only for tip == 1 rows and is empty otherwise. In the
-                // vevok == 0 list its text carries the par.halaszt value; in the other lists it
-                // shows a fixed label.
-                PDFReport.r[2].adat[0] = (par.vevok == 0 ? item.tip == 1 ? fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(54874) + par.halaszt.ToString() : string.Empty : item.tip == 1 ? fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(119894) : string.Empty);
-                PDFReport.r[2].adat[1] = Convert.ToDateTime(item.teljdat).ToString(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(45560));
-                PDFReport.r[2].adat[2] = item.s35;
-                PDFReport.r[2].adat[3] = item.megnev;
-                PDFReport.r[2].adat[4] = "";
-                if ((item.s65 == 0 && item.s55 != 0))
-                {
-                    // Fill in a missing net amount from the VAT amount and rate, as net = el * s70
-                    // / s55 rounded by mker to 0 places. For example, s70 = 270 and s55 = 27 give
-                    // 100 * 270 / 27 = 1000. The s55 != 0 check keeps the division from failing,
-                    // so a zero-rate row keeps its zero net amount. The value is written back into
-                    // the item, which is shared with colafaanal, so the filled amount persists
-                    // after this report.
-                    item.s65 = strproc.mker(el * item.s70 / item.s55, 0);
-                    // Column 4 marks rows whose net amount was computed here rather than read from
-                    // the data, so the reader can tell them apart from booked amounts.
-                    PDFReport.r[2].adat[4] = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(116182);
-                }
-
-                PDFReport.r[2].adat[5] = String.Format(prgvar.numformat, item.s65);
-                PDFReport.r[2].adat[6] = String.Format(prgvar.numformat, item.s55);
-                PDFReport.r[2].adat[7] = String.Format(prgvar.numformat, item.s70);
-                // The gross amount is always printed as net plus VAT. A net amount filled in above
-                // is rounded, so gross can differ from the source by the rounding.
-                PDFReport.r[2].adat[8] = String.Format(prgvar.numformat, item.s65 + item.s70);
-
-                PDFReport.TablazatSorRajzol(2, next);
-                next = false;
-            }
-        }
-
 
         #endregion
     }

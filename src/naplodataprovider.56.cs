@@ -12,9 +12,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 
 using naplodotnet.ProgressDialog;
-using TPDFClass;
-using nmKifejezesKiertekelo;
-using GyakorisagEnumLib;
 using naplodotnet;
 
 namespace naplodotnet

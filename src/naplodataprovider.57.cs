@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using NLog;
-using System.ServiceModel.Configuration;
 using System.Windows.Forms;
-using strproc;
-using MiscSeged;
 using naplodotnet.ProgressDialog;
 using System.Xml.Serialization;
-using naplodotnet.Data;
 using Ionic.Zip;
 
 namespace naplodotnet

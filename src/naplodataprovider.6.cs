@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows;
 using System.Data.SqlClient;
 using System.Linq.Expressions;
-using dotnetcommon;
 using Ionic.Zip;
 using Spire.Xls;
 using System.Xml.Linq;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using naplodotnet.Class;
 using System.Data.Entity;
 using System.Windows;
 using System.Windows.Controls;
 using System.Data;
 using System.Runtime.CompilerServices;
-using naplodotnet.LocalDateBase;
 using naplodotnet.ProgressDialog;
 using Ionic.Zip;
 using System.Data.SqlClient;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using dbtabla;
 using System.Windows.Input;
-using Xceed.Wpf.Toolkit.Primitives;
 
 
 namespace naplodotnet.listak

@@ -9,7 +9,7 @@ namespace naplodotnet.usercontrols
     /// <summary>
     /// MyTextBox
     /// </summary>
-    public class MyTextBox : TextBox
+    public class MyTextBox : System.Windows.Controls.TextBox
     {
         static MyTextBox()
         {
