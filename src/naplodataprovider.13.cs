@@ -8,7 +8,6 @@ using System.Data.SqlTypes;
 using System.Linq;
 using System.Windows;
 using static Ionic.Zip.ZipEntry;
-using static naplodotnet.cbarcsoport.cbaradatlekerdezesek;
 namespace naplodotnet
 {
     public partial class naplodataprovider

@@ -291,7 +291,7 @@ szamlatukor.fokonyvitipus,szamlatukor.bft Bft,szamlatukor.idoszak_azonosito,szam
 from szamlatukor where ";
                 // Find returns null for an unknown period id, and the next line then throws.
                 // Callers must pass an id that exists in prgvar.idoszakok.
-                idoszakwidthparams pars = prgvar.idoszakok.Find(x => x.id == iid);
+                idoszakwidthparams pars = prgvar.idoszakok.Find(x => x.idoszak_azonosito == iid);
                 // The two concept-name parameters are joined with "+" into one list for
                 // Fokonyviszamok2like. If a parameter is missing, an empty item ends up in the
                 // list.
@@ -343,7 +343,7 @@ from szamlatukor where ";
                 strsql += @"select top(2) szamlatukor.fonev,szamlatukor.f01,szamlatukor.Linkedhp,szamlatukor.mkod Mk,szamlatukor.egyenleg,szamlatukor.sormukodes,szamlatukor.sorid,szamlatukor.allapot,
 szamlatukor.fokonyvitipus,szamlatukor.bft Bft,szamlatukor.idoszak_azonosito,szamlatukor.fjelleg,szamlatukor.ffajta,szamlatukor.fonev,szamlatukor.formatum,szamlatukor.fogalomtar,szamlatukor.fmertekegyseg,szamlatukor.fmegnevezes,szamlatukor.fegysegar,szamlatukor.forintertek
 from szamlatukor where ";
-                idoszakwidthparams pars = prgvar.idoszakok.Find(x => x.id == iid);
+                idoszakwidthparams pars = prgvar.idoszakok.Find(x => x.idoszak_azonosito == iid);
                 // Unlike the method above, only the opening-account concept name is used here.
                 string s = penztar ? strproc.FindStringParam(pars.hpparam, @"PENTARNYITOFOGALOMNEV", "") :
                     strproc.FindStringParam(pars.hpparam, @"BANKSZAMLANYITOFOGALOMNEV", "");

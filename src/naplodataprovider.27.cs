@@ -15,7 +15,7 @@ namespace naplodotnet
 
       public List<HivDisplay> GetAllHivbizonylat(int partnerid, string fsz, int iid)
       {
-          idoszakwidthparams aktidoszak = prgvar.idoszakok.Find(x => x.iid == iid) ?? new idoszakwidthparams() ;
+          idoszakwidthparams aktidoszak = prgvar.idoszakok.Find(x => x.idoszak_azonosito == iid) ?? new idoszakwidthparams() ;
 
           String ffi = strproc.FindStringParam(aktidoszak.hpparam, "FFI", string.Empty) + "," +strproc.FindStringParam(aktidoszak.hpparam, "FH", string.Empty);
           String FFilike = Fokonyviszamok2like(ffi, "PARTNER.ID_szamla");

@@ -39,7 +39,7 @@ namespace naplodotnet
                 // period.
                 if (iid == 0)
                     iid = prgvar.Aktidoszak_id;
-                var idopars = prgvar.idoszakok.Find(cs => cs.konyveles_id == iid);
+                var idopars = prgvar.idoszakok.Find(cs => cs.idoszak_azonosito == iid);
                 bool nemtargyieszkelj = strproc.FindBooleanParam(idopars.hpparam, sresobject.bHPParam_nemTargyiEszkLiab, false);
                 bool kotelelj = strproc.FindBooleanParam(idopars.hpparam, sresobject.bHPParam_KotelLiab, false);
                 bool kovetelelj = strproc.FindBooleanParam(idopars.hpparam, sresobject.bHPParam_KovetLiab, false);

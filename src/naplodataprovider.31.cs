@@ -97,7 +97,7 @@ namespace naplodotnet
                 //ceg adatok betöltése
                  String cegxmlstr = GetCegadatok(context);
                 //ceg adatok bekérése
-                par.cegnev = strproc.FindStringParam(cegxmlstr, "nev", "");
+                par.cegnev = strproc.FindStringParam(cegxmlstr, "CegNev", "");
                 par.orszag = strproc.FindStringParam(cegxmlstr, "default_orszag", "");
                 par.irsz = strproc.FindStringParam(cegxmlstr, "default_irszam", "");
                 par.telepules = (strproc.FindStringParam(cegxmlstr, "default_telepules", ""));

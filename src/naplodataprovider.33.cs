@@ -102,7 +102,7 @@ namespace naplodotnet
             {
                 var _wkdc = new kontirdataEntities(this.ConnString);
                 
-                Idoszak idoszak = GetIdoszak(par.datumtol);
+                idoszakwidthparams idoszak = GetIdoszak(par.datumtol);
 
                 bool bret = true;
                 var vseged = new ValtozoKiertekelesehezseged(_wkdc, prgvar.Aktidoszak);

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using SpeziLista;
 
 namespace naplodotnet
 {

@@ -154,7 +154,7 @@ namespace naplodotnet
             comboBoxidoszak.ItemsSource = null;
             GetAllIdoszakWidthParams();
             comboBoxidoszak.ItemsSource = prgvar.idoszakok;
-            comboBoxidoszak.DisplayMemberPath = "Display";
+            comboBoxidoszak.DisplayMemberPath = "idoszak_nev";
             if ((comboBoxidoszak.ItemsSource as List<idoszakwidthparams>).Count > 0)
             {
                 if (prgvar.Aktidoszak_id == 0)//nem volt korabban megnyitva?

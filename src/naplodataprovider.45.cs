@@ -11,7 +11,7 @@ namespace naplodotnet
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<apeh_nyt> GetAktBevallasok(int iid)
         {
-            var akt = prgvar.idoszakok.Find(x => x.idoszak_hierarchia == iid);
+            var akt = prgvar.idoszakok.Find(x => x.idoszak_azonosito == iid);
             using (var _wkdc = new kontirdataEntities(prgvar.EFConnectionString))
             {
                 // A form is listed if its hasznalt year lies between the period's start year and

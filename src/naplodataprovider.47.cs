@@ -12,6 +12,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml;
+using System.Xml.Linq;
 
 namespace naplodotnet
 {
@@ -372,7 +373,7 @@ namespace naplodotnet
                             }
                         }
                     }
-                }, new ProgressDialogSettings(okButton: true, cancelButton: true, canCancel: false));
+                }, new ProgressDialogSettings(true, true, false));
 
                 // The PDF is finished and saved only for output 0, after the dialog has closed.
                 if (par.output == 0)
@@ -1051,7 +1052,7 @@ namespace naplodotnet
                             }
                         }
                     }
-                }, new ProgressDialogSettings(okButton: true, cancelButton: true, canCancel: false));
+                }, new ProgressDialogSettings(true, true, false));
                 if (par.output == 0)
                 {
                     PDFReport.Vonalrajzol(0.0d, 100.0d);

@@ -13,7 +13,7 @@ namespace naplodotnet
 
         /// <summary>
         /// Replaces the stored list parameters of period iid with osziparams. Returns false on any
-        /// exception, including a missing listaparamok element.
+        /// exception, including a missing KKAPCSOLATPARAMS element.
         /// </summary>
         public bool SetAllKkapcs(int iid, List<osziparam> osziparams)
         {
@@ -23,30 +23,30 @@ namespace naplodotnet
                 using (kontirdataEntities kdb = new kontirdataEntities(ConnString))
                 {
                     string paramok = GetIdoszakParam(kdb, iid);
-                    XElement xpe = strproc.FindStringParamXml(paramok, "listaparamok");
+                    XElement xpe = strproc.FindStringParamXml(paramok, "KKAPCSOLATPARAMS");
                     // The query is deferred. The Remove call on the sequence copies the matches
                     // into a list first, so removing while enumerating is fine.
-                    var xpek = from e in xpe.Elements("param") select e;
+                    var xpek = from e in xpe.Elements("HAVIOSSZPARAM") select e;
                     // Existing param elements are cleared, so the saved set replaces the old one
-                    // instead of adding to it. An empty osziparams leaves listaparamok with no
-                    // param elements.
+                    // instead of adding to it. An empty osziparams leaves KKAPCSOLATPARAMS with no
+                    // HAVIOSSZPARAM elements.
                     xpek.Remove();
                     foreach (var ora in osziparams)
                     {
-                        XElement xp = new XElement("param");
-                        xp.Add(new XAttribute("sorsz", ora.srsz.ToString()));
-                        xp.Add(new XElement("nev", ora.nev));
-                        xp.Add(new XElement("type", ora.type));
-                        xp.Add(new XElement("o1", ora.o1));
-                        xp.Add(new XElement("o2", ora.o2));
-                        xp.Add(new XElement("o3", ora.o3));
-                        xp.Add(new XElement("o4", ora.o4));
-                        xp.Add(new XElement("kell", ora.kell.ToString()));
+                        XElement xp = new XElement("HAVIOSSZPARAM");
+                        xp.Add(new XAttribute("SORSZ", ora.srsz.ToString()));
+                        xp.Add(new XElement("LABEL", ora.nev));
+                        xp.Add(new XElement("TIPUS", ora.type));
+                        xp.Add(new XElement("OSZLOP1", ora.o1));
+                        xp.Add(new XElement("OSZLOP2", ora.o2));
+                        xp.Add(new XElement("OSZLOP3", ora.o3));
+                        xp.Add(new XElement("OSZLOP4", ora.o4));
+                        xp.Add(new XElement("KELL", ora.kell.ToString()));
                         xpe.Add(xp);
                     }
                     // The edited element must be written back into the paramok string before
                     // SaveParam stores that string.
-                    strproc.SetStringParamXml(ref paramok, "listaparamok", xpe);
+                    strproc.SetStringParamXml(ref paramok, "KKAPCSOLATPARAMS", xpe);
                     // The result is taken from SaveParam. SaveChanges runs afterwards and does not
                     // change ok.
                     ok = SaveParam(kdb, iid, paramok);
@@ -138,13 +138,13 @@ namespace naplodotnet
 
 
                 bool b2 = true;
-                idoszak queryIdoszak = GetIdoszak(kdb, (int)parx.idoszak_azonosito);
+                idoszakwidthparams queryIdoszak = GetIdoszak(kdb, (int)parx.idoszak_azonosito);
                 var sorok = GettAllFokonyvitorzsertekHavibontasban(kdb, parx.idoszak_azonosito, queryIdoszak.idoszak_kezdete, parx.datumtol);
 
                 #region paraméterek kiválogatása, elrendezése
                 // Parameters of type 1 are dropped from the caller's own list, because parx is
                 // passed by ref. Anything counted or arranged after this point never sees them.
-                parx.osziparams.RemoveAll(a => a.type == 1);
+                parx.osziparams.RemoveAll(a => a.type == "1");
                 var observable = new System.Collections.ObjectModel.ObservableCollection<osziparam>(parx.osziparams);
                 int fc = observable.Count();
                 #endregion

@@ -362,7 +362,7 @@ namespace naplodotnet
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void vsafaanallistareszletes(TPDFReport PDFReport, ObservableCollection<vsafaanalclass> observable, Listaparams par, vsafaanalclass aktsor)
         {
-            var allobservable = (from x in observable where x.s35.str.Equals(aktsor.s35.str) select x).ToList();
+            var allobservable = (from x in observable where x.s35.Equals(aktsor.s35) select x).ToList();
             if (PDFReport.r[2].oszlopokszama == 0)
             {
                 PDFReport.r[2].fejfontsize = 8;

@@ -26,7 +26,6 @@ using System.Xml.Serialization;
 using System.Windows.Controls.Primitives;
 
 
-using static naplodotnet.HttpHandlerLib;
 
 using Ionic.Zlib;
 

@@ -15,7 +15,6 @@ using TreeView = System.Windows.Controls.TreeView;
 using TreeViewItem = System.Windows.Controls.TreeViewItem;
 using DataTable = System.Data.DataTable;
 using System.Data.SqlTypes;
-using static naplodotnet.wfproctext;
 
 
 

@@ -173,7 +173,7 @@ namespace naplodotnet
             // Unlike afaanallistaanal, no grouping is done here; every record is printed and
             // summed.
             var alsorok = observable.ToList();
-            vsafaanalclass sumi = new vsafaanalclass();
+            vsafaanalclass sumi = new vsafaanalclass { alap = 0, s70 = 0 };
             PDFReport.r[0].felirat = strproc.ekezettelenito(prgsettings.cegnev);
             PDFReport.r[0].felirat1 = par.datumstring;
             bool b1 = true;

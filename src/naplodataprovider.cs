@@ -207,7 +207,7 @@ namespace naplodotnet
                 {
                     pdflistafejlecekkitolt(wkdc, ref PDFReport, par, ido_azonostipus);
                     par.pdffilename = PDFReport.fname;
-                    pdfoldaltip = par.pdfoldaltip;
+                    pdfoldaltip = (byte)par.pdfoldaltip;
                     // Font size is 8 for page type 0 and 9 for any other type.
                     byte ofs = 8;
                     if (pdfoldaltip == 0)

@@ -144,7 +144,7 @@ namespace naplodotnet.konyveles
             {
                 Title = "Könyvelés átvitel";
                 comboBoxidoszak.ItemsSource = prgvar.idoszakok;
-                comboBoxidoszak.DisplayMemberPath = "idoszak_neve";
+                comboBoxidoszak.DisplayMemberPath = "idoszak_nev";
                 if ((comboBoxidoszak.ItemsSource as List<idoszakwidthparams>).Count > 0)
                 {
                     if (prgvar.Aktidoszak_id == 0)
@@ -646,7 +646,7 @@ namespace naplodotnet.konyveles
                         vszarfolyam.Devdat = ((kadat.afadat ?? DateTime.Today) > (kadat.s05 ?? DateTime.Today) ? kadat.afadat ?? DateTime.Today : kadat.s05 ?? DateTime.Today);
                         if ((kadat.arfolyam ?? 0) == 0 && kadat.devrovnev != "Biztosan Ft.-ban")
                         {
-                            dbclient.GetAktualisArfolyam(dbclient.wkdc, vszarfolyam.Bank, kadat.devrovnev, vszarfolyam.Devdat, out devarf);
+                            dbclient.GetAktualisArfolyam(dbclient.wkdc, vszarfolyam.Bank, kadat.devrovnev, vszarfolyam.Devdat, ref devarf);
                             kadat.arfolyam = (kadat.devarf == "V" ? devarf.devertk : (kadat.devarf == "K" ? devarf.deverte : devarf.devertv));
                         }
                         vszarfolyam.LastArfolyam = 0;
@@ -1041,7 +1041,7 @@ namespace naplodotnet.konyveles
             kontirsavdisplay kadat = dgItemssave.SelectedItem as kontirsavdisplay;
             if (kadat == null) return;
             string err = string.Empty;
-            bool eredmeny = dbclient.EgySorCheck(kadat, out err);
+            bool eredmeny = dbclient.EgySorCheck(kadat, ref err);
             string err2 = string.Empty;
             bool eredmeny2 = FelbontasokCheck(kadat, out err2);
             if (!eredmeny2)
@@ -1076,7 +1076,7 @@ namespace naplodotnet.konyveles
             foreach (kontirsavdisplay _kavd in kavd)
             {
                 err1 = string.Empty;
-                bool eredmeny2 = dbclient.EgySorCheck(_kavd, out err1);
+                bool eredmeny2 = dbclient.EgySorCheck(_kavd, ref err1);
                 if (!eredmeny2)
                 {
                     err += "S.sorszám: " + _kavd.srsz.ToString() + ";" + System.Environment.NewLine;
@@ -1129,7 +1129,7 @@ namespace naplodotnet.konyveles
             string errosszes = string.Empty;
             foreach (felbontasdisplay _feld in feld)
             {
-                bool eredmeny2 = dbclient.EgySorFelbontasaCheck(kadat, _feld, out err1, Tools);
+                bool eredmeny2 = dbclient.EgySorFelbontasaCheck(kadat, _feld, ref err1, Tools);
                 if (!eredmeny2)
                 {
                     eredmeny = false;
@@ -1221,7 +1221,7 @@ namespace naplodotnet.konyveles
             string err = string.Empty;
             if (_kontirstate == kontirstate.koKontIns || _kontirstate == kontirstate.koKontModi)
             {
-                if (!dbclient.EgySorCheck(kadat, out err))
+                if (!dbclient.EgySorCheck(kadat, ref err))
                 {
                     errorPopup errp = new errorPopup(err, "Javításra szorul...");
                     errp.ShowDialog();
@@ -1229,7 +1229,7 @@ namespace naplodotnet.konyveles
                 }
             }
             string err2 = string.Empty;
-            bool eredmeny = dbclient.KonyvelEgysortKontirsavba(_kontirstate, kadat, out err2, Tools);
+            bool eredmeny = dbclient.KonyvelEgysortKontirsavba(_kontirstate, kadat, ref err2, Tools);
             if (eredmeny)
             {
                 aktkulcs = kadat.kulcs;
@@ -1326,7 +1326,7 @@ namespace naplodotnet.konyveles
             _laparam.idoszak_azonosito = iid;
             _laparam.devpenztare = false;
             _laparam.devbanke = false;
-            if (dbclient.Fioklista(konyvtip, fiok, 0, out _laparam))
+            if (dbclient.Fioklista(konyvtip, fiok, 0, ref _laparam))
             {
                 prgvar.PdfView(_laparam.pdffilename, false);
             }
@@ -1362,7 +1362,7 @@ namespace naplodotnet.konyveles
                     _laparam.devpenztare = false;
                     _laparam.devbanke = false;
 
-                    if (dbclient.Fioklista(konyvtip, fiok, 1, out _laparam))
+                    if (dbclient.Fioklista(konyvtip, fiok, 1, ref _laparam))
                     {
                         _allow = true;
                     }
@@ -1404,12 +1404,12 @@ namespace naplodotnet.konyveles
             strproc.CloneObject(kadat, ureskontirsav);
             string err = string.Empty;
 
-            if (dbclient.KontirsavModosithato(kadat, Tools, out err))
+            if (dbclient.KontirsavModosithato(kadat, Tools, ref err))
             {
                 if (System.Windows.MessageBox.Show("Biztosan végleg törli a bizonylatot?"
                     , "Figyelem", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    if (dbclient.KontirsavTorol(kadat, out err))
+                    if (dbclient.KontirsavTorol(kadat, ref err))
                     {
                         aktkulcs = 0;
                         dgitemssave_bind();
@@ -1584,7 +1584,7 @@ namespace naplodotnet.konyveles
                 _ias.kulcs = kadat.kulcs;
                 _ias.megfiz_dat = vamp.megfiz_dat.SelectedDate;
                 string _err = string.Empty;
-                bool eredm = dbclient.VamhatarozatrInsertModiRogzito(_ias, out _err, Tools);
+                bool eredm = dbclient.VamhatarozatrInsertModiRogzito(_ias, ref _err, Tools);
                 if (!eredm)
                 {
                     System.Windows.MessageBox.Show("A rögzítés során fellépő hiba:" + System.Environment.NewLine + _err, "Hiba");

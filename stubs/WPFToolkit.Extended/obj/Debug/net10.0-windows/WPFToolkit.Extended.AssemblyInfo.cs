@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("WPFToolkit.Extended")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+83c9c86be5b11d925248cd68da3be23e43d39b01")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+ebaed2162aa8faf947eb6336e3500a411fd940c7")]
 [assembly: System.Reflection.AssemblyProductAttribute("WPFToolkit.Extended")]
 [assembly: System.Reflection.AssemblyTitleAttribute("WPFToolkit.Extended")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -1,0 +1,167 @@
+using naplodotnet;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace TextBox
+{
+    /// <summary>
+    /// ÁFA kulcs választó: a tukor (afatip lista) egy sorát választja, LastAfatipid az azonosítója,
+    /// LastAfa a kulcs százaléka.
+    /// </summary>
+    public partial class AfaTextBox : UserControl
+    {
+        private List<afatip> _tukor;
+        public List<afatip> tukor
+        {
+            get { return _tukor; }
+            set
+            {
+                _tukor = value;
+                cdatagrid.ItemsSource = value;
+                // az új listában is a korábban választott kulcs marad kiválasztva
+                Kivalaszt(_lastafatipid);
+            }
+        }
+
+        private int _lastafatipid = 0;
+        public int LastAfatipid
+        {
+            get { return _lastafatipid; }
+            set { _lastafatipid = value; Kivalaszt(value); }
+        }
+
+        public double LastAfa { get; set; }
+
+        public string Text
+        {
+            get { return _textbox.Text; }
+            set { Szovegir(value); }
+        }
+
+        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AfaTextBox), new PropertyMetadata(false));
+        public bool IsReadOnly
+        {
+            get { return _textbox.IsReadOnly; }
+            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
+        }
+
+        public AfaTextBox()
+        {
+            InitializeComponent();
+            _textbox.TextChanged += _textbox_TextChanged;
+            _textbox.PreviewKeyDown += _textbox_KeyDown;
+            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
+            this.LostFocus += AfaTextBox_LostFocus;
+        }
+
+        /// <summary>
+        /// A megadott azonosítójú kulcsot írja a mezőbe; ha nincs a listában, a szöveg üres és LastAfa 0.
+        /// </summary>
+        private void Kivalaszt(int afatipid)
+        {
+            if (_tukor == null) return;
+            afatip a = _tukor.Find(x => x.afatipid == afatipid);
+            if (a != null)
+            {
+                cdatagrid.SelectedItem = a;
+                LastAfa = Convert.ToDouble(a.afa);
+                Szovegir(a.afatetnev);
+            }
+            else
+            {
+                LastAfa = 0;
+                Szovegir(string.Empty);
+            }
+        }
+
+        private void Szovegir(string s)
+        {
+            _textbox.TextChanged -= _textbox_TextChanged;
+            _textbox.Text = s ?? string.Empty;
+            _textbox.TextChanged += _textbox_TextChanged;
+        }
+
+        private void Elfogad()
+        {
+            afatip a = cdatagrid.SelectedItem as afatip;
+            if (a != null)
+            {
+                _lastafatipid = a.afatipid;
+                LastAfa = Convert.ToDouble(a.afa);
+                Szovegir(a.afatetnev);
+            }
+            popup1.IsOpen = false;
+        }
+
+        private void AfaTextBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            if (IsKeyboardFocusWithin) return;
+            // kilépéskor a beírt szöveg helyett a választott kulcs neve áll a mezőben
+            if (string.IsNullOrEmpty(_textbox.Text)) { _lastafatipid = 0; LastAfa = 0; }
+            else Kivalaszt(_lastafatipid);
+            popup1.IsOpen = false;
+        }
+
+        private void _textbox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (_tukor == null) return;
+            string keres = _textbox.Text.Trim().ToUpper();
+            // a kulcs nevének vagy százalékának elejére keres
+            afatip a = _tukor.FirstOrDefault(x => (x.afatetnev ?? "").ToUpper().StartsWith(keres) || x.afa.ToString().StartsWith(keres));
+            if (a != null)
+            {
+                cdatagrid.SelectedItem = a;
+                cdatagrid.ScrollIntoView(a);
+                _lastafatipid = a.afatipid;
+                LastAfa = Convert.ToDouble(a.afa);
+            }
+        }
+
+        private void _textbox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (_tukor == null || _textbox.IsReadOnly) return;
+            int idx = cdatagrid.SelectedIndex;
+            switch (e.Key)
+            {
+                case Key.Down:
+                case Key.Up:
+                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
+                    idx = e.Key == Key.Down ? Math.Min(idx + 1, _tukor.Count - 1) : Math.Max(idx - 1, 0);
+                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
+                    e.Handled = true;
+                    break;
+                case Key.Enter:
+                    Elfogad();
+                    break;
+            }
+        }
+
+        private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            Elfogad();
+            Visszafokusz();
+        }
+
+        private void btnPopupK_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender == btnPopupK) Elfogad(); else popup1.IsOpen = false;
+            Visszafokusz();
+        }
+
+        private bool visszafokusz = false;
+
+        /// <summary>
+        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
+        /// </summary>
+        private void Visszafokusz()
+        {
+            visszafokusz = true;
+            _textbox.Focus();
+            visszafokusz = false;
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using naplodotnet;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace TextBox
+{
+    /// <summary>
+    /// ÁFA gyűjtőkód választó: Text a gyűjtőkód, mellette a tukor (apeh_agy lista) szerinti megnevezés.
+    /// </summary>
+    public partial class AfagyujtoTextBox : UserControl
+    {
+        private List<apeh_agy> _tukor;
+        public List<apeh_agy> tukor
+        {
+            get { return _tukor; }
+            set { _tukor = value; cdatagrid.ItemsSource = value; Megnevez(); }
+        }
+
+        public string Text
+        {
+            get { return _textbox.Text; }
+            set { Szovegir(value); Megnevez(); }
+        }
+
+        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AfagyujtoTextBox), new PropertyMetadata(false));
+        public bool IsReadOnly
+        {
+            get { return _textbox.IsReadOnly; }
+            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
+        }
+
+        public AfagyujtoTextBox()
+        {
+            InitializeComponent();
+            _textbox.TextChanged += _textbox_TextChanged;
+            _textbox.PreviewKeyDown += _textbox_KeyDown;
+            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
+            this.LostFocus += AfagyujtoTextBox_LostFocus;
+        }
+
+        private apeh_agy Keres(string kod)
+        {
+            return (_tukor == null || string.IsNullOrEmpty(kod)) ? null : _tukor.Find(x => x.gyujto_kod == kod);
+        }
+
+        /// <summary>
+        /// A kód megnevezése; ismeretlen kódnál üres.
+        /// </summary>
+        private void Megnevez()
+        {
+            apeh_agy a = Keres(_textbox.Text);
+            f02.Text = a == null ? string.Empty : a.megnevezes;
+        }
+
+        private void Szovegir(string s)
+        {
+            _textbox.TextChanged -= _textbox_TextChanged;
+            _textbox.Text = s ?? string.Empty;
+            _textbox.TextChanged += _textbox_TextChanged;
+        }
+
+        private void Elfogad()
+        {
+            apeh_agy a = cdatagrid.SelectedItem as apeh_agy;
+            if (a != null) Text = a.gyujto_kod;
+            popup1.IsOpen = false;
+        }
+
+        private void AfagyujtoTextBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            if (IsKeyboardFocusWithin) return;
+            // csak a listában szereplő kód maradhat a mezőben
+            if (!string.IsNullOrEmpty(_textbox.Text) && _tukor != null && Keres(_textbox.Text) == null)
+            {
+                apeh_agy a = cdatagrid.SelectedItem as apeh_agy;
+                Text = (a != null && a.gyujto_kod.StartsWith(_textbox.Text, StringComparison.OrdinalIgnoreCase)) ? a.gyujto_kod : string.Empty;
+            }
+            popup1.IsOpen = false;
+        }
+
+        private void _textbox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Megnevez();
+            if (_tukor == null) return;
+            string keres = _textbox.Text.ToUpper();
+            apeh_agy a = _tukor.FirstOrDefault(x => (x.gyujto_kod ?? "").ToUpper().StartsWith(keres));
+            if (a != null) { cdatagrid.SelectedItem = a; cdatagrid.ScrollIntoView(a); }
+        }
+
+        private void _textbox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (_tukor == null || _textbox.IsReadOnly) return;
+            int idx = cdatagrid.SelectedIndex;
+            switch (e.Key)
+            {
+                case Key.Down:
+                case Key.Up:
+                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
+                    idx = e.Key == Key.Down ? Math.Min(idx + 1, _tukor.Count - 1) : Math.Max(idx - 1, 0);
+                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
+                    e.Handled = true;
+                    break;
+                case Key.Enter:
+                    if (!string.IsNullOrEmpty(_textbox.Text)) Elfogad();
+                    break;
+            }
+        }
+
+        private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            Elfogad();
+            Visszafokusz();
+        }
+
+        private void btnPopupK_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender == btnPopupK) Elfogad(); else popup1.IsOpen = false;
+            Visszafokusz();
+        }
+
+        private bool visszafokusz = false;
+
+        /// <summary>
+        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
+        /// </summary>
+        private void Visszafokusz()
+        {
+            visszafokusz = true;
+            _textbox.Focus();
+            visszafokusz = false;
+        }
+    }
+}

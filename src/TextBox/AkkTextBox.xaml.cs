@@ -1,0 +1,178 @@
+using naplodotnet;
+using naplodotnet.usercontrols;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+
+namespace TextBox
+{
+    /// <summary>
+    /// Könyvelési alapadat (akkpb) választó. Text az alapadat azonosítója; választáskor a
+    /// számla (akkfksz), ellenszámla (akkpbell), ÁFA számla (akkpbafa), gyűjtőkód, megnevezés és
+    /// megjegyzés a kapcsolt mezőkbe kerül. Tipus a lista oszlopait adja, mint az alapadat lista.
+    /// </summary>
+    public partial class AkkTextBox : UserControl
+    {
+        private List<akkpb> _tukor;
+        public List<akkpb> tukor
+        {
+            get { return _tukor; }
+            set { _tukor = value; cdatagrid.ItemsSource = value; }
+        }
+
+        public SzamlaszamTextBox s25;
+        public SzamlaszamTextBox s27;
+        public SzamlaszamTextBox s30;
+        public AfagyujtoTextBox gyujtokod;
+        public MyTextBox megnevezes;
+        public MyTextBox megjegyzes;
+        /// <summary>választás után ide kerül a fókusz</summary>
+        public Control focuscontrol;
+        /// <summary>ÁFA számlás alapadatnál ide kerül a fókusz (ÁFA dátum)</summary>
+        public MDatePicker focuscontroldatum;
+
+        private short _tipus = 10;
+        public short Tipus
+        {
+            get { return _tipus; }
+            set { _tipus = value; Oszlopok(); }
+        }
+
+        public string Text
+        {
+            get { return _textbox.Text; }
+            set { Szovegir(value); }
+        }
+
+        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AkkTextBox), new PropertyMetadata(false));
+        public bool IsReadOnly
+        {
+            get { return _textbox.IsReadOnly; }
+            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
+        }
+
+        public AkkTextBox()
+        {
+            InitializeComponent();
+            Oszlopok();
+            _textbox.TextChanged += _textbox_TextChanged;
+            _textbox.PreviewKeyDown += _textbox_KeyDown;
+            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
+            this.LostFocus += (s, e) => { if (!IsKeyboardFocusWithin) popup1.IsOpen = false; };
+        }
+
+        /// <summary>
+        /// A lista oszlopai típusonként, az alapadat lista (Akkpblista) fejlécei szerint.
+        /// </summary>
+        private void Oszlopok()
+        {
+            string[] mezok;
+            string[] fejek;
+            switch (_tipus)
+            {
+                case 0:
+                case 1:
+                    mezok = new[] { "akkpbid", "akkpbafa", "akkfksz", "akkpbell", "akkpbkjell", "gyujto_kod", "akkpbmegnevezes" };
+                    fejek = new[] { "Azonosítószám", "Áfa", "Fő főkönyvi számla", "Előleg főkönyvi számla", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés" };
+                    break;
+                case 4:
+                    mezok = new[] { "akkpbid", "akkpbkjell", "akkpbell", "gyujto_kod", "akkpbmegnevezes", "akkpbmegj" };
+                    fejek = new[] { "Azonosítószám", "Kapcsolt sz.", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés", "Megjegyzés" };
+                    break;
+                default:
+                    mezok = new[] { "akkpbid", "akkpbafa", "akkpbkjell", "akkfksz", "akkpbell", "gyujto_kod", "akkpbmegnevezes", "akkpbmegj" };
+                    fejek = new[] { "Azonosítószám", "Áfa", "Kapcsolt sz.", "Fő főkönyvi számla", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés", "Megjegyzés" };
+                    break;
+            }
+            cdatagrid.Columns.Clear();
+            for (int i = 0; i < mezok.Length; i++)
+                cdatagrid.Columns.Add(new DataGridTextColumn() { Header = fejek[i], Binding = new Binding(mezok[i]) });
+        }
+
+        private void Szovegir(string s)
+        {
+            _textbox.TextChanged -= _textbox_TextChanged;
+            _textbox.Text = s ?? string.Empty;
+            _textbox.TextChanged += _textbox_TextChanged;
+        }
+
+        /// <summary>
+        /// A kijelölt alapadat mezőit a kapcsolt vezérlőkbe írja, a fókuszt továbbadja.
+        /// </summary>
+        private void Elfogad()
+        {
+            popup1.IsOpen = false;
+            akkpb a = cdatagrid.SelectedItem as akkpb;
+            if (a == null) return;
+            Szovegir(a.akkpbid);
+            if (s25 != null && !string.IsNullOrEmpty(a.akkfksz)) s25.Text = a.akkfksz;
+            if (s27 != null && !string.IsNullOrEmpty(a.akkpbell)) s27.Text = a.akkpbell;
+            if (s30 != null) s30.Text = a.akkpbafa ?? string.Empty;
+            if (gyujtokod != null) gyujtokod.Text = a.gyujto_kod ?? string.Empty;
+            if (megnevezes != null && !string.IsNullOrEmpty(a.akkpbmegnevezes)) megnevezes.Text = a.akkpbmegnevezes;
+            if (megjegyzes != null && !string.IsNullOrEmpty(a.akkpbmegj)) megjegyzes.Text = a.akkpbmegj;
+            if (!string.IsNullOrEmpty(a.akkpbafa) && focuscontroldatum != null && focuscontroldatum.IsVisible)
+                focuscontroldatum.datum.Focus();
+            else if (focuscontrol != null)
+                focuscontrol.Focus();
+        }
+
+        private void _textbox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (_tukor == null) return;
+            string keres = _textbox.Text.ToUpper();
+            akkpb a = _tukor.FirstOrDefault(x => (x.akkpbid ?? "").ToUpper().StartsWith(keres))
+                ?? _tukor.FirstOrDefault(x => (x.akkpbmegnevezes ?? "").ToUpper().Contains(keres));
+            if (a != null) { cdatagrid.SelectedItem = a; cdatagrid.ScrollIntoView(a); }
+        }
+
+        private void _textbox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (_tukor == null || _textbox.IsReadOnly) return;
+            int idx = cdatagrid.SelectedIndex;
+            switch (e.Key)
+            {
+                case Key.Down:
+                case Key.Up:
+                case Key.PageDown:
+                case Key.PageUp:
+                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
+                    int lepes = (e.Key == Key.PageDown || e.Key == Key.PageUp) ? 5 : 1;
+                    idx = (e.Key == Key.Down || e.Key == Key.PageDown) ? Math.Min(idx + lepes, _tukor.Count - 1) : Math.Max(idx - lepes, 0);
+                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
+                    e.Handled = true;
+                    break;
+                case Key.Enter:
+                    if (!string.IsNullOrEmpty(_textbox.Text)) { Elfogad(); e.Handled = true; }
+                    break;
+            }
+        }
+
+        private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            Elfogad();
+        }
+
+        private void btnPopupK_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender == btnPopupK) Elfogad();
+            else { popup1.IsOpen = false; Visszafokusz(); }
+        }
+
+        private bool visszafokusz = false;
+
+        /// <summary>
+        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
+        /// </summary>
+        private void Visszafokusz()
+        {
+            visszafokusz = true;
+            _textbox.Focus();
+            visszafokusz = false;
+        }
+    }
+}

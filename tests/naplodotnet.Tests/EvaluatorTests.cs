@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using naplodotnet;
+using Xunit;
+
+namespace naplodotnet.Tests
+{
+    /// <summary>
+    /// The form formulas as naplodataprovider.Tobbvaltozoerteke hands them to KontirKiertekelo:
+    /// a leading '@' makes the text an expression whose number replaces it.
+    /// </summary>
+    public class EvaluatorTests
+    {
+        // The data layer's context is only built, never opened, on these paths.
+        private static naplodataprovider Adat()
+        {
+            return new naplodataprovider();
+        }
+
+        private static ValtozoKiertekelesehezseged Seged()
+        {
+            return new ValtozoKiertekelesehezseged(null, new idoszakwidthparams());
+        }
+
+        [Fact]
+        public void ArithmeticFollowsPrecedenceParenthesesAndSigns()
+        {
+            var vseged = Seged();
+            var kiertekelo = new KontirKiertekelo(vseged);
+            var adat = Adat();
+
+            Assert.Equal("9", adat.Tobbvaltozoerteke(null, "@2+3*(4-1)-8/4", vseged, kiertekelo));
+            Assert.Equal("6", adat.Tobbvaltozoerteke(null, "@-(1+2)*-2", vseged, kiertekelo));
+            Assert.Equal((-1.5).ToString(), adat.Tobbvaltozoerteke(null, "@ (1 - 4) / 2", vseged, kiertekelo));
+            Assert.Equal("-4", adat.Tobbvaltozoerteke(null, "@KEREK(-7/2)", vseged, kiertekelo));
+            Assert.Equal(string.Empty, vseged.SumErr);
+        }
+
+        [Fact]
+        public void LedgerTotalIsSummedOverThePeriodWindow()
+        {
+            var vseged = Seged();
+            vseged.fokonyvitorzsertekek = new List<fokonyvitorzsertek>
+            {
+                new fokonyvitorzsertek { fksz = "381", ev = 2024, honap = 3, evhonap = 202403, torzs = new fokonyvitorzs { torzsertek = 1200 } },
+                new fokonyvitorzsertek { fksz = "381", ev = 2024, honap = 7, evhonap = 202407, torzs = new fokonyvitorzs { torzsertek = 500 } },
+                new fokonyvitorzsertek { fksz = "454", ev = 2024, honap = 5, evhonap = 202405, torzs = new fokonyvitorzs { torzsertek = 200 } }
+            };
+            var kiertekelo = new KontirKiertekelo(vseged) { Evtol = 2024, Hotol = 1, Evig = 2024, Hoig = 6 };
+
+            // July lies outside January..June, so only 1200 of account 381 counts.
+            Assert.Equal("1100", Adat().Tobbvaltozoerteke(null, "@FK(381)-FK(454)/2", vseged, kiertekelo));
+        }
+
+        [Fact]
+        public void MalformedFormulaGivesEmptyValueAndCollectedError()
+        {
+            var vseged = Seged();
+            var kiertekelo = new KontirKiertekelo(vseged);
+
+            Assert.Equal(string.Empty, Adat().Tobbvaltozoerteke(null, "@2+*3", vseged, kiertekelo));
+            Assert.NotEqual(string.Empty, kiertekelo.KifErr);
+            Assert.StartsWith("@2+*3 hibas kerdojel", vseged.SumErr);
+        }
+
+        [Fact]
+        public void AnnexReaderStepsToTheLastRecordThenEnds()
+        {
+            var vseged = Seged();
+            vseged.alap65M01 = new List<bevallas65Mertekesites>
+            {
+                new bevallas65Mertekesites { vbsz = "A1" },
+                new bevallas65Mertekesites { vbsz = "A2" }
+            };
+            Assert.True(vseged.alap65M01end);
+
+            vseged.InitProc65M(1);
+            Assert.Equal("A1", vseged.akt65M01.vbsz);
+            Assert.False(vseged.alap65M01end);
+
+            vseged.Next65M01adat();
+            Assert.Equal("A2", vseged.akt65M01.vbsz);
+            Assert.True(vseged.alap65M01end);
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
+using System.IO;
+using System.Linq;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+using Xunit;
+
+namespace naplodotnet.Tests
+{
+    public class SchemaTests
+    {
+        /// <summary>The CREATE TABLE statements of a script: columns and primary key by table.</summary>
+        private class Tablak : TSqlFragmentVisitor
+        {
+            public readonly Dictionary<string, HashSet<string>> oszlopok = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+            public readonly Dictionary<string, List<string>> kulcsok = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+
+            public override void Visit(CreateTableStatement node)
+            {
+                string t = node.SchemaObjectName.BaseIdentifier.Value;
+                oszlopok[t] = new HashSet<string>(node.Definition.ColumnDefinitions.Select(c => c.ColumnIdentifier.Value), StringComparer.OrdinalIgnoreCase);
+                var pk = node.Definition.TableConstraints.OfType<UniqueConstraintDefinition>().FirstOrDefault(u => u.IsPrimaryKey);
+                if (pk != null) kulcsok[t] = pk.Columns.Select(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value).ToList();
+            }
+        }
+
+        /// <summary>
+        /// The schema script parses as T-SQL and creates every table the EF model maps, with each
+        /// mapped column and the model's key, so the model and the script cannot drift apart.
+        /// </summary>
+        [Fact]
+        public void Script_parses_and_creates_every_table_and_column_of_the_model()
+        {
+            IList<ParseError> hibak;
+            TSqlFragment script;
+            using (var r = new StreamReader(Path.Combine(AppContext.BaseDirectory, "kontirdata.sql")))
+                script = new TSql160Parser(true).Parse(r, out hibak);
+            Assert.Empty(hibak.Select(h => h.Line + ": " + h.Message));
+            var tablak = new Tablak();
+            script.Accept(tablak);
+
+            DbConfiguration.LoadConfiguration(typeof(kontirdataEntities));
+            var builder = new DbModelBuilder();
+            kontirdataEntities.ConfigureModel(builder);
+            foreach (var p in typeof(kontirdataEntities).GetProperties().Where(q => q.PropertyType.IsGenericType && q.PropertyType.GetGenericTypeDefinition() == typeof(DbSet<>)))
+                builder.RegisterEntityType(p.PropertyType.GetGenericArguments()[0]);
+            DbModel model = builder.Build(new DbProviderInfo("System.Data.SqlClient", "2008"));
+
+            var hianyzik = new List<string>();
+            foreach (var set in model.StoreModel.Container.EntitySets)
+            {
+                HashSet<string> oszlopok;
+                if (!tablak.oszlopok.TryGetValue(set.Table, out oszlopok)) { hianyzik.Add(set.Table); continue; }
+                hianyzik.AddRange(set.ElementType.Properties.Where(c => !oszlopok.Contains(c.Name)).Select(c => set.Table + "." + c.Name));
+                List<string> kulcs;
+                if (!tablak.kulcsok.TryGetValue(set.Table, out kulcs) || !kulcs.SequenceEqual(set.ElementType.KeyMembers.Select(k => k.Name), StringComparer.OrdinalIgnoreCase))
+                    hianyzik.Add(set.Table + " primary key");
+            }
+            Assert.Empty(hianyzik);
+        }
+    }
+}
