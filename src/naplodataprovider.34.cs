@@ -15,7 +15,7 @@ namespace naplodotnet
             using (kontirdataEntities entities = new kontirdataEntities(prgvar.EFConnectionString))
             {
                 // ToList runs the query while the context is still open, because it is disposed
-                // when the using block ends. Types below 2 show at most the first 60 formula
+                // when the using block ends. Types below "2" (as text) show at most the first 60 formula
                 // characters, so a 75-character formula shows 60. Other types show the saving
                 // note, and types other than 0, 1 and 2 get an empty label.
                 return entities.kexsor.Where(k => k.kexfejid == id).OrderBy(k => k.range_id).Select(k => new kexsordisplay
@@ -31,8 +31,8 @@ namespace naplodotnet
                     range_row1 = k.range_row1,
                     range_row2 = k.range_row2,
                     range_type = k.range_type,
-                    range_type_name = k.range_type == 0 ? "Munkalap" : k.range_type == 1 ? "Munkafüzet" : k.range_type == 2 ? "Képlet" : k.range_type == 3 ? "" : "",
-                    keplet = k.range_type < 2 ? k.range_keplet.Length >= 60 ? k.range_keplet.Substring(0, 60) : k.range_keplet : "Rögzítés szükséges!"
+                    range_type_name = k.range_type == "0" ? "Munkalap" : k.range_type == "1" ? "Munkafüzet" : k.range_type == "2" ? "Képlet" : k.range_type == "3" ? "" : "",
+                    keplet = k.range_type.CompareTo("2") < 0 ? k.range_keplet.Length >= 60 ? k.range_keplet.Substring(0, 60) : k.range_keplet : "Rögzítés szükséges!"
                 }).ToList();
 
             }

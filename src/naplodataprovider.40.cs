@@ -242,11 +242,11 @@ namespace naplodotnet
                                      if (par.output == (int)NLprinttipus.PDF)
                                      {
                                          PDFReport.TablazatSorRajzol(7, false);
-                                         PDFReport.r[7].adat[0] = mi + FillNull(8, keverikod);
+                                         PDFReport.r[7].adat[0] = mi + keverikod.strzero(8);
                                          // For Listakod1 the group label drops the grouping name
                                          // and keeps only the padded key. The CSV branch does the
                                          // same.
-                                         if (par.listakod == ListákKodjai.Listakod1) PDFReport.r[7].adat[0] = FillNull(8, keverikod);
+                                         if (par.listakod == ListákKodjai.Listakod1) PDFReport.r[7].adat[0] = keverikod.strzero(8);
                                          PDFReport.r[7].adat[1] = string.Empty;
                                          PDFReport.r[7].adat[2] = string.Empty;
                                          PDFReport.r[7].adat[3] = string.Empty;
@@ -265,8 +265,8 @@ namespace naplodotnet
                                      if (par.output == (int)NLprinttipus.TXT)
                                      {
                                          var ki = new string[8];
-                                         ki[0] = mi + FillNull(8, keverikod);
-                                         if (par.listakod == ListákKodjai.Listakod1) ki[0] = FillNull(8, keverikod);
+                                         ki[0] = mi + keverikod.strzero(8);
+                                         if (par.listakod == ListákKodjai.Listakod1) ki[0] = keverikod.strzero(8);
                                          ki[1] = string.Empty;
                                          ki[2] = string.Empty;
                                          ki[3] = string.Empty;

@@ -325,7 +325,7 @@ namespace naplodotnet
                                     // The status check runs only when the component prompt has
                                     // REPRESENTATION.COUNTDEADLINE set to "1". With any other
                                     // value or no value, it is skipped.
-                                    if (dotnetcommon.mstrings.FindStringParam(ref vseged2.os.comppromt, "REPRESENTATION.COUNTDEADLINE", "") == "1")
+                                    if (strproc.FindStringParam(vseged2.os.comppromt, "REPRESENTATION.COUNTDEADLINE", "") == "1")
                                     {
                                         back_allapotvizsg(vseged2.wkdc, ref vseged2.os);
                                     }
@@ -333,7 +333,7 @@ namespace naplodotnet
                                     vseged2.dto.ALTALANOSBECSULTOSSZRES = vseged2.DtoToKonf(vseged2.os.comppromt, "CALC.DIRECT.COST.ALL", "0");
                                     // Only item type "300" triggers the central administration
                                     // cost frame step.
-                                    if (vseged2.os.nyomt_vany_tetel.ROVATTIPUSA == "300")
+                                    if (vseged2.nyomt_vany_tetel.ROVATTIPUSA == "300")
                                     {
                                         vseged2.os.nyomtObj.kozpontiadminkoltsegkeretketrendel();
                                     }

@@ -220,7 +220,7 @@ namespace naplodotnet
                                 // **********************************************************
                                 PDFReport.r[2].adat[0] = item.dats;
                                 PDFReport.r[2].adat[1] = item.upper_bizonylat;
-                                PDFReport.r[2].adat[2] = item.s35.str;
+                                PDFReport.r[2].adat[2] = item.s35;
                                 PDFReport.r[2].adat[3] = item.teljescikkszam;
                                 PDFReport.r[2].adat[4] = item.neve;
                                 PDFReport.r[2].adat[5] = string.Format(prgvar.numformat, item.et);

@@ -132,6 +132,20 @@ namespace naplodotnet
             if (output == 0) PdfView(fajl, false); else CsvView(fajl);
         }
 
+        /// <summary>
+        /// The name of the code kulcs in a code table that prgws read (the azon column holds the
+        /// code, the first text column the name); empty when the code is not in it.
+        /// </summary>
+        public static string lookup(System.Data.DataTable tabla, int kulcs)
+        {
+            if (tabla == null || !tabla.Columns.Contains("azon")) return string.Empty;
+            System.Data.DataColumn nev = null;
+            foreach (System.Data.DataColumn c in tabla.Columns) if (nev == null && c.DataType == typeof(string)) nev = c;
+            foreach (System.Data.DataRow r in tabla.Rows)
+                if (!(r["azon"] is DBNull) && Convert.ToInt32(r["azon"]) == kulcs) return nev == null || r[nev] is DBNull ? string.Empty : (string)r[nev];
+            return string.Empty;
+        }
+
         public static Visibility BooleanToVisibility(this bool lathato)
         {
             return lathato ? Visibility.Visible : Visibility.Collapsed;

@@ -63,6 +63,23 @@ CREATE TABLE dbo.akkpb (
     akkpbkjell nvarchar(max) NULL,
     akkpbmegj nvarchar(max) NULL,
     gyujto_kod nvarchar(max) NULL,
+    nevu nvarchar(max) NULL,
+    azonosito int NULL,
+    telephely nvarchar(max) NULL,
+    telephelynev nvarchar(max) NULL,
+    intezetkod smallint NULL,
+    intezetcikk nvarchar(max) NULL,
+    intezet nvarchar(max) NULL,
+    felso int NULL,
+    szabad int NULL,
+    szazalek decimal(38,10) NULL,
+    neve nvarchar(max) NULL,
+    azon nvarchar(max) NULL,
+    telkod nvarchar(max) NULL,
+    telnev nvarchar(max) NULL,
+    intkod smallint NULL,
+    intcikk nvarchar(max) NULL,
+    intnev nvarchar(max) NULL,
     CONSTRAINT PK_akkpb PRIMARY KEY (idoszak_azonosito, tipus, akkpbid)
 );
 GO
@@ -78,6 +95,10 @@ CREATE TABLE dbo.apeh_ael (
     nemkellafa smallint NOT NULL,
     sorfajta smallint NOT NULL,
     sorrend decimal(38,10) NOT NULL,
+    CELAT nvarchar(max) NULL,
+    ROVATAZON nvarchar(max) NULL,
+    ROVATTIPUSA nvarchar(max) NULL,
+    megjegyzes nvarchar(max) NULL,
     CONSTRAINT PK_apeh_ael PRIMARY KEY (azon)
 );
 GO
@@ -534,6 +555,15 @@ CREATE TABLE dbo.kontirsavr (
 );
 GO
 
+IF OBJECT_ID(N'dbo.kontirtelephelies', N'U') IS NULL
+CREATE TABLE dbo.kontirtelephelies (
+    cegkod nvarchar(128) NOT NULL,
+    jogalany_jogcsoport nvarchar(max) NULL,
+    alszamla_alsz nvarchar(max) NULL,
+    CONSTRAINT PK_kontirtelephelies PRIMARY KEY (cegkod)
+);
+GO
+
 IF OBJECT_ID(N'dbo.krceg', N'U') IS NULL
 CREATE TABLE dbo.krceg (
     krcegid int NOT NULL,
@@ -642,6 +672,16 @@ CREATE TABLE dbo.partner (
     mukengszam nvarchar(max) NULL,
     idegenid nvarchar(max) NULL,
     param nvarchar(max) NULL,
+    fokonyv int NULL,
+    neve nvarchar(max) NULL,
+    c1 nvarchar(max) NULL,
+    c2 nvarchar(max) NULL,
+    c3 nvarchar(max) NULL,
+    c4 nvarchar(max) NULL,
+    c5 nvarchar(max) NULL,
+    c6 nvarchar(max) NULL,
+    c7 nvarchar(max) NULL,
+    c8 nvarchar(max) NULL,
     -- named by the program's own SQL, not mapped by the model
     nev nvarchar(max) NULL,
     hatalyba datetime NULL,
@@ -650,8 +690,6 @@ CREATE TABLE dbo.partner (
     csoport nvarchar(10) NULL,
     KODSZAM nvarchar(20) NULL,
     ID_szamla nvarchar(100) NULL,
-    fokonyv int NULL,
-    neve nvarchar(max) NULL,
     CONSTRAINT PK_partner PRIMARY KEY (partnerid)
 );
 GO
@@ -746,11 +784,21 @@ CREATE TABLE dbo.szamlatukornaplo (
     idegen nvarchar(max) NULL,
     konyvelheto smallint NULL,
     tartorkov smallint NULL,
-    typeazon smallint NOT NULL,
+    typeazon smallint NULL,
     intper int NULL,
+    f01 AS fokszam,
+    fnev nvarchar(max) NULL,
+    mk01 nvarchar(max) NULL,
+    tartoss decimal(38,10) NULL,
+    kovet decimal(38,10) NULL,
+    egyenleg nvarchar(max) NULL,
+    b nvarchar(max) NULL,
+    k nvarchar(max) NULL,
+    bfogalom nvarchar(max) NULL,
+    allapot smallint NULL,
+    fokonyvitipus smallint NULL,
     -- named by the program's own SQL, not mapped by the model
     azonosito int IDENTITY(1,1) NOT NULL,
-    f01 AS fokszam,
     f02 AS oszlopnev,
     CONSTRAINT PK_szamlatukornaplo PRIMARY KEY (idoszak_azonosito, fokszam)
 );
@@ -1567,6 +1615,28 @@ CREATE TABLE dbo.naphistory (
     ertek int NOT NULL
 );
 GO
+-- The account list's run counters (SQLseged_2012v2) and the kinds of its items (prgws.tablistype).
+IF OBJECT_ID(N'dbo.dat0007', N'U') IS NULL
+CREATE TABLE dbo.dat0007 (
+    minid int NOT NULL CONSTRAINT PK_dat0007 PRIMARY KEY,
+    azonosito int NOT NULL
+);
+GO
+IF OBJECT_ID(N'dbo.dat0007m', N'U') IS NULL
+CREATE TABLE dbo.dat0007m (
+    mintid int NOT NULL,
+    miazon int NOT NULL,
+    minose int NOT NULL,
+    mindb int NOT NULL,
+    CONSTRAINT PK_dat0007m PRIMARY KEY (mintid, miazon)
+);
+GO
+IF OBJECT_ID(N'dbo.listtipus_bevetel', N'U') IS NULL
+CREATE TABLE dbo.listtipus_bevetel (azon int NOT NULL CONSTRAINT PK_listtipus_bevetel PRIMARY KEY, nev nvarchar(100) NULL);
+GO
+IF OBJECT_ID(N'dbo.listtipus_kiadas', N'U') IS NULL
+CREATE TABLE dbo.listtipus_kiadas (azon int NOT NULL CONSTRAINT PK_listtipus_kiadas PRIMARY KEY, nev nvarchar(100) NULL);
+GO
 -- Keeps kontir in step with kontirsav: new and changed rows are copied (srsz from sorszam, tart/kov
 -- from the T/K side s20 of the gross s60), a deleted row stays with its deletion time in deldat.
 CREATE OR ALTER TRIGGER dbo.tr_kontirsav_kontir ON dbo.kontirsav
@@ -1641,12 +1711,12 @@ SELECT t07szaksz, t07fogalk FROM dbo.sp_t07adatok;
 GO
 
 -- Lines of the VAT return forms in use from October 2020 (forms refreshed from 2020.10.01), with
--- every column of apeh_ael and the export's own names: form type, line id, office and question
--- type (the line kind) for the day-parameter filter.
+-- every column of apeh_ael and the export's own names: form type, office and question type (the
+-- line kind) for the day-parameter filter.
 CREATE OR ALTER VIEW dbo.kt_v_export_apeh_afa_okt20_tol AS
 SELECT a.azon, a.nyomtip_azon, a.afakulcsok, a.ertekesit, a.gyujtokodok, a.megnevezes, a.nemkellafa,
-       a.sorfajta, a.sorrend,
-       a.nyomtip_azon AS NyomtvanyTipus, CAST(a.azon AS nvarchar(20)) AS ROVATAZON,
+       a.sorfajta, a.sorrend, a.CELAT, a.ROVATAZON, a.ROVATTIPUSA, a.megjegyzes,
+       a.nyomtip_azon AS NyomtvanyTipus,
        0 AS iroda_azonosito, CAST(a.sorfajta AS int) AS comp_rovat_kerdes_tipus_azonosito
 FROM dbo.apeh_ael a
 JOIN dbo.apeh_nyt n ON n.nyomtip_azon = a.nyomtip_azon

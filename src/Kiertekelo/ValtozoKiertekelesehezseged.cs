@@ -18,6 +18,13 @@ namespace naplodotnet
         public decimal ado { get; set; }
     }
 
+    /// <summary>The totals a NAV listing row's settings name (ValtozoKiertekelesehezseged.DtoToKonf).</summary>
+    public class navdto
+    {
+        public string ALTALANOSFOKSZAM { get; set; } = "0";
+        public string ALTALANOSBECSULTOSSZRES { get; set; } = "0";
+    }
+
     /// <summary>
     /// The state of one tax-return evaluation: period, dates, company and period parameters,
     /// ledger totals, form variables, partner data, and the readers that step through the
@@ -36,10 +43,18 @@ namespace naplodotnet
         public string kpnev = string.Empty, kpadosz = string.Empty;
         public string SumErr = string.Empty;
         public List<apeh_apv> apeh_apv_ossz = new List<apeh_apv>();
-        public List<fokonyvitorzsertek> fokonyvitorzsertekek;
+        public List<fokonyvitorzsertek> fokonyvitorzsertekek = new List<fokonyvitorzsertek>();
         public List<kontirsav> afagyujtossorok;
         public decimal eha_kiertekelohoz;
+        /// <summary>The row of the NAV tax listing (NAVEllista) that this copy fills.</summary>
         public apeh_ael nyomt_vany_tetel;
+        /// <summary>The row's legal-entity group, as the row's site gives it.</summary>
+        public object jogcsoport;
+        /// <summary>The row's fill settings (CELAT).</summary>
+        public CellKitoltesOs os = new CellKitoltesOs();
+        /// <summary>The totals the row's settings name (DtoToKonf).</summary>
+        public navdto dto = new navdto();
+        /// <summary>A decision code and its text for the row (52: self-revision).</summary>
         public int dontokod;
         public string dontoma1 = string.Empty;
 
@@ -94,6 +109,35 @@ namespace naplodotnet
         public ValtozoKiertekelesehezseged Clone()
         {
             return (ValtozoKiertekelesehezseged)MemberwiseClone();
+        }
+
+        /// <summary>The setting nev of a row's parameters (comppromt), alap when it has none.</summary>
+        public string DtoToKonf(string comppromt, string nev, string alap)
+        {
+            return strproc.FindStringParam(comppromt, nev, alap);
+        }
+
+        /// <summary>
+        /// Loads the ledger totals of the window for the sub-account alsz (the accounts beginning
+        /// with it) into fokonyvitorzsertekek, in place, so that the copies made by Clone see them
+        /// too. False when there is no sub-account or the load fails.
+        /// </summary>
+        public bool ExtraLekeresfokonyvblokk(kontirdataEntities _wkdc, object alsz)
+        {
+            string szamla = Convert.ToString(alsz);
+            if (string.IsNullOrWhiteSpace(szamla)) return false;
+            try
+            {
+                var sorok = Adat.GettAllFokonyvitorzsertekHavibontasban(_wkdc, idoszak.idoszak_azonosito, datumtol, datumig)
+                    .Where(x => strproc.SzamMeglel(szamla, x.fksz)).ToList();
+                fokonyvitorzsertekek.Clear();
+                fokonyvitorzsertekek.AddRange(sorok);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         /// <summary>Step i over lista: the record at i, or a new empty one past the end.</summary>

@@ -18,6 +18,7 @@ namespace naplodotnet
         public DateTime ervkezd { get; set; }
         public short? hasznalt { get; set; }
         public DateTime? modidate { get; set; }
+        /// <summary>Years of validity (a missing bound is open) and the rate as text (e.g. "27,00").</summary>
         public DateTime? akttol { get; set; }
         public DateTime? aktig { get; set; }
         public string afakulcs { get; set; }
@@ -44,6 +45,26 @@ namespace naplodotnet
         public string akkpbkjell { get; set; }
         public string akkpbmegj { get; set; }
         public string gyujto_kod { get; set; }
+        // The site list (Alaplista) reads these off the rows of its query: the code's name and
+        // number, its site and institute, the upper limit, free places and their percentage, and
+        // (for rows with free places) the second line's name, id, site and institute.
+        public string nevu { get; set; }
+        public int? azonosito { get; set; }
+        public string telephely { get; set; }
+        public string telephelynev { get; set; }
+        public short? intezetkod { get; set; }
+        public string intezetcikk { get; set; }
+        public string intezet { get; set; }
+        public int? felso { get; set; }
+        public int? szabad { get; set; }
+        public decimal? szazalek { get; set; }
+        public string neve { get; set; }
+        public string azon { get; set; }
+        public string telkod { get; set; }
+        public string telnev { get; set; }
+        public short? intkod { get; set; }
+        public string intcikk { get; set; }
+        public string intnev { get; set; }
     }
 
     /// <summary>Row of an ÁFA return form (order, rates, collector codes).</summary>
@@ -58,6 +79,12 @@ namespace naplodotnet
         public short nemkellafa { get; set; }
         public short sorfajta { get; set; }
         public decimal sorrend { get; set; }
+        /// <summary>The line's fill settings (parameters, see strproc.CellaKitoltesKeszit).</summary>
+        public string CELAT { get; set; }
+        /// <summary>The line's code (a site's cegkod) and kind ("100" site with ledger values, "300").</summary>
+        public string ROVATAZON { get; set; }
+        public string ROVATTIPUSA { get; set; }
+        public string megjegyzes { get; set; }
     }
 
     /// <summary>ÁFA gyűjtőkód.</summary>
@@ -464,6 +491,17 @@ namespace naplodotnet
         public string mukengszam { get; set; }
         public string idegenid { get; set; }
         public string param { get; set; }
+        /// <summary>The ledger account and name under which the account list (Folyoszamlalista) keeps a partner, with its extra fields c1..c8.</summary>
+        public int? fokonyv { get; set; }
+        public string neve { get; set; }
+        public string c1 { get; set; }
+        public string c2 { get; set; }
+        public string c3 { get; set; }
+        public string c4 { get; set; }
+        public string c5 { get; set; }
+        public string c6 { get; set; }
+        public string c7 { get; set; }
+        public string c8 { get; set; }
     }
 
     /// <summary>Main partner type (fotip) with its name.</summary>
@@ -532,10 +570,51 @@ namespace naplodotnet
         public string idegen { get; set; }
         public short? konyvelheto { get; set; }
         public short? tartorkov { get; set; }
-        public short typeazon { get; set; }
+        /// <summary>Document type of the row and its order (the form list by type).</summary>
+        public short? typeazon { get; set; }
         public int? intper { get; set; }
+        // The chart of accounts list's line: account number (the table computes it from fokszam),
+        // name, mk01, debit and credit turnover, balance, the b/k texts, the heading text bfogalom,
+        // the line's state (0 printed bold) and account type (0 left out of liability-only lists).
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)] public string f01 { get; set; }
+        public string fnev { get; set; }
+        public string mk01 { get; set; }
+        public decimal? tartoss { get; set; }
+        public decimal? kovet { get; set; }
+        public string egyenleg { get; set; }
+        public string b { get; set; }
+        public string k { get; set; }
+        public string bfogalom { get; set; }
+        public short? allapot { get; set; }
+        public short? fokonyvitipus { get; set; }
         /// <summary>Not a column: its name is the input mask of mailbox-number fields.</summary>
         [NotMapped] public string postafiok_szam { get; set; }
+    }
+
+    /// <summary>
+    /// Site of the NAV listing, found by its company code (the line's ROVATAZON), with its legal
+    /// entity and sub-account (columns jogalany_jogcsoport, alszamla_alsz).
+    /// </summary>
+    [Table("kontirtelephelies")]
+    public class krtelephely
+    {
+        [Key, DatabaseGenerated(DatabaseGeneratedOption.None)] public string cegkod { get; set; }
+        public krjogalany jogalany { get; set; } = new krjogalany();
+        public kralszamla alszamla { get; set; } = new kralszamla();
+    }
+
+    /// <summary>Legal entity of a site: its group.</summary>
+    [ComplexType]
+    public class krjogalany
+    {
+        public string jogcsoport { get; set; }
+    }
+
+    /// <summary>Sub-account of a site: the account number whose ledger values the site gets.</summary>
+    [ComplexType]
+    public class kralszamla
+    {
+        public string alsz { get; set; }
     }
 
     /// <summary>Personal income tax table row.</summary>

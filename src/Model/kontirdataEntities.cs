@@ -68,6 +68,7 @@ namespace naplodotnet
         public virtual DbSet<kontirsav> kontirsav { get; set; }
         public virtual DbSet<kontirsavhp> kontirsavhp { get; set; }
         public virtual DbSet<kontirsavr> kontirsavr { get; set; }
+        public virtual DbSet<krtelephely> kontirtelephelies { get; set; }
         public virtual DbSet<krceg> krceg { get; set; }
         public virtual DbSet<krgrjog> krgrjog { get; set; }
         public virtual DbSet<kruser> kruser { get; set; }

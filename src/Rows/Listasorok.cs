@@ -168,6 +168,29 @@ namespace naplodotnet
         public DateTime? tltes { get; set; }
         public string v3 { get; set; }
         public string valutanem { get; set; }
+
+        // Filled in by the item listing of folyoszamlalista (.53) for printing, not by the query.
+        public int b200 { get; set; }
+        public string DATB { get; set; }
+        public string DATS { get; set; }
+        public string dats { get; set; }
+        public string elmnyszerj { get; set; }
+        public string NetBeveteles { get; set; }
+        public string NetKia { get; set; }
+        public decimal nk { get; set; }
+        public string nevtol_c1 { get; set; }
+        public string nevtol_c2 { get; set; }
+        public string nevtol_c3 { get; set; }
+        public string nevtol_c4 { get; set; }
+        public string nevtol_c5 { get; set; }
+        public string nevtol_c6 { get; set; }
+        public string nevtol_c7 { get; set; }
+        public string nevtol_c8 { get; set; }
+        public string nevtol_iranyitoszam { get; set; }
+        public string nevtol_irszam { get; set; }
+        public string nevtol_neve { get; set; }
+        public string tenyleges_cikkszam { get; set; }
+        public string upper_bizonylat { get; set; }
     }
 
     /// <summary>
