@@ -38,6 +38,16 @@ namespace naplodotnet
             return false;
         }
 
+        private void miidoszak_Click(object sender, RoutedEventArgs e)
+        {
+            frmidoszakmuveletek.muvelet m = (frmidoszakmuveletek.muvelet)Enum.Parse(typeof(frmidoszakmuveletek.muvelet), (string)((MenuItem)sender).Tag);
+            if (m != frmidoszakmuveletek.muvelet.idoszaklevalaszt && !Vanidoszak()) return;
+            frmidoszakmuveletek w = new frmidoszakmuveletek();
+            w.Muvelet = m;
+            w.Owner = this;
+            if (w.ShowDialog() == true) dbclient.IdoszakToDrpdown(ref cbidoszak);
+        }
+
         private void mikonyvel_Click(object sender, RoutedEventArgs e)
         {
             if (!Vanidoszak()) return;
