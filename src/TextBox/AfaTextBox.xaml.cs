@@ -14,6 +14,7 @@ namespace TextBox
     /// </summary>
     public partial class AfaTextBox : UserControl
     {
+        private readonly PopupValaszto valaszto;
         private List<afatip> _tukor;
         public List<afatip> tukor
         {
@@ -39,7 +40,7 @@ namespace TextBox
         public string Text
         {
             get { return _textbox.Text; }
-            set { Szovegir(value); }
+            set { valaszto.Szovegir(value); }
         }
 
         public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AfaTextBox), new PropertyMetadata(false));
@@ -52,9 +53,8 @@ namespace TextBox
         public AfaTextBox()
         {
             InitializeComponent();
-            _textbox.TextChanged += _textbox_TextChanged;
-            _textbox.PreviewKeyDown += _textbox_KeyDown;
-            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
+            valaszto = new PopupValaszto(this, _textbox, popup1, cdatagrid, _textbox_TextChanged, _textbox_KeyDown);
+            this.GotFocus += (s, e) => valaszto.Nyit(_tukor);
             this.LostFocus += AfaTextBox_LostFocus;
         }
 
@@ -69,20 +69,13 @@ namespace TextBox
             {
                 cdatagrid.SelectedItem = a;
                 LastAfa = Convert.ToDouble(a.afa);
-                Szovegir(a.afatetnev);
+                valaszto.Szovegir(a.afatetnev);
             }
             else
             {
                 LastAfa = 0;
-                Szovegir(string.Empty);
+                valaszto.Szovegir(string.Empty);
             }
-        }
-
-        private void Szovegir(string s)
-        {
-            _textbox.TextChanged -= _textbox_TextChanged;
-            _textbox.Text = s ?? string.Empty;
-            _textbox.TextChanged += _textbox_TextChanged;
         }
 
         private void Elfogad()
@@ -92,7 +85,7 @@ namespace TextBox
             {
                 _lastafatipid = a.afatipid;
                 LastAfa = Convert.ToDouble(a.afa);
-                Szovegir(a.afatetnev);
+                valaszto.Szovegir(a.afatetnev);
             }
             popup1.IsOpen = false;
         }
@@ -114,8 +107,7 @@ namespace TextBox
             afatip a = _tukor.FirstOrDefault(x => (x.afatetnev ?? "").ToUpper().StartsWith(keres) || x.afa.ToString().StartsWith(keres));
             if (a != null)
             {
-                cdatagrid.SelectedItem = a;
-                cdatagrid.ScrollIntoView(a);
+                valaszto.Mutat(a);
                 _lastafatipid = a.afatipid;
                 LastAfa = Convert.ToDouble(a.afa);
             }
@@ -123,45 +115,17 @@ namespace TextBox
 
         private void _textbox_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_tukor == null || _textbox.IsReadOnly) return;
-            int idx = cdatagrid.SelectedIndex;
-            switch (e.Key)
-            {
-                case Key.Down:
-                case Key.Up:
-                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
-                    idx = e.Key == Key.Down ? Math.Min(idx + 1, _tukor.Count - 1) : Math.Max(idx - 1, 0);
-                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
-                    e.Handled = true;
-                    break;
-                case Key.Enter:
-                    Elfogad();
-                    break;
-            }
+            valaszto.Billentyu(e, _tukor, Elfogad);
         }
 
         private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Elfogad();
-            Visszafokusz();
+            valaszto.Valaszt(Elfogad);
         }
 
         private void btnPopupK_Click(object sender, RoutedEventArgs e)
         {
-            if (sender == btnPopupK) Elfogad(); else popup1.IsOpen = false;
-            Visszafokusz();
-        }
-
-        private bool visszafokusz = false;
-
-        /// <summary>
-        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
-        /// </summary>
-        private void Visszafokusz()
-        {
-            visszafokusz = true;
-            _textbox.Focus();
-            visszafokusz = false;
+            valaszto.Gomb(sender, btnPopupK, Elfogad);
         }
     }
 }

@@ -13,6 +13,7 @@ namespace TextBox
     /// </summary>
     public partial class AfagyujtoTextBox : UserControl
     {
+        private readonly PopupValaszto valaszto;
         private List<apeh_agy> _tukor;
         public List<apeh_agy> tukor
         {
@@ -23,7 +24,7 @@ namespace TextBox
         public string Text
         {
             get { return _textbox.Text; }
-            set { Szovegir(value); Megnevez(); }
+            set { valaszto.Szovegir(value); Megnevez(); }
         }
 
         public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AfagyujtoTextBox), new PropertyMetadata(false));
@@ -36,9 +37,8 @@ namespace TextBox
         public AfagyujtoTextBox()
         {
             InitializeComponent();
-            _textbox.TextChanged += _textbox_TextChanged;
-            _textbox.PreviewKeyDown += _textbox_KeyDown;
-            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
+            valaszto = new PopupValaszto(this, _textbox, popup1, cdatagrid, _textbox_TextChanged, _textbox_KeyDown);
+            this.GotFocus += (s, e) => valaszto.Nyit(_tukor);
             this.LostFocus += AfagyujtoTextBox_LostFocus;
         }
 
@@ -54,13 +54,6 @@ namespace TextBox
         {
             apeh_agy a = Keres(_textbox.Text);
             f02.Text = a == null ? string.Empty : a.megnevezes;
-        }
-
-        private void Szovegir(string s)
-        {
-            _textbox.TextChanged -= _textbox_TextChanged;
-            _textbox.Text = s ?? string.Empty;
-            _textbox.TextChanged += _textbox_TextChanged;
         }
 
         private void Elfogad()
@@ -88,50 +81,22 @@ namespace TextBox
             if (_tukor == null) return;
             string keres = _textbox.Text.ToUpper();
             apeh_agy a = _tukor.FirstOrDefault(x => (x.gyujto_kod ?? "").ToUpper().StartsWith(keres));
-            if (a != null) { cdatagrid.SelectedItem = a; cdatagrid.ScrollIntoView(a); }
+            if (a != null) valaszto.Mutat(a);
         }
 
         private void _textbox_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_tukor == null || _textbox.IsReadOnly) return;
-            int idx = cdatagrid.SelectedIndex;
-            switch (e.Key)
-            {
-                case Key.Down:
-                case Key.Up:
-                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
-                    idx = e.Key == Key.Down ? Math.Min(idx + 1, _tukor.Count - 1) : Math.Max(idx - 1, 0);
-                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
-                    e.Handled = true;
-                    break;
-                case Key.Enter:
-                    if (!string.IsNullOrEmpty(_textbox.Text)) Elfogad();
-                    break;
-            }
+            valaszto.Billentyu(e, _tukor, () => { if (!string.IsNullOrEmpty(_textbox.Text)) Elfogad(); });
         }
 
         private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Elfogad();
-            Visszafokusz();
+            valaszto.Valaszt(Elfogad);
         }
 
         private void btnPopupK_Click(object sender, RoutedEventArgs e)
         {
-            if (sender == btnPopupK) Elfogad(); else popup1.IsOpen = false;
-            Visszafokusz();
-        }
-
-        private bool visszafokusz = false;
-
-        /// <summary>
-        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
-        /// </summary>
-        private void Visszafokusz()
-        {
-            visszafokusz = true;
-            _textbox.Focus();
-            visszafokusz = false;
+            valaszto.Gomb(sender, btnPopupK, Elfogad);
         }
     }
 }

@@ -17,6 +17,7 @@ namespace TextBox
     /// </summary>
     public partial class AkkTextBox : UserControl
     {
+        private readonly PopupValaszto valaszto;
         private List<akkpb> _tukor;
         public List<akkpb> tukor
         {
@@ -45,7 +46,7 @@ namespace TextBox
         public string Text
         {
             get { return _textbox.Text; }
-            set { Szovegir(value); }
+            set { valaszto.Szovegir(value); }
         }
 
         public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AkkTextBox), new PropertyMetadata(false));
@@ -59,10 +60,9 @@ namespace TextBox
         {
             InitializeComponent();
             Oszlopok();
-            _textbox.TextChanged += _textbox_TextChanged;
-            _textbox.PreviewKeyDown += _textbox_KeyDown;
-            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
-            this.LostFocus += (s, e) => { if (!IsKeyboardFocusWithin) popup1.IsOpen = false; };
+            valaszto = new PopupValaszto(this, _textbox, popup1, cdatagrid, _textbox_TextChanged, _textbox_KeyDown);
+            this.GotFocus += (s, e) => valaszto.Nyit(_tukor);
+            this.LostFocus += (s, e) => valaszto.Bezar();
         }
 
         /// <summary>
@@ -93,13 +93,6 @@ namespace TextBox
                 cdatagrid.Columns.Add(new DataGridTextColumn() { Header = fejek[i], Binding = new Binding(mezok[i]) });
         }
 
-        private void Szovegir(string s)
-        {
-            _textbox.TextChanged -= _textbox_TextChanged;
-            _textbox.Text = s ?? string.Empty;
-            _textbox.TextChanged += _textbox_TextChanged;
-        }
-
         /// <summary>
         /// A kijelölt alapadat mezőit a kapcsolt vezérlőkbe írja, a fókuszt továbbadja.
         /// </summary>
@@ -108,7 +101,7 @@ namespace TextBox
             popup1.IsOpen = false;
             akkpb a = cdatagrid.SelectedItem as akkpb;
             if (a == null) return;
-            Szovegir(a.akkpbid);
+            valaszto.Szovegir(a.akkpbid);
             if (s25 != null && !string.IsNullOrEmpty(a.akkfksz)) s25.Text = a.akkfksz;
             if (s27 != null && !string.IsNullOrEmpty(a.akkpbell)) s27.Text = a.akkpbell;
             if (s30 != null) s30.Text = a.akkpbafa ?? string.Empty;
@@ -127,29 +120,12 @@ namespace TextBox
             string keres = _textbox.Text.ToUpper();
             akkpb a = _tukor.FirstOrDefault(x => (x.akkpbid ?? "").ToUpper().StartsWith(keres))
                 ?? _tukor.FirstOrDefault(x => (x.akkpbmegnevezes ?? "").ToUpper().Contains(keres));
-            if (a != null) { cdatagrid.SelectedItem = a; cdatagrid.ScrollIntoView(a); }
+            if (a != null) valaszto.Mutat(a);
         }
 
         private void _textbox_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_tukor == null || _textbox.IsReadOnly) return;
-            int idx = cdatagrid.SelectedIndex;
-            switch (e.Key)
-            {
-                case Key.Down:
-                case Key.Up:
-                case Key.PageDown:
-                case Key.PageUp:
-                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
-                    int lepes = (e.Key == Key.PageDown || e.Key == Key.PageUp) ? 5 : 1;
-                    idx = (e.Key == Key.Down || e.Key == Key.PageDown) ? Math.Min(idx + lepes, _tukor.Count - 1) : Math.Max(idx - lepes, 0);
-                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
-                    e.Handled = true;
-                    break;
-                case Key.Enter:
-                    if (!string.IsNullOrEmpty(_textbox.Text)) { Elfogad(); e.Handled = true; }
-                    break;
-            }
+            valaszto.Billentyu(e, _tukor, () => { if (!string.IsNullOrEmpty(_textbox.Text)) { Elfogad(); e.Handled = true; } }, true);
         }
 
         private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
@@ -159,20 +135,7 @@ namespace TextBox
 
         private void btnPopupK_Click(object sender, RoutedEventArgs e)
         {
-            if (sender == btnPopupK) Elfogad();
-            else { popup1.IsOpen = false; Visszafokusz(); }
-        }
-
-        private bool visszafokusz = false;
-
-        /// <summary>
-        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
-        /// </summary>
-        private void Visszafokusz()
-        {
-            visszafokusz = true;
-            _textbox.Focus();
-            visszafokusz = false;
+            valaszto.Gomb(sender, btnPopupK, Elfogad, false);
         }
     }
 }

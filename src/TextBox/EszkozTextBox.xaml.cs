@@ -12,6 +12,7 @@ namespace TextBox
     /// </summary>
     public partial class EszkozTextBox : UserControl
     {
+        private readonly PopupValaszto valaszto;
         private List<kiveszkoz> _tukor;
         public List<kiveszkoz> tukor
         {
@@ -28,21 +29,19 @@ namespace TextBox
         public EszkozTextBox()
         {
             InitializeComponent();
-            _textbox.TextChanged += (s, e) =>
+            valaszto = new PopupValaszto(this, _textbox, popup1, cdatagrid, (s, e) =>
             {
                 if (_tukor == null) return;
                 string keres = _textbox.Text.ToUpper();
                 kiveszkoz k = _tukor.FirstOrDefault(x => (x.eszkkod ?? "").ToUpper().StartsWith(keres));
-                cdatagrid.SelectedItem = k;
-                if (k != null) cdatagrid.ScrollIntoView(k);
-            };
-            _textbox.PreviewKeyDown += (s, e) =>
+                valaszto.Mutat(k);
+            }, (s, e) =>
             {
                 if (e.Key == Key.Enter && popup1.IsOpen) Elfogad();
                 if (e.Key == Key.Down && !popup1.IsOpen && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true;
-            };
-            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
-            this.LostFocus += (s, e) => { if (!IsKeyboardFocusWithin) popup1.IsOpen = false; };
+            });
+            this.GotFocus += (s, e) => valaszto.Nyit(_tukor);
+            this.LostFocus += (s, e) => valaszto.Bezar();
         }
 
         private void Elfogad()
@@ -54,20 +53,7 @@ namespace TextBox
 
         private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Elfogad();
-            Visszafokusz();
-        }
-
-        private bool visszafokusz = false;
-
-        /// <summary>
-        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
-        /// </summary>
-        private void Visszafokusz()
-        {
-            visszafokusz = true;
-            _textbox.Focus();
-            visszafokusz = false;
+            valaszto.Valaszt(Elfogad);
         }
     }
 }

@@ -15,6 +15,7 @@ namespace TextBox
     /// </summary>
     public partial class HivTextBox : UserControl
     {
+        private readonly PopupValaszto valaszto;
         public naplodataprovider dbclient;
         public short iid = 0;
         public int partnerid = 0;
@@ -44,10 +45,9 @@ namespace TextBox
         public HivTextBox()
         {
             InitializeComponent();
-            _textbox.TextChanged += _textbox_TextChanged;
-            _textbox.PreviewKeyDown += _textbox_KeyDown;
+            valaszto = new PopupValaszto(this, _textbox, popup1, cdatagrid, _textbox_TextChanged, _textbox_KeyDown);
             _textbox.GotFocus += _textbox_GotFocus;
-            this.LostFocus += (s, e) => { if (!IsKeyboardFocusWithin) popup1.IsOpen = false; };
+            this.LostFocus += (s, e) => valaszto.Bezar();
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace TextBox
         /// </summary>
         private void _textbox_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (visszafokusz) return;
+            if (valaszto.visszafokusz) return;
             if (_textbox.IsReadOnly || dbclient == null || partnerid == 0) { tukor = null; return; }
             using (new StackedCursorOverride(Cursors.Wait))
             {
@@ -83,51 +83,22 @@ namespace TextBox
             if (tukor == null) return;
             string keres = _textbox.Text.Trim().ToUpper();
             HivDisplay h = tukor.FirstOrDefault(x => (x.izkodszam ?? "").Trim().ToUpper().StartsWith(keres));
-            cdatagrid.SelectedItem = h;
-            if (h != null) cdatagrid.ScrollIntoView(h);
+            valaszto.Mutat(h);
         }
 
         private void _textbox_KeyDown(object sender, KeyEventArgs e)
         {
-            if (tukor == null || _textbox.IsReadOnly) return;
-            int idx = cdatagrid.SelectedIndex;
-            switch (e.Key)
-            {
-                case Key.Down:
-                case Key.Up:
-                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
-                    idx = e.Key == Key.Down ? Math.Min(idx + 1, tukor.Count - 1) : Math.Max(idx - 1, 0);
-                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
-                    e.Handled = true;
-                    break;
-                case Key.Enter:
-                    if (popup1.IsOpen && cdatagrid.SelectedItem != null) Elfogad();
-                    break;
-            }
+            valaszto.Billentyu(e, tukor, () => { if (popup1.IsOpen && cdatagrid.SelectedItem != null) Elfogad(); });
         }
 
         private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Elfogad();
-            Visszafokusz();
+            valaszto.Valaszt(Elfogad);
         }
 
         private void btnPopupK_Click(object sender, RoutedEventArgs e)
         {
-            if (sender == btnPopupK) Elfogad(); else popup1.IsOpen = false;
-            Visszafokusz();
-        }
-
-        private bool visszafokusz = false;
-
-        /// <summary>
-        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
-        /// </summary>
-        private void Visszafokusz()
-        {
-            visszafokusz = true;
-            _textbox.Focus();
-            visszafokusz = false;
+            valaszto.Gomb(sender, btnPopupK, Elfogad);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace TextBox
     /// </summary>
     public partial class MunkaszamTextBox : UserControl
     {
+        private readonly PopupValaszto valaszto;
         private List<felbonttipkhp> _tukor;
         public List<felbonttipkhp> tukor
         {
@@ -29,7 +30,7 @@ namespace TextBox
             {
                 _lastid = value;
                 felbonttipkhp f = (_tukor == null || value == 0) ? null : _tukor.Find(x => x.felbonttipid == value);
-                Szovegir(f == null ? string.Empty : f.fbontnev);
+                valaszto.Szovegir(f == null ? string.Empty : f.fbontnev);
                 f02.Text = f == null ? string.Empty : f.fbontleiras;
                 if (f != null) cdatagrid.SelectedItem = f;
             }
@@ -50,17 +51,9 @@ namespace TextBox
         public MunkaszamTextBox()
         {
             InitializeComponent();
-            _textbox.TextChanged += _textbox_TextChanged;
-            _textbox.PreviewKeyDown += _textbox_KeyDown;
-            this.GotFocus += (s, e) => { if (!visszafokusz && !_textbox.IsReadOnly && _tukor != null) popup1.IsOpen = true; };
+            valaszto = new PopupValaszto(this, _textbox, popup1, cdatagrid, _textbox_TextChanged, _textbox_KeyDown);
+            this.GotFocus += (s, e) => valaszto.Nyit(_tukor);
             this.LostFocus += MunkaszamTextBox_LostFocus;
-        }
-
-        private void Szovegir(string s)
-        {
-            _textbox.TextChanged -= _textbox_TextChanged;
-            _textbox.Text = s ?? string.Empty;
-            _textbox.TextChanged += _textbox_TextChanged;
         }
 
         private void Elfogad()
@@ -86,51 +79,22 @@ namespace TextBox
             string keres = _textbox.Text.ToUpper();
             felbonttipkhp f = _tukor.FirstOrDefault(x => (x.fbontnev ?? "").ToUpper().StartsWith(keres))
                 ?? _tukor.FirstOrDefault(x => (x.fbontleiras ?? "").ToUpper().Contains(keres));
-            cdatagrid.SelectedItem = f;
-            if (f != null) cdatagrid.ScrollIntoView(f);
+            valaszto.Mutat(f);
         }
 
         private void _textbox_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_tukor == null || _textbox.IsReadOnly) return;
-            int idx = cdatagrid.SelectedIndex;
-            switch (e.Key)
-            {
-                case Key.Down:
-                case Key.Up:
-                    if (!popup1.IsOpen) { popup1.IsOpen = true; break; }
-                    idx = e.Key == Key.Down ? Math.Min(idx + 1, _tukor.Count - 1) : Math.Max(idx - 1, 0);
-                    if (idx >= 0) { cdatagrid.SelectedIndex = idx; cdatagrid.ScrollIntoView(cdatagrid.SelectedItem); }
-                    e.Handled = true;
-                    break;
-                case Key.Enter:
-                    if (!string.IsNullOrEmpty(_textbox.Text)) Elfogad();
-                    break;
-            }
+            valaszto.Billentyu(e, _tukor, () => { if (!string.IsNullOrEmpty(_textbox.Text)) Elfogad(); });
         }
 
         private void cdatagrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Elfogad();
-            Visszafokusz();
+            valaszto.Valaszt(Elfogad);
         }
 
         private void btnPopupK_Click(object sender, RoutedEventArgs e)
         {
-            if (sender == btnPopupK) Elfogad(); else popup1.IsOpen = false;
-            Visszafokusz();
-        }
-
-        private bool visszafokusz = false;
-
-        /// <summary>
-        /// Választás után a fókusz a mezőbe tér vissza, a lista újranyitása nélkül.
-        /// </summary>
-        private void Visszafokusz()
-        {
-            visszafokusz = true;
-            _textbox.Focus();
-            visszafokusz = false;
+            valaszto.Gomb(sender, btnPopupK, Elfogad);
         }
     }
 }
