@@ -13,9 +13,7 @@ namespace naplodotnet
     /// Evtol, Evig, Hotol, Hoig, Eha; FK(account[;type]) = ledger total of the account (pattern)
     /// over the window through naplodataprovider.FokszamErtek (type as there, default 0);
     /// AFA(codes) and AFAALAP(codes) = VAT (s70) and base (s65) of the VAT collector rows
-    /// (afagyujtossorok) whose afagyujt is among the comma-separated codes;
-    /// KEREK(x[;digits]) = x rounded half away from zero (form fields take whole numbers); any
-    /// other name, with or without '$', is a form variable (apeh_apv) read through
+    /// (afagyujtossorok) whose afagyujt is among the comma-separated codes; any other name, with or without '$', is a form variable (apeh_apv) read through
     /// naplodataprovider.Valtertek.
     /// Function arguments are separated by ';'.
     /// </summary>
@@ -207,12 +205,6 @@ namespace naplodotnet
                     d = (double)(vseged.afagyujtossorok ?? new List<kontirsav>())
                         .Where(k => k.afagyujt != null && kodok.Contains(k.afagyujt.Trim()))
                         .Sum(k => nev == "AFA" ? k.s70 ?? 0 : k.s65 ?? 0);
-                    break;
-                case "KEREK":
-                    d = Osszeg();
-                    int jegy = Jon(';') ? Convert.ToInt32(Osszeg()) : 0;
-                    if (!Jon(')')) throw Hiba("hiányzó ')'");
-                    d = Math.Round(d, Math.Max(0, Math.Min(15, jegy)), MidpointRounding.AwayFromZero);
                     break;
                 default:
                     throw Hiba("ismeretlen függvény: " + nev);

@@ -31,7 +31,6 @@ namespace naplodotnet.Tests
             Assert.Equal("9", adat.Tobbvaltozoerteke(null, "@2+3*(4-1)-8/4", vseged, kiertekelo));
             Assert.Equal("6", adat.Tobbvaltozoerteke(null, "@-(1+2)*-2", vseged, kiertekelo));
             Assert.Equal((-1.5).ToString(), adat.Tobbvaltozoerteke(null, "@ (1 - 4) / 2", vseged, kiertekelo));
-            Assert.Equal("-4", adat.Tobbvaltozoerteke(null, "@KEREK(-7/2)", vseged, kiertekelo));
             Assert.Equal(string.Empty, vseged.SumErr);
         }
 
