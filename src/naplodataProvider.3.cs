@@ -259,7 +259,7 @@ namespace naplodotnet {
                   fieldcommand = fieldname + ") values(" + fieldvalues + ")";
                 }
                 else {
-                  fieldcommand = " = " + fieldvalues + " where idoszak_azonosito = " + id.ToString();
+                  fieldcommand = fieldname + " = " + fieldvalues + " where idoszak_azonosito = " + id.ToString();
                 }
                 _wkdc.Database.ExecuteSqlCommand(sqlparancs + fieldcommand, parameters.ToArray());
               }
@@ -274,7 +274,7 @@ namespace naplodotnet {
         // nothing is inserted.
         _wkdc.Database.ExecuteSqlCommand("insert into fokonyvi_konyvek (idoszak_azonosito,korrekcio,tk_vagy_atv,kt_adat_export_kell,gyujtoberlet,parameterezveleptek,naplok_szama,lapok_szama,kimutatasok_szamautomatikus,segedkonyvek_folytonossag_ell,fokonyvi_konyvek_lezarva,ev_elso_napja,ev_zarasi_idopontja,pont_tizedes_jele,mertekegység,tizedes_jegyek_szama,ev_20xy,holap_fokonyvi_szamok_formatuma,tulnyomt_kont_kor_bizonylatszam_kotelezo,tulnyomt_kont_kor_szamlazonosito_kotelezo,tulnyomt_tetel_diktaalasi_mod,tulnyomtatott_sablon_filenev,kifolyo_utalvany_sablon_filenev,postak_nem_forintum_sablon_filenev,bejovo_penzforg_kozi_ut_azonositok,kimeno_penzforg_kozi_ut_azonositok,statisztikai_utalvanyok_azonositok,devizautalvanyok_azonositok,fokonyvi_kimutatasok,fokonyvi_naplok,hpparam) select " + id.ToString() + ",korrekcio,tk_vagy_atv,kt_adat_export_kell,gyujtoberlet,parameterezveleptek,naplok_szama,lapok_szama,kimutatasok_szamautomatikus,segedkonyvek_folytonossag_ell,fokonyvi_konyvek_lezarva,ev_elso_napja,ev_zarasi_idopontja,pont_tizedes_jele,mertekegység,tizedes_jegyek_szama,ev_20xy,holap_fokonyvi_szamok_formatuma,tulnyomt_kont_kor_bizonylatszam_kotelezo,tulnyomt_kont_kor_szamlazonosito_kotelezo,tulnyomt_tetel_diktaalasi_mod,tulnyomtatott_sablon_filenev,kifolyo_utalvany_sablon_filenev,postak_nem_forintum_sablon_filenev,bejovo_penzforg_kozi_ut_azonositok,kimeno_penzforg_kozi_ut_azonositok,statisztikai_utalvanyok_azonositok,devizautalvanyok_azonositok,fokonyvi_kimutatasok,fokonyvi_naplok,hpparam from fokonyvi_konyvek where idoszak_azonosito = " + eid.ToString());
         _wkdc.Database.ExecuteSqlCommand("insert into penzkp_mappak (idoszak_azonosito,mukodesi_mod,penztarak_szama,aktualis_penztar,osszesitett_penztar,statuszok,penzkp_azonosito_hossza,osszegek_formatuma,ell_ut_azonosito,penztar_folyo_azonosito,penztar_nemfolyo_azonosito,folyo_kivet_ossz,nemfolyo_kivet_ossz,folyo_bef_ossz,nemfolyo_bef_ossz,hpparam) select " + id.ToString() + ",mukodesi_mod,penztarak_szama,aktualis_penztar,osszesitett_penztar,statuszok,penzkp_azonosito_hossza,osszegek_formatuma,ell_ut_azonosito,penztar_folyo_azonosito,penztar_nemfolyo_azonosito,folyo_kivet_ossz,nemfolyo_kivet_ossz,folyo_bef_ossz,nemfolyo_bef_ossz,hpparam from penzkp_mappak where idoszak_azonosito = " + eid.ToString());
-        _wkdc.Database.ExecuteSqlCommand("insert into penzugy_eszk_mappak (idoszak_azonosito,napi_foralt,eszkozkategoriak_szama,peridejelzes,hpparam) select " + eid.ToString() + ",napi_foralt,eszkozkategoriak_szama,peridejelzes,hpparam from penzugy_eszk_mappak where idoszak_azonosito = " + id.ToString());
+        _wkdc.Database.ExecuteSqlCommand("insert into penzugy_eszk_mappak (idoszak_azonosito,napi_foralt,eszkozkategoriak_szama,peridejelzes,hpparam) select " + id.ToString() + ",napi_foralt,eszkozkategoriak_szama,peridejelzes,hpparam from penzugy_eszk_mappak where idoszak_azonosito = " + eid.ToString());
       }
     }
 

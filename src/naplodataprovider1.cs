@@ -75,7 +75,7 @@ namespace naplodotnet
                     strproc.SetStringParam(ref param_ideiglenes, "ceges.cim3", strproc.GetXElementStringValue(fejadat, "konyvelesiidoszakcimsor3") ?? string.Empty);
                     strproc.SetStringParam(ref param_ideiglenes, "ceges.cim4", strproc.GetXElementStringValue(fejadat, "konyvelesiidoszakcimsor4") ?? string.Empty);
                     strproc.SetStringParam(ref param_ideiglenes, "ceges.cim5", strproc.GetXElementStringValue(fejadat, "konyvelesiidoszakcimsor5") ?? string.Empty);
-                    strproc.SetStringParam(ref param_ideiglenes, "ceges.cim5", strproc.GetXElementStringValue(fejadat, "konyvelesiidoszakcimsor6") ?? string.Empty);
+                    strproc.SetStringParam(ref param_ideiglenes, "ceges.cim6", strproc.GetXElementStringValue(fejadat, "konyvelesiidoszakcimsor6") ?? string.Empty);
                     strproc.SetStringParam(ref param_ideiglenes, "ceges.parameter1", strproc.GetXElementStringValue(fejadat, "parameter1") ?? string.Empty);
                     strproc.SetStringParam(ref param_ideiglenes, "ceges.parameter2", strproc.GetXElementStringValue(fejadat, "parameter2") ?? string.Empty);
                     strproc.SetStringParam(ref param_ideiglenes, "ceges.parameter3", strproc.GetXElementStringValue(fejadat, "parameter3") ?? string.Empty);

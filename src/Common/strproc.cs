@@ -21,8 +21,9 @@ namespace naplodotnet
     /// are one XML element whose children are the parameters: &lt;params&gt;&lt;KTlistakell&gt;True&lt;/KTlistakell&gt;...&lt;/params&gt;.
     /// The same form is read by XElement.Element(name) in the user profile code and comes whole
     /// from the period templates. A name that is not a valid XML name (e.g. "3dbsz01_pvb...") is
-    /// stored encoded. Empty or non-XML text reads as "no parameters"; a Set* call on it starts a
-    /// new &lt;params/&gt; root.
+    /// stored encoded. Names match in any letter case (the formula variables look up the company
+    /// parameters lower-cased: "cegnev" finds CegNev). Empty or non-XML text reads as
+    /// "no parameters"; a Set* call on it starts a new &lt;params/&gt; root.
     /// </remarks>
     public static partial class strproc
     {
@@ -38,10 +39,16 @@ namespace naplodotnet
             return XmlConvert.EncodeLocalName(nev);
         }
 
+        private static XElement ParamElem(XElement gy, string nev)
+        {
+            string n = ParamNev(nev).LocalName;
+            return gy.Element(n) ?? gy.Elements().FirstOrDefault(x => string.Equals(x.Name.LocalName, n, StringComparison.OrdinalIgnoreCase));
+        }
+
         public static string FindStringParam(string param, string nev, string alap)
         {
             XElement gy = ParamGyoker(param);
-            XElement e = gy == null ? null : gy.Element(ParamNev(nev));
+            XElement e = gy == null ? null : ParamElem(gy, nev);
             return e == null ? alap : e.Value;
         }
 
@@ -67,13 +74,13 @@ namespace naplodotnet
         public static XElement FindStringParamXml(string param, string nev)
         {
             XElement gy = ParamGyoker(param);
-            return gy == null ? null : gy.Element(ParamNev(nev));
+            return gy == null ? null : ParamElem(gy, nev);
         }
 
         public static void SetStringParam(ref string param, string nev, string ertek)
         {
             XElement gy = ParamGyoker(param) ?? new XElement("params");
-            XElement e = gy.Element(ParamNev(nev));
+            XElement e = ParamElem(gy, nev);
             if (e == null) gy.Add(new XElement(ParamNev(nev), ertek ?? string.Empty));
             else e.Value = ertek ?? string.Empty;
             param = gy.ToString(SaveOptions.DisableFormatting);
@@ -102,7 +109,7 @@ namespace naplodotnet
         {
             XElement gy = ParamGyoker(param) ?? new XElement("params");
             XElement uj = x.Name == ParamNev(nev) ? new XElement(x) : new XElement(ParamNev(nev), x);
-            XElement e = gy.Element(ParamNev(nev));
+            XElement e = ParamElem(gy, nev);
             if (e == null) gy.Add(uj); else e.ReplaceWith(uj);
             param = gy.ToString(SaveOptions.DisableFormatting);
         }
@@ -132,11 +139,14 @@ namespace naplodotnet
         }
 
         /// <summary>
-        /// Lower-cases the element names of start and end tags; attributes and text stay as they are.
+        /// Lower-cases the attribute names inside the start tags; element names, attribute values
+        /// and text stay as they are (KixConvert then finds PAGE, FB_PARAMS and KIVINAS by their
+        /// own names and reads fb_paramstextvalue, ns_file_name and rules/frame lower-cased).
         /// </summary>
         public static string LowerCaseTags(string xml)
         {
-            return Regex.Replace(xml, @"<(/?)([A-Za-z_][^\s/>]*)", m => "<" + m.Groups[1].Value + m.Groups[2].Value.ToLowerInvariant());
+            return Regex.Replace(xml, @"<[A-Za-z_][^\s/>]*(?:\s+[^\s=/>]+\s*=\s*(?:""[^""]*""|'[^']*'))*\s*/?>",
+                t => Regex.Replace(t.Value, @"(\s)([^\s=/>]+)(\s*=\s*(?:""[^""]*""|'[^']*'))", m => m.Groups[1].Value + m.Groups[2].Value.ToLowerInvariant() + m.Groups[3].Value));
         }
 
         /// <summary>

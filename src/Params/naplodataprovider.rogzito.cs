@@ -36,10 +36,10 @@ namespace naplodotnet
             return adat;
         }
 
-        private IQueryable<kontirsavr> Fioksorai(kontirdataEntities _wkdc, short konyvtip, short fiok)
+        private IQueryable<kontirsavr> Fioksorai(kontirdataEntities _wkdc, short konyvtip, short fiok, short iid)
         {
             int userid = prgvar.Aktuseradat.kruserid;
-            return _wkdc.kontirsavr.Where(k => k.konyvtip == konyvtip && k.fiokkod == fiok && k.kruserid == userid);
+            return _wkdc.kontirsavr.Where(k => k.konyvtip == konyvtip && k.fiokkod == fiok && k.kruserid == userid && k.idoszak_azonosito == iid);
         }
 
         /// <summary>The recorder rows of one drawer in period iid, in entry order.</summary>
@@ -48,7 +48,7 @@ namespace naplodotnet
         {
             using (kontirdataEntities _wkdc = new kontirdataEntities(ConnString))
             {
-                List<kontirsavr> sorok = Fioksorai(_wkdc, konyvtip, fiok).Where(k => k.idoszak_azonosito == iid).OrderBy(k => k.kulcs).ToList();
+                List<kontirsavr> sorok = Fioksorai(_wkdc, konyvtip, fiok, iid).OrderBy(k => k.kulcs).ToList();
                 Dictionary<int, partner> partnerek = PartnerekSorokhoz(_wkdc, sorok.Select(k => k.partnerid ?? 0));
                 List<kontirsavdisplay> lista = new List<kontirsavdisplay>();
                 int srsz = 1;
@@ -122,13 +122,13 @@ namespace naplodotnet
             }
         }
 
-        /// <summary>The total (s60) of a drawer that the user confirms before finalising it.</summary>
+        /// <summary>The total (s60) of a drawer in the active period, confirmed before finalising.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public double Ellenorzovegosszeg(short konyvtip, short fiok)
         {
             using (kontirdataEntities _wkdc = new kontirdataEntities(ConnString))
             {
-                return Convert.ToDouble(Fioksorai(_wkdc, konyvtip, fiok).Sum(k => k.s60) ?? 0m);
+                return Convert.ToDouble(Fioksorai(_wkdc, konyvtip, fiok, prgvar.Aktidoszak_id).Sum(k => k.s60) ?? 0m);
             }
         }
 
@@ -218,9 +218,9 @@ namespace naplodotnet
         }
 
         /// <summary>
-        /// Finalises a drawer: every recorder row goes into the journal (kontirsav) with its
-        /// breakdowns (felbontas_kont) and customs decision (apeh_ias), and leaves the recorder. All
-        /// or nothing.
+        /// Finalises a drawer in the active period (the rows the posting screen shows and checks):
+        /// every recorder row goes into the journal (kontirsav) with its breakdowns (felbontas_kont)
+        /// and customs decision (apeh_ias), and leaves the recorder. All or nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool veglegesitfiok(short konyvtip, short fiok, out string err)
@@ -233,7 +233,7 @@ namespace naplodotnet
             {
                 _wkdc.Database.Connection.Open();
                 transaction = _wkdc.Database.BeginTransaction();
-                foreach (kontirsavr r in Fioksorai(_wkdc, konyvtip, fiok).OrderBy(k => k.kulcs).ToList())
+                foreach (kontirsavr r in Fioksorai(_wkdc, konyvtip, fiok, prgvar.Aktidoszak_id).OrderBy(k => k.kulcs).ToList())
                 {
                     kontirsav k = new kontirsav();
                     KontirsavMasol(r, k);
