@@ -70,6 +70,21 @@ namespace naplodotnet
             }
         }
 
+        /// <summary>
+        /// The Törzsek entries: each hands the one master-data page its table's getter and writer.
+        /// </summary>
+        private void mitorzs_Click(object sender, RoutedEventArgs e)
+        {
+            if (!Vanidoszak()) return;
+            naplodataprovider db = new naplodataprovider();
+            torzsek.torzslap lap = null;
+            switch ((string)((MenuItem)sender).Tag)
+            {
+                case "afatipus": lap = torzsek.torzslap.Uj<afatipusok>("ÁFA típusok", db.GetAllAfatipus, (a, m) => db.AfatipusokMuv(a, m) >= 0); break;
+            }
+            tartalom.Content = lap;
+        }
+
         private void mifokonyv_Click(object sender, RoutedEventArgs e)
         {
             if (!Vanidoszak()) return;
