@@ -27,7 +27,7 @@ namespace naplodotnet
             if (akt == null) return;
             prgvar.Aktidoszak = akt;
             prgvar.Aktidoszak_id = (short)akt.idoszak_azonosito;
-            dbclient.UserParamWrite();
+            new naplodataprovider().UserParamWrite();
             tartalom.Content = null;
         }
 
@@ -45,13 +45,16 @@ namespace naplodotnet
             frmidoszakmuveletek w = new frmidoszakmuveletek();
             w.Muvelet = m;
             w.Owner = this;
-            if (w.ShowDialog() == true) dbclient.IdoszakToDrpdown(ref cbidoszak);
+            if (w.ShowDialog() != true) return;
+            dbclient = new naplodataprovider();
+            dbclient.IdoszakToDrpdown(ref cbidoszak);
         }
 
         private void mikonyvel_Click(object sender, RoutedEventArgs e)
         {
             if (!Vanidoszak()) return;
             konyveles.konyvel w = new konyveles.konyvel();
+            w.Tools = (string)((MenuItem)sender).Tag == "tools";
             w.Owner = this;
             w.ShowDialog();
         }

@@ -293,9 +293,9 @@ namespace naplodotnet {
 
     //Idoszak törlésekor törli az időszakhoz tartozó rekordokat a többi táblában
     public void DeleteIdoszakAdatok(kontirdataEntities _wkdc, Int16 id) {
-      // Schemas whose name contains Kitoroltek are skipped. Schema names are concatenated into the
-      // delete unquoted. If no schema matches, nothing is deleted.
-      String commandtext = "select name from sys.schemas where charindex('Kitoroltek',name)=0 and (LEFT(name,1) = 'ev_' or LEFT(name,7) != 'ev_'+'[0-9][0-9][0-9][0-9]_')";
+      // Only schemas that hold an idoszak table are taken, and those whose name contains Kitoroltek
+      // are skipped. Schema names are concatenated into the delete unquoted.
+      String commandtext = "select name from sys.schemas where charindex('Kitoroltek',name)=0 and schema_id in (select schema_id from sys.tables where name = 'idoszak')";
       var results = _wkdc.Database.SqlQuery<String>(commandtext);
       foreach (var item in results) {
         String executecommandtext = "delete from " + item + ".idoszak where idoszak_azonosito = " + id.ToString();

@@ -99,6 +99,7 @@ namespace naplodotnet
             prgsettings.rootpath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["RootPath"] ?? "."));
             Md5Secret = ConfigurationManager.AppSettings["Md5Secret"] ?? string.Empty;
             Directory.CreateDirectory(PdfListDir);
+            Directory.CreateDirectory(templatepath);
         }
 
         /// <summary>

@@ -1637,8 +1637,9 @@ GO
 IF OBJECT_ID(N'dbo.listtipus_kiadas', N'U') IS NULL
 CREATE TABLE dbo.listtipus_kiadas (azon int NOT NULL CONSTRAINT PK_listtipus_kiadas PRIMARY KEY, nev nvarchar(100) NULL);
 GO
--- Keeps kontir in step with kontirsav: new and changed rows are copied (srsz from sorszam, tart/kov
--- from the T/K side s20 of the gross s60), a deleted row stays with its deletion time in deldat.
+-- Keeps kontir in step with kontirsav: new and changed rows are copied (srsz from sorszam, 0 when it
+-- is not set; tart/kov from the T/K side s20 of the gross s60), a deleted row stays with its deletion
+-- time in deldat.
 CREATE OR ALTER TRIGGER dbo.tr_kontirsav_kontir ON dbo.kontirsav
 AFTER INSERT, UPDATE, DELETE
 AS
@@ -1663,7 +1664,7 @@ BEGIN
             hivjell = i.hivjell, valos = i.valos, kruserid = i.kruserid, sorszam = i.sorszam,
             kipontoz = i.kipontoz, bizonylatid = i.bizonylatid, vegleges = i.vegleges,
             rogzdat = i.rogzdat, afagyujt = i.afagyujt, devafa = i.devafa, devnetto = i.devnetto,
-            srsz = i.sorszam, tart = CASE WHEN i.s20 = N'T' THEN i.s60 ELSE 0 END,
+            srsz = ISNULL(i.sorszam, 0), tart = CASE WHEN i.s20 = N'T' THEN i.s60 ELSE 0 END,
             kov = CASE WHEN i.s20 = N'K' THEN i.s60 ELSE 0 END
     WHEN NOT MATCHED THEN
         INSERT (kulcs, idoszak_azonosito, konyvtip, fiokkod, programkod, sorazonosito, s05, s20,
@@ -1676,7 +1677,7 @@ BEGIN
             i.s65, i.s70, i.partnerid, i.s85, i.s90, i.s95, i.devertek, i.devrovnev, i.kerekit,
             i.afadat, i.arfolyam, i.devarf, i.bankid, i.fdat, i.pbiz, i.afabais, i.hivjell, i.valos,
             i.kruserid, i.sorszam, i.kipontoz, i.bizonylatid, i.vegleges, i.rogzdat, i.afagyujt,
-            i.devafa, i.devnetto, i.sorszam,
+            i.devafa, i.devnetto, ISNULL(i.sorszam, 0),
             CASE WHEN i.s20 = N'T' THEN i.s60 ELSE 0 END, CASE WHEN i.s20 = N'K' THEN i.s60 ELSE 0 END);
 END
 GO
@@ -2010,4 +2011,15 @@ BEGIN
     SET @sql = N'DELETE FROM ' + QUOTENAME(OBJECT_SCHEMA_NAME(@id)) + N'.' + QUOTENAME(OBJECT_NAME(@id)) + N';';
     EXEC sys.sp_executesql @sql;
 END
+GO
+
+-- The first user group (1: every right) and its first user, who signs in as admin / admin.
+IF NOT EXISTS (SELECT 1 FROM dbo.krusergroup)
+BEGIN
+    SET IDENTITY_INSERT dbo.krusergroup ON;
+    INSERT INTO dbo.krusergroup (krusergroupid, ugnev) VALUES (1, N'Rendszergazdák');
+    SET IDENTITY_INSERT dbo.krusergroup OFF;
+END
+IF NOT EXISTS (SELECT 1 FROM dbo.kruser)
+    INSERT INTO dbo.kruser (accnev, jelszo, krusernev, krusergroupid) VALUES (N'admin', N'admin', N'Rendszergazda', 1);
 GO
