@@ -93,5 +93,97 @@ namespace naplodotnet
             w.Owner = this;
             w.ShowDialog();
         }
+
+        /// <summary>
+        /// Beállítások / Felhasználók: the users on the master-data page (GaetAllUser / UserMuv), with
+        /// buttons for the user's rights and security code.
+        /// </summary>
+        private void mifelhasznalok_Click(object sender, RoutedEventArgs e)
+        {
+            naplodataprovider db = new naplodataprovider();
+            torzsek.torzslap lap = torzsek.torzslap.Uj<kruser>("Felhasználók", db.GaetAllUser, (a, m) => Sikeres(m, db.UserMuv(a, m)));
+            lap.Gomb("Jogok", o =>
+            {
+                kruser u = o as kruser;
+                if (u == null) return;
+                naplodataprovider jdb = new naplodataprovider();
+                jogszerkeszto w = new jogszerkeszto("Felhasználó jogai: " + u.krusernev, jdb.UserJogokKiolvas(u.kruserid, u.krusergroupid, false), l => jdb.JogokWrite(l, u.kruserid), true);
+                w.Owner = this;
+                w.ShowDialog();
+            });
+            lap.Gomb("Biztonsági kód", o =>
+            {
+                kruser u = o as kruser;
+                if (u == null) return;
+                if (db.UserbiztkodModi(u.kruserid))
+                    MessageBox.Show("A biztonsági kód módosítása megtörtént.", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Information);
+                else
+                    MessageBox.Show("A biztonsági kód módosítása nem sikerült!", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Error);
+                lap.dgitems_databind();
+            });
+            lap.Gomb("Biztonsági kód törlése", o =>
+            {
+                kruser u = o as kruser;
+                if (u == null) return;
+                if (db.UserbiztkodDel(u.kruserid))
+                    MessageBox.Show("A biztonsági kód törlése megtörtént.", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Information);
+                else
+                    MessageBox.Show("A biztonsági kód törlése nem sikerült!", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Error);
+                lap.dgitems_databind();
+            });
+            tartalom.Content = lap;
+        }
+
+        /// <summary>
+        /// Beállítások / Felhasználói csoportok: the groups on the master-data page (GaetAllUsergroup /
+        /// UserGroupMuv), with buttons for the group's members and rights.
+        /// </summary>
+        private void micsoportok_Click(object sender, RoutedEventArgs e)
+        {
+            naplodataprovider db = new naplodataprovider();
+            torzsek.torzslap lap = torzsek.torzslap.Uj<krusergroup>("Felhasználói csoportok", db.GaetAllUsergroup, (a, m) => Sikeres(m, db.UserGroupMuv(a, m)));
+            lap.Gomb("Tagok", o =>
+            {
+                krusergroup g = o as krusergroup;
+                if (g == null) return;
+                Window w = new Window();
+                w.Title = "A csoport tagjai: " + g.ugnev;
+                w.Content = new torzsek.torzslap(w.Title, typeof(kruser), () => db.GaetAllGroupInUser(g.krusergroupid), null);
+                w.Width = 800;
+                w.Height = 450;
+                w.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                w.Owner = this;
+                w.ShowDialog();
+            });
+            lap.Gomb("Jogok", o =>
+            {
+                krusergroup g = o as krusergroup;
+                if (g == null) return;
+                naplodataprovider jdb = new naplodataprovider();
+                jogszerkeszto w = new jogszerkeszto("Csoport jogai: " + g.ugnev, jdb.GroupJogokKiolvas(g.krusergroupid), l => jdb.GroupJogokWrite(l, g.krusergroupid), false);
+                w.Owner = this;
+                w.ShowDialog();
+            });
+            tartalom.Content = lap;
+        }
+
+        /// <summary>
+        /// The users' and groups' writers return the id (-1 on failure), but on delete 1 when the row
+        /// went and 0 when it stays.
+        /// </summary>
+        private static bool Sikeres(short newormodi, int ret)
+        {
+            return newormodi == 2 ? ret == 1 : ret >= 0;
+        }
+
+        /// <summary>
+        /// Beállítások / Jelszó módosítása: the signed-in user's own password (PasswordModi).
+        /// </summary>
+        private void mijelszo_Click(object sender, RoutedEventArgs e)
+        {
+            jelszomodi w = new jelszomodi();
+            w.Owner = this;
+            w.ShowDialog();
+        }
     }
 }
