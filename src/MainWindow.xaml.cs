@@ -93,5 +93,31 @@ namespace naplodotnet
             w.Owner = this;
             w.ShowDialog();
         }
+
+        /// <summary>
+        /// The Partnerek entries: the partner list (its buttons start the partner jobs), the
+        /// partner groups on the master-data page, and the partner import from a file.
+        /// </summary>
+        private void mipartner_Click(object sender, RoutedEventArgs e)
+        {
+            naplodataprovider db = new naplodataprovider();
+            switch ((string)((MenuItem)sender).Tag)
+            {
+                case "partnerek": tartalom.Content = torzsek.partnerlap.Uj(); break;
+                // PartnerCsoportMuv gives the group's id for 0 and 1, and 1 for a delete done.
+                case "partnercsoport": tartalom.Content = torzsek.torzslap.Uj<pcsoptip>("Partnercsoportok", db.GetAllPartnercsoport, (a, m) => db.PartnerCsoportMuv(a, m) > 0); break;
+                case "partnerimport":
+                    Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog { Filter = "Táblázat vagy XML (*.xls;*.xlsx;*.xml)|*.xls;*.xlsx;*.xml" };
+                    if (dlg.ShowDialog() != true) return;
+                    bool ok;
+                    using (new StackedCursorOverride(System.Windows.Input.Cursors.Wait))
+                    {
+                        ok = db.PartnerImport(dlg.FileName);
+                    }
+                    MessageBox.Show(ok ? "A partnerek importálása megtörtént." : "A partnerek importálása nem sikerült!", "Partnerek importálása",
+                        MessageBoxButton.OK, ok ? MessageBoxImage.Information : MessageBoxImage.Error);
+                    break;
+            }
+        }
     }
 }
