@@ -93,5 +93,37 @@ namespace naplodotnet
             w.Owner = this;
             w.ShowDialog();
         }
+
+        private void midokumentumok_Click(object sender, RoutedEventArgs e)
+        {
+            tartalom.Content = new dokumentumlap();
+        }
+
+        private void mikategoriak_Click(object sender, RoutedEventArgs e)
+        {
+            tartalom.Content = Kategorialap(0, "Dokumentumkategóriák");
+        }
+
+        /// <summary>
+        /// The document categories under szulo (0: the top level) on the master-data page, written
+        /// by KatMuv on the context KategoriakRead reads. The document tree reads two levels, so a
+        /// top-level category opens its subcategories on a page of their own.
+        /// </summary>
+        private torzsek.torzslap Kategorialap(int szulo, string cim)
+        {
+            naplodataprovider db = new naplodataprovider();
+            torzsek.torzslap lap = torzsek.torzslap.Uj<kategoria>(cim, () => db.KategoriakRead(szulo), (a, m) =>
+            {
+                if (m == 0) a.kategoria_szulo = szulo;
+                return db.KatMuv(db.wkdc, a, m) >= 0;
+            });
+            if (szulo == 0)
+                lap.Gomb("Alkategóriák", sel =>
+                {
+                    kategoria k = sel as kategoria;
+                    if (k != null && k.kategoriaid != 0) tartalom.Content = Kategorialap(k.kategoriaid, cim + " / " + k.kategorianev);
+                });
+            return lap;
+        }
     }
 }
