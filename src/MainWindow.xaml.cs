@@ -93,5 +93,74 @@ namespace naplodotnet
             w.Owner = this;
             w.ShowDialog();
         }
+
+        /// <summary>
+        /// The tax-return forms of the period: delete a form (BevallasTorol), its rows, its cells
+        /// with their formulas, and the making of its return file.
+        /// </summary>
+        private void mibevallas_Click(object sender, RoutedEventArgs e)
+        {
+            if (!Vanidoszak()) return;
+            naplodataprovider db = new naplodataprovider();
+            torzsek.torzslap lap = torzsek.torzslap.Uj<apeh_nyt>("Bevallások", () => db.GetAktBevallasok(prgvar.Aktidoszak_id), (a, m) => db.BevallasTorol(a.nyomtip_azon));
+            lap.Ujgomb = lap.Modigomb = false;
+            lap.Gomb("Sorok", o => { if (o != null) tartalom.Content = Bevallassorok(((apeh_nyt)o).nyomtip_azon); });
+            lap.Gomb("Cellák", o => { if (o != null) tartalom.Content = new bevallas.bevallaskeplet(((apeh_nyt)o).nyomtip_azon); });
+            lap.Gomb("Bevallás készítése", o =>
+            {
+                if (o == null) return;
+                bevallas.bevallaskeszit w = new bevallas.bevallaskeszit();
+                w.nyomtnev = ((apeh_nyt)o).nyomtip_azon;
+                w.Owner = this;
+                w.ShowDialog();
+            });
+            tartalom.Content = lap;
+        }
+
+        /// <summary>
+        /// A form's rows: Apeh_ael_ujmodi writes a new row (azon 0, no anchor row) or a changed one,
+        /// Apeh_ael_del deletes, Apeh_ael_atsorszamoz renumbers.
+        /// </summary>
+        private torzsek.torzslap Bevallassorok(string nyomtnev)
+        {
+            naplodataprovider db = new naplodataprovider();
+            torzsek.torzslap lap = torzsek.torzslap.Uj<apeh_ael_display>(nyomtnev + " sorai", () => db.GetAllApeh_ael(nyomtnev), (a, m) => m == 2 ? db.Apeh_ael_del(a.azon) :
+                db.Apeh_ael_ujmodi(new apeh_ael
+                {
+                    azon = a.azon, nyomtip_azon = nyomtnev, afakulcsok = a.afakulcsok, ertekesit = a.ertekesit, gyujtokodok = a.gyujtokodok,
+                    megnevezes = a.megnevezes, nemkellafa = a.nemkellafa, sorfajta = a.sorfajta, sorrend = a.sorrend
+                }, 0));
+            lap.Gomb("Átsorszámozás", o =>
+            {
+                if (!db.Apeh_ael_atsorszamoz(nyomtnev))
+                    MessageBox.Show("Az átsorszámozás nem sikerült!", Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                lap.dgitems_databind();
+            });
+            return lap;
+        }
+
+        /// <summary>
+        /// The Excel list definitions (kexfej): new, change, delete and copy, and a definition's
+        /// ranges (kexsor) listed.
+        /// </summary>
+        private void miexceldef_Click(object sender, RoutedEventArgs e)
+        {
+            naplodataprovider db = new naplodataprovider();
+            torzsek.torzslap lap = torzsek.torzslap.Uj<kexfej>("Excel listák definíciói", db.GetAllKexfej,
+                (a, m) => m == 0 ? db.excellistaadd(a) : m == 1 ? db.excellistamodi(a) : db.excellistadel(a.kexfejid));
+            lap.Gomb("Másolás", o =>
+            {
+                if (o == null) return;
+                if (db.excellistaduplical((kexfej)o) == 0)
+                    MessageBox.Show("A másolás nem sikerült!", Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                lap.dgitems_databind();
+            });
+            lap.Gomb("Tartományok", o =>
+            {
+                kexfej k = o as kexfej;
+                if (k != null) tartalom.Content = new torzsek.torzslap(k.megnevezes + " tartományai", typeof(kexsordisplay), () => db.GetAllKexsor(k.kexfejid), null);
+            });
+            tartalom.Content = lap;
+        }
     }
 }

@@ -24,6 +24,8 @@ namespace naplodotnet.torzsek
         public Func<object, bool> Torolheto;
         /// <summary>Opens the table's own editor for a row (null: a new one); true when it saved.</summary>
         public Func<object, bool> Szerkeszto;
+        /// <summary>Whether the page offers Új, Módosítás and Törlés: off where the table's writer lacks that operation.</summary>
+        public bool Ujgomb = true, Modigomb = true, Torlesgomb = true;
 
         public torzslap(string cim, Type tipus, Func<IList> getter, Func<object, short, bool> iro)
         {
@@ -42,8 +44,10 @@ namespace naplodotnet.torzsek
 
         private void torzslap_Loaded(object sender, RoutedEventArgs e)
         {
-            btn_mentes.Visibility = prgvar.BooleanToVisibility(Szerkeszto == null && iro != null);
-            btn_uj.Visibility = btn_modi.Visibility = btn_del.Visibility = prgvar.BooleanToVisibility(iro != null);
+            btn_mentes.Visibility = prgvar.BooleanToVisibility(Szerkeszto == null && iro != null && (Ujgomb || Modigomb));
+            btn_uj.Visibility = prgvar.BooleanToVisibility(iro != null && Ujgomb);
+            btn_modi.Visibility = prgvar.BooleanToVisibility(iro != null && Modigomb);
+            btn_del.Visibility = prgvar.BooleanToVisibility(iro != null && Torlesgomb);
             dgitems_databind();
         }
 
