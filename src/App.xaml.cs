@@ -9,6 +9,8 @@ namespace naplodotnet
     {
         private void Application_Startup(object sender, StartupEventArgs e)
         {
+            // The import files in code page 1250 (NavcsvBetolt, AnyFileConvert) need the code-page encodings.
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             prgvar.Beallitasokbetoltese();
             loginwindow login = new loginwindow();
             if (login.ShowDialog() != true)

@@ -266,9 +266,9 @@ public bool AnyFileConvert(string filename)
                                 string[] s2 = EdiValues(ss);
                                 r6h = doc.CreateElement("dsaror");
                                 // A dsaror line before any r3h line has no parent group and is
-                                // dropped. The same happens while no field-name list has been
-                                // loaded yet, even in the fixed-layout branch.
-                                if (r6hParentSor != null && mezonevek != null)
+                                // dropped, as is one of a numbered group while no field-name list
+                                // has been loaded; the fixed layout needs no names.
+                                if (r6hParentSor != null && (mezonevek != null || csoporthossz == "hordozomenny"))
                                 {
                                     if (csoporthossz != "hordozomenny")
                                     {
