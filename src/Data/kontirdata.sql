@@ -571,6 +571,10 @@ CREATE TABLE dbo.krceg (
     CONSTRAINT PK_krceg PRIMARY KEY (krcegid)
 );
 GO
+-- The company row whose profile GetCegadatok reads and SaveCegParam writes; the program makes none.
+IF NOT EXISTS (SELECT 1 FROM dbo.krceg)
+    INSERT INTO dbo.krceg (krcegid, profile) VALUES (1, NULL);
+GO
 
 IF OBJECT_ID(N'dbo.krgrjog', N'U') IS NULL
 CREATE TABLE dbo.krgrjog (

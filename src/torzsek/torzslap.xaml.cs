@@ -11,7 +11,8 @@ namespace naplodotnet.torzsek
     /// 1 (change) or 2 (delete). Without an editor window the grid is edited in place: Új adds an
     /// empty row, Módosítás opens the selected row for editing and Mentés writes it. With an editor
     /// window (Szerkeszto) Új and Módosítás open it and Mentés is hidden. Torolheto, where the table
-    /// has such a check, runs before a delete. Gomb adds a button that works on the selected row.
+    /// has such a check, runs before a delete. Gomb adds a button that works on the selected row;
+    /// Mezo adds an input above the grid.
     /// </summary>
     public partial class torzslap : UserControl
     {
@@ -61,6 +62,18 @@ namespace naplodotnet.torzsek
             b.Margin = new Thickness(4);
             b.Click += (s, e) => muvelet(dgItems.SelectedItem);
             gombok.Children.Add(b);
+        }
+
+        /// <summary>A further input above the grid (e.g. a choice that the getter reads), with its caption.</summary>
+        public void Mezo(string felirat, FrameworkElement elem)
+        {
+            TextBlock t = new TextBlock();
+            t.Text = felirat;
+            t.Margin = new Thickness(12, 4, 4, 4);
+            t.VerticalAlignment = VerticalAlignment.Center;
+            elem.Margin = new Thickness(4);
+            mezok.Children.Add(t);
+            mezok.Children.Add(elem);
         }
 
         public void dgitems_databind()
