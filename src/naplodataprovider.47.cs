@@ -397,6 +397,22 @@ namespace naplodotnet
         }
 
         /// <summary>
+        /// Sums tors_eft_so for one account number, for Haviosszlista. Tipus 0 and 1 keep only rows
+        /// with Tho from evhonaptol to evhonapig (month numbers: 0 the opening, 13 the closing
+        /// slot), both ends included; any other tipus sums every month. Returns 0 when nothing
+        /// matches. fokszam comes as FokszamOk reads it ("4111;1d"): the account is the part before
+        /// the ';'.
+        /// </summary>
+        [MethodImplAttribute(MethodImplOptions.NoInlining)]
+        public double FokszamErtekHavi(List<fokonyvitorzsertek> sorok, string fokszam, short tipus, int evhonaptol, int evhonapig)
+        {
+            string szamla = fokszam.Split(';')[0];
+            List<fokonyvitorzsertek> res = sorok.Where(p => p.fokszam == szamla).ToList();
+            if (tipus == 0 || tipus == 1) res = res.Where(c => c.Tho >= evhonaptol && c.Tho <= evhonapig).ToList();
+            return Convert.ToDouble(res.Sum(r => r.tors_eft_so));
+        }
+
+        /// <summary>
         /// Sums one account for a single month where Tho equals honap. The ev argument is not used
         /// in the filter.
         /// </summary>
@@ -442,7 +458,8 @@ namespace naplodotnet
 
         /// <summary>
         /// Replaces every HAVIOSSZPARAM entry with the given list, in list order, and saves the
-        /// result. It returns false on any failure, including a missing HAVIOSSZPARAMS section.
+        /// result; a missing HAVIOSSZPARAMS section is started empty. It returns false on any
+        /// failure.
         /// </summary>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool SetAllHaviossz(int iid, List<osziparam> osziparams)
@@ -453,7 +470,7 @@ namespace naplodotnet
                 using (kontirdataEntities _wkdc = new kontirdataEntities(ConnString))
                 {
                     string pp = GetIdoszakParam(_wkdc, iid);
-                    System.Xml.Linq.XElement iHavios = strproc.FindStringParamXml(pp, "HAVIOSSZPARAMS");
+                    System.Xml.Linq.XElement iHavios = strproc.FindStringParamXml(pp, "HAVIOSSZPARAMS") ?? new System.Xml.Linq.XElement("HAVIOSSZPARAMS");
                     IEnumerable<System.Xml.Linq.XElement> ie = iHavios.Elements("HAVIOSSZPARAM").Select(x => x);
                     // The existing entries are removed first, so the stored set is exactly the
                     // passed list; an empty list clears them all.
@@ -696,11 +713,11 @@ namespace naplodotnet
                                                 // the same range as mode 1.
                                                 while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                                 {
-                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtek(sorok, szz, 0, m1, m2);
+                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 0, m1, m2);
                                                     else if (oszlopok == 2)
                                                         for (int j = 1; j <= m2x; j++) olv1 = olv1 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
                                                     else if (oszlopok == 3)
-                                                        olv1 = olv1 + FokszamErtek(sorok, szz, 1, m1, m2);
+                                                        olv1 = olv1 + FokszamErtekHavi(sorok, szz, 1, m1, m2);
                                                     if (szcella == 0) break;
                                                 }
                                                 PDFReport.r[1].cells[0, 2] = strproc.Valutaformatum(olv1, false);
@@ -713,11 +730,11 @@ namespace naplodotnet
                                                 oszlopok = 1;
                                                 while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                                 {
-                                                    if (oszlopok == 1) olv2 = olv2 + FokszamErtek(sorok, szz, 0, m1, m2);
+                                                    if (oszlopok == 1) olv2 = olv2 + FokszamErtekHavi(sorok, szz, 0, m1, m2);
                                                     else if (oszlopok == 2)
                                                         for (int j = 1; j <= m2x; j++) olv2 = olv2 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
                                                     else if (oszlopok == 3)
-                                                        olv2 = olv2 + FokszamErtek(sorok, szz, 1, m1, m2);
+                                                        olv2 = olv2 + FokszamErtekHavi(sorok, szz, 1, m1, m2);
                                                     if (szcella == 0) break;
                                                 }
                                                 // The percentage is written only when the divisor is
@@ -771,11 +788,11 @@ namespace naplodotnet
                                                 oszlopok = 1;
                                                 while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                                 {
-                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtek(sorok, szz, 0, m1, m2);
+                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 0, m1, m2);
                                                     else if (oszlopok == 2)
                                                         for (int j = 1; j <= m2x; j++) olv1 = olv1 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
                                                     else if (oszlopok == 3)
-                                                        olv1 = olv1 + FokszamErtek(sorok, szz, 1, m1, m2);
+                                                        olv1 = olv1 + FokszamErtekHavi(sorok, szz, 1, m1, m2);
                                                     if (szcella == 0) break;
                                                 }
                                                 szz = per1x.o1;
@@ -787,11 +804,11 @@ namespace naplodotnet
                                                 oszlopok = 1;
                                                 while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                                 {
-                                                    if (oszlopok == 1) olv2 = olv2 + FokszamErtek(sorok, szz, 0, m1, m2);
+                                                    if (oszlopok == 1) olv2 = olv2 + FokszamErtekHavi(sorok, szz, 0, m1, m2);
                                                     else if (oszlopok == 2)
                                                         for (int j = 1; j <= m2x; j++) olv2 = olv2 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
                                                     else if (oszlopok == 3)
-                                                        olv2 = olv2 + FokszamErtek(sorok, szz, 1, m1, m2);
+                                                        olv2 = olv2 + FokszamErtekHavi(sorok, szz, 1, m1, m2);
                                                     if (szcella == 0) break;
                                                 }
                                                 if (olv2 != 0)
@@ -847,9 +864,9 @@ namespace naplodotnet
                                             oszlopok = 1;
                                             while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                             {
-                                                if (oszlopok == 1) olv1 = olv1 + FokszamErtek(sorok, szz, 0, m1, m2x);
+                                                if (oszlopok == 1) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 0, m1, m2x);
                                                 else if (oszlopok == 2) olv1 = olv1 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
-                                                else if (oszlopok == 3) olv1 = olv1 + FokszamErtek(sorok, szz, 1, m1, m2x);
+                                                else if (oszlopok == 3) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 1, m1, m2x);
                                                 if (szcella == 0) break;
                                             }
                                             PDFReport.r[1].cells[0, q + j] = strproc.Valutaformatum(olv1, false);
@@ -862,9 +879,9 @@ namespace naplodotnet
                                             oszlopok = 1;
                                             while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                             {
-                                                if (oszlopok == 1) olv2 = olv2 + FokszamErtek(sorok, szz, 0, m1, m2x);
+                                                if (oszlopok == 1) olv2 = olv2 + FokszamErtekHavi(sorok, szz, 0, m1, m2x);
                                                 else if (oszlopok == 2) olv2 = olv2 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
-                                                else if (oszlopok == 3) olv2 = olv2 + FokszamErtek(sorok, szz, 1, m1, m2x);
+                                                else if (oszlopok == 3) olv2 = olv2 + FokszamErtekHavi(sorok, szz, 1, m1, m2x);
                                                 if (szcella == 0) break;
                                             }
                                             // Marks the month's column for the minus-sign display
@@ -907,9 +924,9 @@ namespace naplodotnet
                                             oszlopok = 1;
                                             while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                             {
-                                                if (oszlopok == 1) olv1 = olv1 + FokszamErtek(sorok, szz, 0, m1, m2x);
+                                                if (oszlopok == 1) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 0, m1, m2x);
                                                 else if (oszlopok == 2) olv1 = olv1 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
-                                                else if (oszlopok == 3) olv1 = olv1 + FokszamErtek(sorok, szz, 1, m1, m2x);
+                                                else if (oszlopok == 3) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 1, m1, m2x);
                                                 if (szcella == 0) break;
                                             }
                                             PDFReport.r[1].cells[0, q + j] = strproc.Valutaformatum(olv1, false);
@@ -962,9 +979,9 @@ namespace naplodotnet
                                                 oszlopok = 1;
                                                 while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                                 {
-                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtek(sorok, szz, 0, m1, m2x);
+                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 0, m1, m2x);
                                                     else if (oszlopok == 2) olv1 = olv1 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
-                                                    else if (oszlopok == 3) olv1 = olv1 + FokszamErtek(sorok, szz, 1, m1, m2x);
+                                                    else if (oszlopok == 3) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 1, m1, m2x);
                                                     if (szcella == 0) break;
                                                 }
                                                 csv.Cellamodi(++cella, olv1, csvCellState.texString);
@@ -977,9 +994,9 @@ namespace naplodotnet
                                                 oszlopok = 1;
                                                 while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                                 {
-                                                    if (oszlopok == 1) olv2 = olv2 + FokszamErtek(sorok, szz, 0, m1, m2x);
+                                                    if (oszlopok == 1) olv2 = olv2 + FokszamErtekHavi(sorok, szz, 0, m1, m2x);
                                                     else if (oszlopok == 2) olv2 = olv2 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
-                                                    else if (oszlopok == 3) olv2 = olv2 + FokszamErtek(sorok, szz, 1, m1, m2x);
+                                                    else if (oszlopok == 3) olv2 = olv2 + FokszamErtekHavi(sorok, szz, 1, m1, m2x);
                                                     if (szcella == 0) break;
                                                 }
                                                 if (olv2 != 0)
@@ -1019,9 +1036,9 @@ namespace naplodotnet
                                                 oszlopok = 1;
                                                 while (FokszamOk(szz, out szcella, out ertekcella, out oszlopok))
                                                 {
-                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtek(sorok, szz, 0, m1, m2x);
+                                                    if (oszlopok == 1) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 0, m1, m2x);
                                                     else if (oszlopok == 2) olv1 = olv1 + FokszamErtek(sorok, szz, aktidoszak.ev, j);
-                                                    else if (oszlopok == 3) olv1 = olv1 + FokszamErtek(sorok, szz, 1, m1, m2x);
+                                                    else if (oszlopok == 3) olv1 = olv1 + FokszamErtekHavi(sorok, szz, 1, m1, m2x);
                                                     if (szcella == 0) break;
                                                 }
                                                 csv.Cellamodi(++cella, olv1, csvCellState.texString);

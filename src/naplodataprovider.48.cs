@@ -12,8 +12,8 @@ namespace naplodotnet
         #region teszteleshez
 
         /// <summary>
-        /// Replaces the stored list parameters of period iid with osziparams. Returns false on any
-        /// exception, including a missing KKAPCSOLATPARAMS element.
+        /// Replaces the stored list parameters of period iid with osziparams; a missing
+        /// KKAPCSOLATPARAMS element is started empty. Returns false on any exception.
         /// </summary>
         public bool SetAllKkapcs(int iid, List<osziparam> osziparams)
         {
@@ -23,7 +23,7 @@ namespace naplodotnet
                 using (kontirdataEntities kdb = new kontirdataEntities(ConnString))
                 {
                     string paramok = GetIdoszakParam(kdb, iid);
-                    XElement xpe = strproc.FindStringParamXml(paramok, "KKAPCSOLATPARAMS");
+                    XElement xpe = strproc.FindStringParamXml(paramok, "KKAPCSOLATPARAMS") ?? new XElement("KKAPCSOLATPARAMS");
                     // The query is deferred. The Remove call on the sequence copies the matches
                     // into a list first, so removing while enumerating is fine.
                     var xpek = from e in xpe.Elements("HAVIOSSZPARAM") select e;
@@ -160,18 +160,18 @@ namespace naplodotnet
 
                 #region adatok begyujtese
 
-                // Runs the worker behind a cancellable progress dialog owned by the main window.
-                // Progress is reported only while no cancellation is pending.
+                // Runs the worker behind a cancellable progress dialog owned by the main window:
+                // FokszamKimutatas lists every parameter row from this method's state, and its
+                // bbreak comes back here when the user cancels.
+                FokszamKimutatas kimutatas = new FokszamKimutatas { cey = this, par = parx, observable = observable, sorok = sorok, aktidoszak = queryIdoszak, PDFReport = pdfReport, b2 = b2, jx = fc, bbreak = bbreak };
                 var result = ProgressDialog.ProgressDialog.Execute(System.Windows.Application.Current.MainWindow,
                     "Számla jóváhagyási adatok beolvasása",
                     (bw, we) =>
                     {
-                        if (bw.CancellationPending == false)
-                        {
-                            bw.ReportProgress(100, "Feldolgozás, mentés...");
-                        }
+                        kimutatas.Feldolgoz(bw, we);
                     }, // worker
                     new ProgressDialogSettings(true, true, false));
+                bbreak = kimutatas.bbreak;
                 #endregion
 
                 if (parx.output == 0)

@@ -238,6 +238,10 @@ namespace naplodotnet
                             csv.Cellamodi(ij++,(element2.tarweight??0) + (element2.elolegteljesiteskht));
                             csv.Write(true);
                         }
+                        // The totals gather the row's amounts as its Tárolás and Csökkentés cells
+                        // show them.
+                        if (element2.elolegteljesiteskht > 0) sumnov += element2.elolegteljesiteskht;
+                        if (element2.elolegteljesiteskht < 0) sumcsokk += -element2.elolegteljesiteskht;
                         // Cancellation is checked only after the current row is written, so that
                         // row is already in the output.
                         if (wo.CancellationPending)

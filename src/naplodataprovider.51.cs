@@ -197,7 +197,8 @@ namespace naplodotnet
         #region Gazdasagi naplo lista
         /// <summary>
         /// Journal list for one document type (bizonylattipus) in the chosen period, as a PDF or
-        /// CSV. It has no serial column and prints no totals rows.
+        /// CSV. It has no serial column; each account ends with its own total line, and no grand
+        /// total is printed.
         /// </summary>
         public bool Gazdasagieslista2(ref  Listaparams parx)
         {
@@ -306,14 +307,13 @@ namespace naplodotnet
                 List<szamlatukornaplo> werw = wkdc.szamlatukornaplo.Where(a => a.idoszak_azonosito == par.idoszak_azonosito).ToList();
                 List<szamlatukornaplo> wksorok = werw.Where(a=>a.typeazon.Equals(par.bizonylattipus)).OrderBy(x => x.intper).ToList();
                 b1 = true;
-                // This local observable shadows the class field, so the feldolgoz1 call below does
-                // not see these rows through that field.
+                // The accounts of the type go to egyhavafa, which queries and lists each account's
+                // rows with its own total line; this local holds them, not the class field.
                 ObservableCollection<szamlatukornaplo> observable = new ObservableCollection<szamlatukornaplo>(wksorok);
                 jx = observable.Count();
-                // Only hosumnov is reset here. sumnov, sumcsokk, hosumcsokk and srsz keep whatever
-                // values they held before this call.
+                // Only hosumnov is reset here: egyhavafa keeps no other counter.
                 hosumnov = 0;
-                ProgressDialogResult rm = ProgressDialog.ProgressDialog.Execute(System.Windows.Application.Current.MainWindow, "Nyomtatvány készítése", (bw, e) => { feldolgoz1(bw, e); }, new ProgressDialogSettings(true, true, false));
+                ProgressDialogResult rm = ProgressDialog.ProgressDialog.Execute(System.Windows.Application.Current.MainWindow, "Nyomtatvány készítése", (bw, e) => { egyhavafa(bw, e, par, observable, wkdc, R, b1, ref hosumnov, CSV, jx, ref bbreak); }, new ProgressDialogSettings(true, true, false));
                 if (par.output == 0)
                 {
                     // The PDF is finalised without any closing line or totals row, unlike the VAT

@@ -44,28 +44,20 @@ namespace naplodotnet
 
     /// <summary>
     /// Row types of the monthly summary layout (osziparam.type, stored as TIPUS in the period
-    /// parameters) with their names, and the texts of the layout screens. The row editor keeps the
-    /// account expression (o1) only for aszoveg, so that is the type the summary list
-    /// (Haviosszlista) computes (FORGALMI: value and share per month); it prints the others with
-    /// their name only.
+    /// parameters), the ones the summary list (Haviosszlista) reads, with their names, and the
+    /// texts of the layout screens. Every type has a name and an account expression (o1):
+    /// OSSZESITO rows also give a summary line at the top (value and share), FORGALMI rows the
+    /// value and share per month, OSZLOPOSSZEG rows the value per month.
     /// </summary>
     public static class kellObjektum
     {
-        public const string aoszlop = "OSZLOP";
-        public const string aspacer = "URESSOR";
+        public const string aosszesito = "OSSZESITO";
         public const string aszoveg = "FORGALMI";
-        public const string arovat = "ROVAT";
-        public const string aszeres = "OLDALTORES";
-        public const string aelkoz = "ELKOZ";
-        public const string avonal = "VONAL";
+        public const string aoszloposszeg = "OSZLOPOSSZEG";
 
-        public const string aNevOsz = "Névoszlop";
-        public const string araKoz = "Rovatköz";
+        public const string aOsszesito = "Összesítő sor";
         public const string aszov = "Forgalmi sor";
-        public const string aTablRov = "Táblázat rovat";
-        public const string aOldalTor = "Oldaltörés";
-        public const string aElkTorOsszesito = "Elkülönítő összesítő";
-        public const string aHatVon = "Határoló vonal";
+        public const string aOszloposszeg = "Oszlopösszeg sor";
 
         public const string aoszlopujBlt = "Új sor felvétele";
         public const string aoszlopmodBlt = "Sor módosítása";

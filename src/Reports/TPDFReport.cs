@@ -46,6 +46,9 @@ namespace naplodotnet
         internal double aktY;
         int aktfejlec = -1, utolsosor = -1, zebra, csaladhtml = -1;
         bool fofejlecvolt, tablazatfejlecvan, tablazatvonal, vegleges;
+        /// <summary>Page and position right under the row header drawn last.</summary>
+        PdfPage fejlecoldal;
+        double fejlecalja;
         string utolsofelirat;
         readonly Dictionary<string, XFont> fontok = new Dictionary<string, XFont>();
 
@@ -269,8 +272,9 @@ namespace naplodotnet
             TPDFReportRow s = r[i];
             if (!s.nyomtat) return;
             Nyit();
+            CellakKi();
             FeliratokKi();
-            if (fejlec && (aktfejlec != i || utolsosor != i || (s.fejlecshowmode && s.fejlecsorvalt == 0))) FejlecRajzol(s);
+            if (fejlec && !FejlecFelette(i) && (aktfejlec != i || utolsosor != i || (s.fejlecshowmode && s.fejlecsorvalt == 0))) FejlecRajzol(s);
             Rajzol(s.Cellak(s.adat, false, html), s.szegely, !s.feher && (zebra++ % 2 == 1) ? Szurke : null, s.alavonal);
             s.fejlecsorvalt++;
             utolsosor = i;
@@ -303,17 +307,37 @@ namespace naplodotnet
             Nyit();
             FeliratokKi();
             int i = r.IndexOf(s);
-            if (i >= 0 && (aktfejlec != i || utolsosor != i)) FejlecRajzol(s);
+            if (i >= 0 && !FejlecFelette(i) && (aktfejlec != i || utolsosor != i)) FejlecRajzol(s);
             utolsosor = i;
         }
 
+        /// <summary>True when the header of row format i stands right above the current position (a new page has just repeated it).</summary>
+        bool FejlecFelette(int i)
+        {
+            return aktfejlec == i && page == fejlecoldal && aktY == fejlecalja;
+        }
+
+        /// <summary>Draws the header of s. While it is drawn no header is in force, so a page break it causes does not repeat it too.</summary>
         void FejlecRajzol(TPDFReportRow s)
         {
-            aktfejlec = r.IndexOf(s);
+            int i = r.IndexOf(s);
+            aktfejlec = -1;
             s.fejlecsorvalt = 0;
-            if (s.fejlecadat.Take(s.oszlopokszama).All(string.IsNullOrEmpty)) return;
-            Rajzol(s.Cellak(s.fejlecadat, true, false), s.szegely, null, false);
-            if (s.fejlecalavonal) { double[] xw = s.Tabla(false); Vonal(xw[0], xw[0] + xw[1], 0.5); aktY += 1; }
+            if (!s.fejlecadat.Take(s.oszlopokszama).All(string.IsNullOrEmpty))
+            {
+                Rajzol(s.Cellak(s.fejlecadat, true, false), s.szegely, null, false);
+                if (s.fejlecalavonal) { double[] xw = s.Tabla(false); Vonal(xw[0], xw[0] + xw[1], 0.5); aktY += 1; }
+                fejlecoldal = page;
+                fejlecalja = aktY;
+            }
+            aktfejlec = i;
+        }
+
+        /// <summary>Draws the lines of cells[,] that the row formats hold and have not drawn, those of utolso last.</summary>
+        internal void CellakKi(TPDFReportRow utolso = null)
+        {
+            foreach (TPDFReportRow s in r) if (s != utolso) s.CellakRajzol();
+            if (utolso != null) utolso.CellakRajzol();
         }
 
         void FeliratokKi()
@@ -392,6 +416,7 @@ namespace naplodotnet
         public void Vonalrajzol(double tol, double ig)
         {
             Nyit();
+            CellakKi();
             Hely(2);
             Vonal(Bal + Hasznos * tol / 100, Bal + Hasznos * ig / 100, 0.5);
             aktY += 2;
@@ -423,6 +448,7 @@ namespace naplodotnet
         public void Soremeles(double n)
         {
             Nyit();
+            CellakKi();
             aktY += n * MM;
             if (aktY > OldalM - Lent) Ujoldal();
         }

@@ -75,22 +75,27 @@ namespace naplodotnet
             return new[] { x, Math.Max(Math.Min(w, max), 1) };
         }
 
-        /// <summary>Cells of this format for the texts: widths scaled down when they add up to more than the table.</summary>
-        internal List<TPDFCella> Cellak(string[] szovegek, bool fej, bool html)
+        /// <summary>
+        /// Cells of this format for the texts: widths scaled down when they add up to more than the
+        /// table. oszlopok, when more than oszlopokszama, is the number of columns the line fills;
+        /// a column past the set count is laid out as the last set column (width, alignment, style).
+        /// </summary>
+        internal List<TPDFCella> Cellak(string[] szovegek, bool fej, bool html, int oszlopok = 0)
         {
             double[] xw = Tabla(html);
-            int n = Math.Min(oszlopokszama, MAX);
+            int n = Math.Min(Math.Max(oszlopokszama, oszlopok), MAX);
+            Func<int, int> m = c => c < oszlopokszama || oszlopokszama <= 0 ? c : oszlopokszama - 1;
             double egyseg = html ? TPDFReport.MM : xw[1] / 100;
-            double osszeg = szelesseg.Take(n).Sum() * egyseg;
+            double osszeg = Enumerable.Range(0, n).Sum(c => szelesseg[m(c)]) * egyseg;
             double arany = osszeg > xw[1] ? xw[1] / osszeg : 1;
             List<TPDFCella> ki = new List<TPDFCella>();
             double x = xw[0];
             for (int c = 0; c < n; c++)
             {
-                double w = szelesseg[c] * egyseg * arany;
+                double w = szelesseg[m(c)] * egyseg * arany;
                 if (w <= 0) continue;
                 string sz = c < szovegek.Length ? szovegek[c] ?? string.Empty : string.Empty;
-                int st = fej ? (int)fejfontstyle : fontstyle | cfontsstyle[c] | (sbold ? 1 : 0);
+                int st = fej ? (int)fejfontstyle : fontstyle | cfontsstyle[m(c)] | (sbold ? 1 : 0);
                 if (html)
                 {
                     if (Regex.IsMatch(sz, "<(b|strong)>", RegexOptions.IgnoreCase)) st |= 1;
@@ -98,7 +103,7 @@ namespace naplodotnet
                     sz = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(sz, @"<br\s*/?>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", string.Empty));
                 }
                 double meret = fej && fejfontsize > 0 ? fejfontsize : fontsize;
-                ki.Add(new TPDFCella { szoveg = sz, x = x, w = w, igazitas = fej && fejlecigazitas != null ? fejlecigazitas[c] : igazitas[c], font = szulo.Font(meret, st, html) });
+                ki.Add(new TPDFCella { szoveg = sz, x = x, w = w, igazitas = fej && fejlecigazitas != null ? fejlecigazitas[c] : igazitas[m(c)], font = szulo.Font(meret, st, html) });
                 x += w;
             }
             return ki;
@@ -111,19 +116,31 @@ namespace naplodotnet
         public int sor;
         public int oszlopok { get { return oszlopokszama; } set { oszlopokszama = value; } }
 
-        /// <summary>Draws the lines filled in cells, clears them and starts again at line 0, leaving n - 1 empty lines.</summary>
+        /// <summary>
+        /// Draws the lines filled in cells, clears them and starts again at line 0, leaving n - 1
+        /// empty lines. Lines that other row formats were given before and have not drawn yet go
+        /// first.
+        /// </summary>
         public void uj(int n)
+        {
+            szulo.CellakKi(this);
+            sor = 0;
+            if (n > 1 && szulo != null) szulo.Soremeles((n - 1) * fontsize * 1.2 / TPDFReport.MM);
+        }
+
+        /// <summary>Draws the lines of cells that hold text, each as far as its last filled column, and clears them.</summary>
+        internal void CellakRajzol()
         {
             for (int l = 0; l < cells.GetLength(0); l++)
             {
+                int utolso = MAX - 1;
+                while (utolso >= 0 && string.IsNullOrEmpty(cells[l, utolso])) utolso--;
+                if (utolso < 0) continue;
                 string[] sz = Enumerable.Range(0, MAX).Select(c => cells[l, c] ?? string.Empty).ToArray();
-                if (sz.All(x => x.Length == 0)) continue;
-                szulo.SorKezd(this);
-                szulo.Rajzol(Cellak(sz, false, false), szegely, null, alavonal);
                 for (int c = 0; c < MAX; c++) cells[l, c] = null;
+                szulo.SorKezd(this);
+                szulo.Rajzol(Cellak(sz, false, false, utolso + 1), szegely, null, alavonal);
             }
-            sor = 0;
-            if (n > 1 && szulo != null) szulo.Soremeles((n - 1) * fontsize * 1.2 / TPDFReport.MM);
         }
 
         #endregion

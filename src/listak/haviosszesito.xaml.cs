@@ -95,7 +95,7 @@ namespace naplodotnet.listak
             int i = osziparams.IndexOf(akt);
 
             o.srsz = akt.srsz + 100;
-            o.type = kellObjektum.aoszlop;
+            o.type = kellObjektum.aszoveg;
 
             // The row is added to the list only when the dialog returns OK, so a cancelled dialog
             // leaves the layout unchanged.
@@ -138,7 +138,7 @@ namespace naplodotnet.listak
             {
                 o.srsz = akt.srsz + 100;
             }
-            o.type = kellObjektum.aoszlop;
+            o.type = kellObjektum.aszoveg;
 
             if (HooPopupPoup(o, true))
             {

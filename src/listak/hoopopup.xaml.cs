@@ -28,25 +28,20 @@ namespace naplodotnet.listak
 
         void sortip_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Enables only the inputs that the chosen row type uses: a name for every type except
-            // column and spacer, o1 for text, o2 and o3 for account sections.
-            string sel = (sortip.SelectedValue as hotip).type;
-            tb_nev.IsEnabled = sel != kellObjektum.aoszlop && sel != kellObjektum.aspacer;
-            o1.IsEnabled = sel == kellObjektum.aszoveg;
-            o2.IsEnabled = sel == kellObjektum.arovat;
-            o3.IsEnabled = sel == kellObjektum.arovat;
+            // Enables the inputs the row types use: every type of the monthly summary has a name
+            // and an account expression (o1); none reads o2 or o3.
+            tb_nev.IsEnabled = true;
+            o1.IsEnabled = true;
+            o2.IsEnabled = false;
+            o3.IsEnabled = false;
         }
 
         void hoopopup_Loaded(object sender, RoutedEventArgs e)
         {
             List<hotip> sortiptipus = new List<hotip>();
-            sortiptipus.Add(new hotip { type = kellObjektum.aoszlop, nev = kellObjektum.aNevOsz });
-            sortiptipus.Add(new hotip { type = kellObjektum.aspacer, nev = kellObjektum.araKoz });
+            sortiptipus.Add(new hotip { type = kellObjektum.aosszesito, nev = kellObjektum.aOsszesito });
             sortiptipus.Add(new hotip { type = kellObjektum.aszoveg, nev = kellObjektum.aszov });
-            sortiptipus.Add(new hotip { type = kellObjektum.arovat, nev = kellObjektum.aTablRov });
-            sortiptipus.Add(new hotip { type = kellObjektum.aszeres, nev = kellObjektum.aOldalTor });
-            sortiptipus.Add(new hotip { type = kellObjektum.aelkoz, nev = kellObjektum.aElkTorOsszesito });
-            sortiptipus.Add(new hotip { type = kellObjektum.avonal, nev = kellObjektum.aHatVon });
+            sortiptipus.Add(new hotip { type = kellObjektum.aoszloposszeg, nev = kellObjektum.aOszloposszeg });
 
             sortip.DisplayMemberPath = "nev";
             sortip.ItemsSource = sortiptipus;
@@ -75,12 +70,11 @@ namespace naplodotnet.listak
             if (sender == btOk)
             {
                 adat.type = (sortip.SelectedValue as hotip).type;
-                // Fields the type does not use are cleared, so stale values from an earlier type
-                // are never stored.
-                adat.nev = adat.type != kellObjektum.aoszlop && adat.type != kellObjektum.aspacer ? tb_nev.Text : string.Empty;
-                adat.o1 = adat.type == kellObjektum.aszoveg ? o1.Text : string.Empty;
-                adat.o2 = adat.type == kellObjektum.arovat ? o2.Text : string.Empty;
-                adat.o3 = adat.type == kellObjektum.arovat ? o3.Text : string.Empty;
+                // o2 and o3, which no type uses, are cleared, so stale values are never stored.
+                adat.nev = tb_nev.Text;
+                adat.o1 = o1.Text;
+                adat.o2 = string.Empty;
+                adat.o3 = string.Empty;
                 DialogResult = true;
             }
         }
