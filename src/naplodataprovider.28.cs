@@ -325,7 +325,7 @@ namespace naplodotnet
                 //Eladási és beszerzési számla napló
                 //ÁFA gyűjtő rögzítése esetén a Gyűjtő kódnak létezőnek kell hétni a rendszerben     Hiba OK
                 //Az időszak paraméter határolja be az ÁFA gyűjtő kötelező státuszt.  Hiba OK
-                bool afagyuj = strproc.FindBooleanParam(idoszakadat.hpparam, "Történjem", false);
+                bool afagyuj = strproc.FindBooleanParam(idoszakadat.hpparam, "AFAGYUJTO", false);
 
                 // The collector code is required only when s30 is filled and the period parameter
                 // turns collectors on.

@@ -80,8 +80,7 @@ namespace naplodotnet.torzsek
                 l.Add(new parametersor("PARAM_STORNOTILT_HO" + d.Year.ToString() + "_" + d.Month.ToString(),
                     d.Year.ToString() + ". " + d.Month.ToString("00") + ". hó: True = nyitva, könyvelhető; False vagy üres = lezárva"));
             l.Add(new parametersor("112", "Pénztár és bank számlák (kezdetek, vesszővel): hivatkozásos vagy ÁFA-s pénztár/bank tételnél a számla vagy az ellenszámla ilyen"));
-            l.Add(new parametersor("AFAGYUJTO", "True: a könyvelésben ÁFA gyűjtő mező"));
-            l.Add(new parametersor("Történjem", "True: ÁFA-s tételnél az ÁFA gyűjtő kötelező (tétel ellenőrzése)"));
+            l.Add(new parametersor("AFAGYUJTO", "True: a könyvelésben ÁFA gyűjtő mező, ÁFA-s tételnél kötelező"));
             l.Add(new parametersor("TARTKOV", "True: költséghely felbontás"));
             l.Add(new parametersor("KVKH", "True: költségviselő felbontás"));
             l.Add(new parametersor("MEGTAKA", "True: munkaszám felbontás"));
