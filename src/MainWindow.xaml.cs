@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -132,33 +133,39 @@ namespace naplodotnet
             lap.Gomb("Jogok", o =>
             {
                 kruser u = o as kruser;
-                if (u == null) return;
-                naplodataprovider jdb = new naplodataprovider();
-                jogszerkeszto w = new jogszerkeszto("Felhasználó jogai: " + u.krusernev, jdb.UserJogokKiolvas(u.kruserid, u.krusergroupid, false), l => jdb.JogokWrite(l, u.kruserid), true);
-                w.Owner = this;
-                w.ShowDialog();
+                if (u != null) Jogszerkesztes("Felhasználó jogai: " + u.krusernev, d => d.UserJogokKiolvas(u.kruserid, u.krusergroupid, false), (d, l) => d.JogokWrite(l, u.kruserid), true);
             });
-            lap.Gomb("Biztonsági kód", o =>
-            {
-                kruser u = o as kruser;
-                if (u == null) return;
-                if (db.UserbiztkodModi(u.kruserid))
-                    MessageBox.Show("A biztonsági kód módosítása megtörtént.", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Information);
-                else
-                    MessageBox.Show("A biztonsági kód módosítása nem sikerült!", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Error);
-                lap.dgitems_databind();
-            });
-            lap.Gomb("Biztonsági kód törlése", o =>
-            {
-                kruser u = o as kruser;
-                if (u == null) return;
-                if (db.UserbiztkodDel(u.kruserid))
-                    MessageBox.Show("A biztonsági kód törlése megtörtént.", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Information);
-                else
-                    MessageBox.Show("A biztonsági kód törlése nem sikerült!", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Error);
-                lap.dgitems_databind();
-            });
+            Kodgomb(lap, "Biztonsági kód", "módosítása", db.UserbiztkodModi);
+            Kodgomb(lap, "Biztonsági kód törlése", "törlése", db.UserbiztkodDel);
             tartalom.Content = lap;
+        }
+
+        /// <summary>
+        /// The rights of a user or a group in the rights window, read and written through a fresh data provider.
+        /// </summary>
+        private void Jogszerkesztes(string cim, Func<naplodataprovider, List<UserJog>> olvas, Func<naplodataprovider, List<UserJog>, bool> ir, bool datumok)
+        {
+            naplodataprovider jdb = new naplodataprovider();
+            jogszerkeszto w = new jogszerkeszto(cim, olvas(jdb), l => ir(jdb, l), datumok);
+            w.Owner = this;
+            w.ShowDialog();
+        }
+
+        /// <summary>
+        /// A users' page button that runs a security-code method on the selected user and says how it went.
+        /// </summary>
+        private static void Kodgomb(torzsek.torzslap lap, string felirat, string mi, Func<int, bool> muv)
+        {
+            lap.Gomb(felirat, o =>
+            {
+                kruser u = o as kruser;
+                if (u == null) return;
+                if (muv(u.kruserid))
+                    MessageBox.Show("A biztonsági kód " + mi + " megtörtént.", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Information);
+                else
+                    MessageBox.Show("A biztonsági kód " + mi + " nem sikerült!", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Error);
+                lap.dgitems_databind();
+            });
         }
 
         /// <summary>
@@ -185,11 +192,7 @@ namespace naplodotnet
             lap.Gomb("Jogok", o =>
             {
                 krusergroup g = o as krusergroup;
-                if (g == null) return;
-                naplodataprovider jdb = new naplodataprovider();
-                jogszerkeszto w = new jogszerkeszto("Csoport jogai: " + g.ugnev, jdb.GroupJogokKiolvas(g.krusergroupid), l => jdb.GroupJogokWrite(l, g.krusergroupid), false);
-                w.Owner = this;
-                w.ShowDialog();
+                if (g != null) Jogszerkesztes("Csoport jogai: " + g.ugnev, d => d.GroupJogokKiolvas(g.krusergroupid), (d, l) => d.GroupJogokWrite(l, g.krusergroupid), false);
             });
             tartalom.Content = lap;
         }
