@@ -93,5 +93,12 @@ namespace naplodotnet
             w.Owner = this;
             w.ShowDialog();
         }
+
+        /// <summary>The lists that have no page of their own, on one list page.</summary>
+        private void miegyeblistak_Click(object sender, RoutedEventArgs e)
+        {
+            if (!Vanidoszak()) return;
+            tartalom.Content = new listak.egyeblistak();
+        }
     }
 }

@@ -271,6 +271,7 @@ namespace naplodotnet
                     // KontirsavTorolFelbontas gets the same context, so its work falls inside the
                     // open transaction. It runs before the line is removed.
                     KontirsavTorolFelbontas(kontirdata, kontirsorok.kulcs);
+                    KontirsavTorolVamhatarozat(kontirdata, kontirsorok.kulcs);
                     urres = kontirsorok.bizonylatid;
                     kontirdata.kontirsav.Remove(kontirsorok);
                 }

@@ -258,10 +258,9 @@ namespace naplodotnet
 
 
                 // An empty NyomtvanyTipus parameter matches every form type; any other value keeps
-                // only the rows of that type. The single value is bound to @NyomtvanyTipus by its
-                // position.
+                // only the rows of that type.
                 String SqlString = "SELECT kt_v_export_apeh_afa_okt20_tol.* FROM kt_v_export_apeh_afa_okt20_tol WHERE  dbo.get_naphistory_param(iroda_azonosito,comp_rovat_kerdes_tipus_azonosito,2020,'VIRTUAL_RECORD')=0 AND (NyomtvanyTipus=@NyomtvanyTipus OR @NyomtvanyTipus='') ";
-                IEnumerable<apeh_ael> sor = _wkdc.Database.SqlQuery<apeh_ael>(SqlString, new object[] { par.nyomtip_azon });
+                IEnumerable<apeh_ael> sor = _wkdc.Database.SqlQuery<apeh_ael>(SqlString, new SqlParameter("NyomtvanyTipus", par.nyomtip_azon));
 
                 // The rows are read into memory here, so the count used for progress and the rows
                 // walked by the dialog are the same snapshot.

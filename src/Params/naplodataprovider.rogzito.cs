@@ -242,8 +242,8 @@ namespace naplodotnet
                     res &= KontirsavUjmodi(_wkdc, k, 0);
                     foreach (felbontasr f in _wkdc.felbontasr.Where(f => f.kulcs == r.kulcs).ToList())
                         _wkdc.felbontas_kont.Add(new felbontas_kont { kulcs = k.kulcs, bizonylatid = k.bizonylatid, f_ertek = f.f_ertek, f_ertekvaluta = f.f_ertekvaluta, f_szazalek = f.f_szazalek, kh_kod = f.kh_kod, kv_kod = f.kv_kod, m01 = f.m01 });
-                    foreach (apeh_iasr v in _wkdc.apeh_iasr.Where(v => v.kulcs == r.kulcs).ToList())
-                        _wkdc.apeh_ias.Add(new apeh_ias { kulcs = k.kulcs, bef_bizszam = v.bef_bizszam, fizetendo_ado = v.fizetendo_ado, fizetett_ado = v.fizetett_ado, hatarozat_datum = v.hatarozat_datum, hatarozat_szam = v.hatarozat_szam, megfiz_dat = v.megfiz_dat });
+                    apeh_ias v = GetVamhatarozatrogzitobol(_wkdc, r.kulcs);
+                    if (v.kulcs != 0) { v.kulcs = k.kulcs; res &= VamhatarozatrInsertModi(_wkdc, v); }
                     KontirsavrTorolFelbontas(_wkdc, r.kulcs);
                     KontirsavrTorolVamhatarozat(_wkdc, r.kulcs);
                     _wkdc.kontirsavr.Remove(r);

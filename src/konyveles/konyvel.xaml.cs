@@ -1117,6 +1117,26 @@ namespace naplodotnet.konyveles
         }
         #endregion
 
+        #region btcheck2_Click()
+        /// <summary>
+        /// The document of the selected row: its rows in the journal and in the recorder, and its
+        /// balance from the journal in tools mode, otherwise from the recorder.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void btcheck2_Click(object sender, RoutedEventArgs e)
+        {
+            kontirsavdisplay kadat = dgItemssave.SelectedItem as kontirsavdisplay;
+            if (kadat == null) return;
+            if (Tools) dbclient.RogzitettEgyenlegszamol(rogzitettegyenleg, konyvtip, kadat.bizonylatid);
+            else dbclient.RogzitettEgyenlegszamol_rogzitobol(rogzitettegyenleg, konyvtip, kadat.bizonylatid);
+            string szoveg = string.Empty;
+            foreach (kontirsavdisplay sor in dbclient.GetAllKontirsavpluszkontirsavrbizonylathoz(kadat.bizonylatid))
+                szoveg += string.Format("{0}  {1}  {2} / {3}  {4:#,##0.00} {5}", sor.konyvtipdispl, sor.veglegesdispl, sor.s25, sor.s27, sor.brutto, sor.devrovnev) + System.Environment.NewLine;
+            szoveg += string.Format("Egyenleg: T {0:#,##0.00}  K {1:#,##0.00}", rogzitettegyenleg.T, rogzitettegyenleg.K);
+            MessageBox.Show(szoveg, "Bizonylat");
+        }
+        #endregion
+
         #region FelbontasokCheck()
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool FelbontasokCheck(kontirsavdisplay kadat, out string err)
