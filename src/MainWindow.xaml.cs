@@ -565,5 +565,12 @@ namespace naplodotnet
             dbclient = new naplodataprovider();
             dbclient.IdoszakToDrpdown(ref cbidoszak);
         }
+
+        /// <summary>The lists that have no page of their own, on one list page.</summary>
+        private void miegyeblistak_Click(object sender, RoutedEventArgs e)
+        {
+            if (!Vanidoszak()) return;
+            tartalom.Content = new listak.egyeblistak();
+        }
     }
 }
