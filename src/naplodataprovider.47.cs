@@ -372,7 +372,7 @@ namespace naplodotnet
                             }
                         }
                     }
-                }, new ProgressDialogSettings(true, true, false));
+                }, new ProgressDialogSettings(okButton: true, cancelButton: true, canCancel: false));
 
                 // The PDF is finished and saved only for output 0, after the dialog has closed.
                 if (par.output == 0)
@@ -1068,7 +1068,7 @@ namespace naplodotnet
                             }
                         }
                     }
-                }, new ProgressDialogSettings(true, true, false));
+                }, new ProgressDialogSettings(okButton: true, cancelButton: true, canCancel: false));
                 if (par.output == 0)
                 {
                     PDFReport.Vonalrajzol(0.0d, 100.0d);

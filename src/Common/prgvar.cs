@@ -53,10 +53,8 @@ namespace naplodotnet
         /// </summary>
         public static bool IsDemo { get { return true; } }
 
-        /// <summary>The connection string of kontirdataEntities; App.config replaces it at start.</summary>
+        /// <summary>The connection string of kontirdataEntities; one set in App.config replaces it at start.</summary>
         public static string EFConnectionString = "Data Source=localhost;Initial Catalog=kontirdata;Integrated Security=True;MultipleActiveResultSets=True";
-        /// <summary>Appended to the hashed text by strproc.Md5AddSecret (setting Md5Secret).</summary>
-        public static string Md5Secret = string.Empty;
 
         public static string numformat = "{0:N0}";
         public static string dvformat = "{0:N2}";
@@ -97,7 +95,6 @@ namespace naplodotnet
             templatepath = Mappa(ConfigurationManager.AppSettings["TemplatePath"] ?? "Sablonok");
             dokdir = Mappa(ConfigurationManager.AppSettings["DokDir"] ?? "Dokumentumok");
             prgsettings.rootpath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["RootPath"] ?? "."));
-            Md5Secret = ConfigurationManager.AppSettings["Md5Secret"] ?? string.Empty;
             Directory.CreateDirectory(PdfListDir);
             Directory.CreateDirectory(templatepath);
         }

@@ -316,9 +316,6 @@ namespace naplodotnet
             object v;
             if (alap == typeof(string)) v = ertek;
             else if (string.IsNullOrWhiteSpace(ertek)) v = t.IsValueType && Nullable.GetUnderlyingType(t) == null ? Activator.CreateInstance(t) : null;
-            else if (alap == typeof(bool)) v = ertek.Trim() == "1" || (ertek.Trim() != "0" && bool.Parse(ertek.Trim()));
-            else if (alap == typeof(Guid)) v = Guid.Parse(ertek);
-            else if (alap.IsEnum) v = Enum.Parse(alap, ertek, true);
             else v = Convert.ChangeType(ertek.Trim(), alap, CultureInfo.InvariantCulture);
             if (p != null) p.SetValue(o, v); else f.SetValue(o, v);
         }
@@ -364,13 +361,13 @@ namespace naplodotnet
         }
 
         /// <summary>
-        /// MD5 (lower-case hex) of s followed by the program's secret from the settings (Md5Secret).
+        /// MD5 (lower-case hex) of s; this build has no secret of the program's to add to it.
         /// </summary>
         public static string Md5AddSecret(string s)
         {
             using (MD5 md5 = MD5.Create())
             {
-                byte[] h = md5.ComputeHash(Encoding.UTF8.GetBytes((s ?? string.Empty) + prgvar.Md5Secret));
+                byte[] h = md5.ComputeHash(Encoding.UTF8.GetBytes(s ?? string.Empty));
                 return string.Concat(h.Select(b => b.ToString("x2")));
             }
         }

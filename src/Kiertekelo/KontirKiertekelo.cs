@@ -13,8 +13,8 @@ namespace naplodotnet
     /// Evtol, Evig, Hotol, Hoig, Eha; FK(account[;type]) = ledger total of the account (pattern)
     /// over the window through naplodataprovider.FokszamErtek (type as there, default 0);
     /// AFA(codes) and AFAALAP(codes) = VAT (s70) and base (s65) of the VAT collector rows
-    /// (afagyujtossorok) whose afagyujt is among the comma-separated codes; any other name, with or without '$', is a form variable (apeh_apv) read through
-    /// naplodataprovider.Valtertek.
+    /// (afagyujtossorok) whose afagyujt is among the comma-separated codes; any other name, with or
+    /// without '$', is a form variable (apeh_apv) read through naplodataprovider.Valtertek.
     /// Function arguments are separated by ';'.
     /// </summary>
     public class KontirKiertekelo

@@ -173,7 +173,7 @@ namespace naplodotnet
         private List<euosszesitoadat> EUlista(int konyvtip, bool szolgaltatas)
         {
             var szolg = strproc.FindStringParam(hpparam, "EUSZOLGALTATAS", string.Empty)
-                .Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                .Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToArray();
             var sorok = (from k in wkdc.kontirsav
                          from p in wkdc.partner
                          where k.partnerid == p.partnerid && k.konyvtip == konyvtip && k.afadat >= datumtol && k.afadat <= datumig

@@ -34,12 +34,10 @@ namespace naplodotnet
         public const int Listakod1 = 109;
     }
 
-    /// <summary>Cell alignments of the PDF tables (0 left, 1 centre, 2 right).</summary>
+    /// <summary>Cell alignment of the PDF tables: 1 is centre (0 left, 2 right).</summary>
     public static class L
     {
-        public const int LEFT = 0;
         public const int CENTER = 1;
-        public const int RIGHT = 2;
     }
 
     /// <summary>
@@ -104,8 +102,8 @@ namespace naplodotnet
     public enum RiportOutput { ToPDF = 0, ToExcel = 1 }
     public enum NLprinttipus { PDF = 0, TXT = 1 }
 
-    /// <summary>Page orientation (Listaparams.pdfoldaltip).</summary>
-    public enum pdfoldalbeallitas { allo = 0, fekvo = 1 }
+    /// <summary>Page orientation (Listaparams.pdfoldaltip): 0 portrait (1 landscape).</summary>
+    public enum pdfoldalbeallitas { allo = 0 }
 
     /// <summary>Order of the cash/bank analysis list (Listaparams.sorrend).</summary>
     public enum pbanalrendezes { azonositoszerint = 0, datumszerint = 1 }
@@ -113,8 +111,8 @@ namespace naplodotnet
     /// <summary>Account side (szamlatukornaplo.tartorkov): 0 debit (T), 1 credit (K).</summary>
     public enum enTartozik_e { Tartozik = 0, Kovetel = 1 }
 
-    /// <summary>Whether an account has a VAT column (szamlatukornaplo.afaoszlop).</summary>
-    public enum enAfaoszlop_e { Nem = 0, Igen = 1 }
+    /// <summary>Whether an account has a VAT column (szamlatukornaplo.afaoszlop): 0 no (1 yes).</summary>
+    public enum enAfaoszlop_e { Nem = 0 }
 
     /// <summary>State of the posting screen: browsing, new or changed document, new or changed row.</summary>
     public enum kontirstate { koNorm, koBizKontIns, koBizModi, koKontIns, koKontModi }

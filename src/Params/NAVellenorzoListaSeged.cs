@@ -25,7 +25,7 @@ namespace naplodotnet
 
         private static List<string> Lista(string s)
         {
-            return (s ?? string.Empty).Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
+            return (s ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
         }
 
         /// <summary>

@@ -124,7 +124,7 @@ namespace naplodotnet
         /// closing slot), m2x the last calendar month; aktidoszak is the list's period, b2 the
         /// first-row flag.
         /// </summary>
-        public void IdoszakHatarok(Listaparams par, out int m1, out int m2, out int m2x, out idoszakwidthparams aktidoszak, out string idoszakmegnevezes, out bool b2)
+        private void IdoszakHatarok(Listaparams par, out int m1, out int m2, out int m2x, out idoszakwidthparams aktidoszak, out string idoszakmegnevezes, out bool b2)
         {
             m1 = par.datumtol.Month == 1 ? 0 : par.datumtol.Month;
             m2 = par.datumig.Month == 12 ? 13 : par.datumig.Month;

@@ -19,10 +19,12 @@ namespace naplodotnet
         }
     }
 
-    /// <summary>Progress window options: a Cancel button, whether the work can be stopped (also by
-    /// closing the window), and whether the window blocks its owner (Execute waits either way).</summary>
+    /// <summary>Progress window options: an OK button that closes the window once the run is done,
+    /// a Cancel button, whether the work can be stopped (also by closing the window), and whether the
+    /// window blocks its owner (Execute waits either way).</summary>
     public class ProgressDialogSettings
     {
+        public bool ShowOkButton { get; private set; }
         public bool ShowCancelButton { get; private set; }
         public bool IsCancelAble { get; private set; }
         public bool IsModal { get; private set; }
@@ -32,6 +34,12 @@ namespace naplodotnet
             ShowCancelButton = showCancelButton;
             IsCancelAble = isCancelAble;
             IsModal = isModal;
+        }
+
+        public ProgressDialogSettings(bool okButton, bool cancelButton, bool canCancel, bool isModal = true)
+            : this(cancelButton, canCancel, isModal)
+        {
+            ShowOkButton = okButton;
         }
     }
 }
@@ -111,7 +119,7 @@ namespace naplodotnet.ProgressDialog
             ResizeMode = ResizeMode.NoResize;
             ShowInTaskbar = false;
             StackPanel gombok = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            ok.Visibility = Visibility.Collapsed;
+            ok.Visibility = beallitas.ShowOkButton ? Visibility.Visible : Visibility.Collapsed;
             megse.IsEnabled = beallitas.IsCancelAble;
             gombok.Children.Add(ok);
             if (beallitas.ShowCancelButton) gombok.Children.Add(megse);
@@ -136,9 +144,9 @@ namespace naplodotnet.ProgressDialog
             {
                 fut = false;
                 Eredmeny = new ProgressDialogResult(e.Cancelled, e.Error);
-                if (e.Error != null)
+                if (e.Error != null || beallitas.ShowOkButton)
                 {
-                    szoveg.Text = e.Error.Message;
+                    if (e.Error != null) szoveg.Text = e.Error.Message;
                     ok.Visibility = Visibility.Visible;
                     ok.IsEnabled = true;
                     megse.IsEnabled = false;

@@ -37,19 +37,6 @@ namespace TextBox
 
         public double LastAfa { get; set; }
 
-        public string Text
-        {
-            get { return _textbox.Text; }
-            set { valaszto.Szovegir(value); }
-        }
-
-        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AfaTextBox), new PropertyMetadata(false));
-        public bool IsReadOnly
-        {
-            get { return _textbox.IsReadOnly; }
-            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
-        }
-
         public AfaTextBox()
         {
             InitializeComponent();

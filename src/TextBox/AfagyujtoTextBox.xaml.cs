@@ -27,13 +27,6 @@ namespace TextBox
             set { valaszto.Szovegir(value); Megnevez(); }
         }
 
-        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AfagyujtoTextBox), new PropertyMetadata(false));
-        public bool IsReadOnly
-        {
-            get { return _textbox.IsReadOnly; }
-            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
-        }
-
         public AfagyujtoTextBox()
         {
             InitializeComponent();

@@ -49,13 +49,6 @@ namespace TextBox
             set { valaszto.Szovegir(value); }
         }
 
-        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AkkTextBox), new PropertyMetadata(false));
-        public bool IsReadOnly
-        {
-            get { return _textbox.IsReadOnly; }
-            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
-        }
-
         public AkkTextBox()
         {
             InitializeComponent();
@@ -66,27 +59,21 @@ namespace TextBox
         }
 
         /// <summary>
-        /// A lista oszlopai típusonként, az alapadat lista (Akkpblista) fejlécei szerint.
+        /// A lista oszlopai (a könyvelés 4-es típusa és az alap), az alapadat lista (Akkpblista) fejlécei szerint.
         /// </summary>
         private void Oszlopok()
         {
             string[] mezok;
             string[] fejek;
-            switch (_tipus)
+            if (_tipus == 4)
             {
-                case 0:
-                case 1:
-                    mezok = new[] { "akkpbid", "akkpbafa", "akkfksz", "akkpbell", "akkpbkjell", "gyujto_kod", "akkpbmegnevezes" };
-                    fejek = new[] { "Azonosítószám", "Áfa", "Fő főkönyvi számla", "Előleg főkönyvi számla", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés" };
-                    break;
-                case 4:
-                    mezok = new[] { "akkpbid", "akkpbkjell", "akkpbell", "gyujto_kod", "akkpbmegnevezes", "akkpbmegj" };
-                    fejek = new[] { "Azonosítószám", "Kapcsolt sz.", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés", "Megjegyzés" };
-                    break;
-                default:
-                    mezok = new[] { "akkpbid", "akkpbafa", "akkpbkjell", "akkfksz", "akkpbell", "gyujto_kod", "akkpbmegnevezes", "akkpbmegj" };
-                    fejek = new[] { "Azonosítószám", "Áfa", "Kapcsolt sz.", "Fő főkönyvi számla", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés", "Megjegyzés" };
-                    break;
+                mezok = new[] { "akkpbid", "akkpbkjell", "akkpbell", "gyujto_kod", "akkpbmegnevezes", "akkpbmegj" };
+                fejek = new[] { "Azonosítószám", "Kapcsolt sz.", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés", "Megjegyzés" };
+            }
+            else
+            {
+                mezok = new[] { "akkpbid", "akkpbafa", "akkfksz", "akkpbell", "akkpbkjell", "gyujto_kod", "akkpbmegnevezes" };
+                fejek = new[] { "Azonosítószám", "Áfa", "Fő főkönyvi számla", "Előleg főkönyvi számla", "Kapcsolt fő fk. sz.", "Gyűjtő kód", "Megnevezés" };
             }
             cdatagrid.Columns.Clear();
             for (int i = 0; i < mezok.Length; i++)

@@ -35,13 +35,6 @@ namespace TextBox
             set { _textbox.Text = value ?? string.Empty; }
         }
 
-        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(HivTextBox), new PropertyMetadata(false));
-        public bool IsReadOnly
-        {
-            get { return _textbox.IsReadOnly; }
-            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
-        }
-
         public HivTextBox()
         {
             InitializeComponent();

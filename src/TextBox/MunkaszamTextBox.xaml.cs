@@ -36,18 +36,6 @@ namespace TextBox
             }
         }
 
-        public string Text
-        {
-            get { return _textbox.Text; }
-        }
-
-        public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(MunkaszamTextBox), new PropertyMetadata(false));
-        public bool IsReadOnly
-        {
-            get { return _textbox.IsReadOnly; }
-            set { _textbox.IsReadOnly = value; SetValue(ReadOnlyProperty, value); }
-        }
-
         public MunkaszamTextBox()
         {
             InitializeComponent();

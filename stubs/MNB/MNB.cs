@@ -3,7 +3,7 @@
 // address is the setting MnbUrl of App.config's appSettings (default
 // http://localhost:8090/mnb/arfolyamok.txt), an http(s) address or a local file path. What it
 // serves is a plain list, one rate a line:
-//     2024-01-02;EUR;390.15        (date yyyy-MM-dd; currency; rate with a decimal point)
+//     2024-01-02;EUR;390.15        (date yyyy-MM-dd; currency; rate with a decimal point or comma)
 // blank lines and lines starting with # are skipped. MnbRequest picks the lines of the currency
 // between d0 and d1 (dates inclusive) and answers in the form the caller parses: <Day> elements
 // whose "unit" attribute holds the date and whose <Value> holds the rate in the current culture.
@@ -49,7 +49,7 @@ namespace naplodotnet
                 if (m.Length < 3 || !string.Equals(m[1].Trim(), currency, StringComparison.OrdinalIgnoreCase)) continue;
                 DateTime nap = DateTime.ParseExact(m[0].Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture);
                 if (nap < d0.Date || nap > d1.Date) continue;
-                decimal arf = decimal.Parse(m[2].Trim(), NumberStyles.Number, CultureInfo.InvariantCulture);
+                decimal arf = decimal.Parse(m[2].Trim().Replace(',', '.'), NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
                 valasz.Add(new XElement("Day", new XAttribute("unit", nap.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
                     new XElement("Value", arf.ToString(CultureInfo.CurrentCulture))));
             }

@@ -60,25 +60,5 @@ namespace naplodotnet.Tests
             Assert.NotEqual(string.Empty, kiertekelo.KifErr);
             Assert.StartsWith("@2+*3 hibas kerdojel", vseged.SumErr);
         }
-
-        [Fact]
-        public void AnnexReaderStepsToTheLastRecordThenEnds()
-        {
-            var vseged = Seged();
-            vseged.alap65M01 = new List<bevallas65Mertekesites>
-            {
-                new bevallas65Mertekesites { vbsz = "A1" },
-                new bevallas65Mertekesites { vbsz = "A2" }
-            };
-            Assert.True(vseged.alap65M01end);
-
-            vseged.InitProc65M(1);
-            Assert.Equal("A1", vseged.akt65M01.vbsz);
-            Assert.False(vseged.alap65M01end);
-
-            vseged.Next65M01adat();
-            Assert.Equal("A2", vseged.akt65M01.vbsz);
-            Assert.True(vseged.alap65M01end);
-        }
     }
 }

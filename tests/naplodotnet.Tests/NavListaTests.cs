@@ -48,7 +48,7 @@ namespace naplodotnet.Tests
 
             // Collectors 05 and 06 at any rate, no VAT column: the total of three postings on a new
             // page, each posting printed before it.
-            vseged.nyomt_vany_tetel = new apeh_ael { azon = 11, megnevezes = "Adómentes", sorfajta = 4, gyujtokodok = "05;06", nemkellafa = 1 };
+            vseged.nyomt_vany_tetel = new apeh_ael { azon = 11, megnevezes = "Adómentes", sorfajta = 4, gyujtokodok = "05,06", nemkellafa = 1 };
             Assert.True(db.c_nav_lista(vseged, ref par, pdf, true));
             Assert.Equal("11", pdf.r[1].adat[0]);
             Assert.Equal(string.Format(prgvar.numformat, 1700m), pdf.r[1].adat[2]);

@@ -27,11 +27,13 @@ namespace naplodotnet.Tests
         }
 
         /// <summary>
-        /// The schema script parses as T-SQL and creates every table the EF model maps, with each
-        /// mapped column and the model's key, so the model and the script cannot drift apart.
+        /// Builds the context's model for SQL Server without a server, as the context does (it fails
+        /// when an entity has no key or a mapping is wrong), with every set on the table of its own
+        /// name; and the schema script parses as T-SQL and creates every table the model maps, with
+        /// each mapped column and the model's key, so the model and the script cannot drift apart.
         /// </summary>
         [Fact]
-        public void Script_parses_and_creates_every_table_and_column_of_the_model()
+        public void Model_builds_and_the_script_creates_every_table_and_column_of_it()
         {
             IList<ParseError> hibak;
             TSqlFragment script;
@@ -44,9 +46,12 @@ namespace naplodotnet.Tests
             DbConfiguration.LoadConfiguration(typeof(kontirdataEntities));
             var builder = new DbModelBuilder();
             kontirdataEntities.ConfigureModel(builder);
-            foreach (var p in typeof(kontirdataEntities).GetProperties().Where(q => q.PropertyType.IsGenericType && q.PropertyType.GetGenericTypeDefinition() == typeof(DbSet<>)))
-                builder.RegisterEntityType(p.PropertyType.GetGenericArguments()[0]);
+            var sets = typeof(kontirdataEntities).GetProperties()
+                .Where(q => q.PropertyType.IsGenericType && q.PropertyType.GetGenericTypeDefinition() == typeof(DbSet<>)).ToList();
+            foreach (var p in sets) builder.RegisterEntityType(p.PropertyType.GetGenericArguments()[0]);
             DbModel model = builder.Build(new DbProviderInfo("System.Data.SqlClient", "2008"));
+            Assert.Equal(sets.Select(p => p.Name).OrderBy(n => n), model.StoreModel.Container.EntitySets.Select(s => s.Table).OrderBy(n => n));
+            Assert.Contains(model.StoreModel.EntityTypes.Single(t => t.Name == "kontirsavr").Properties, c => c.Name == "s60");
 
             var hianyzik = new List<string>();
             foreach (var set in model.StoreModel.Container.EntitySets)
