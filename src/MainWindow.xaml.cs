@@ -75,7 +75,9 @@ namespace naplodotnet
         }
 
         /// <summary>
-        /// The Törzsek entries: each hands the one master-data page its table's getter and writer.
+        /// The Törzsek entries: each hands the one master-data page its table's getter and writer. A
+        /// getter reads through a fresh data provider, so that the rows edited in the grid are not
+        /// tracked by the writer's context and reach the table only as the writer stores them.
         /// </summary>
         private void mitorzs_Click(object sender, RoutedEventArgs e)
         {
@@ -84,15 +86,15 @@ namespace naplodotnet
             torzsek.torzslap lap = null;
             switch ((string)((MenuItem)sender).Tag)
             {
-                case "afatipus": lap = torzsek.torzslap.Uj<afatipusok>("ÁFA típusok", db.GetAllAfatipus, (a, m) => db.AfatipusokMuv(a, m) >= 0); break;
-                case "afakulcs": lap = torzsek.torzslap.Uj<afatip>("ÁFA kulcsok", db.GetAllAfakulcs, (a, m) => db.AfaMuv(a, m) >= 0); break;
+                case "afatipus": lap = torzsek.torzslap.Uj<afatipusok>("ÁFA típusok", () => new naplodataprovider().GetAllAfatipus(), (a, m) => db.AfatipusokMuv(a, m) >= 0); break;
+                case "afakulcs": lap = torzsek.torzslap.Uj<afatip>("ÁFA kulcsok", () => new naplodataprovider().GetAllAfakulcs(), (a, m) => db.AfaMuv(a, m) >= 0); break;
                 case "bank": lap = torzsek.torzslap.Uj<bank>("Bankok", () => db.GetAllBanktip().ConvertAll(b => b.dt), (a, m) => db.BanktipMuv(a, m) >= 0); break;
-                case "deviza": lap = torzsek.torzslap.Uj<devizatip>("Devizák", db.GetAllDevizatip, db.DevizatipMuv); break;
+                case "deviza": lap = torzsek.torzslap.Uj<devizatip>("Devizák", () => new naplodataprovider().GetAllDevizatip(), db.DevizatipMuv); break;
                 case "arfolyam": lap = Arfolyamlap(db); break;
                 case "munkaszam": lap = Felbontaslap(db, 0, "Munkaszámok"); break;
                 case "koltseghely": lap = Felbontaslap(db, 1, "Költséghelyek"); break;
                 case "koltsegviselo": lap = Felbontaslap(db, 2, "Költségviselők"); break;
-                case "akkpb": lap = torzsek.torzslap.Uj<akkpb>("Könyvelési alapadatok", () => db.GetAllAkk((short)prgvar.Aktidoszak_id, 10),
+                case "akkpb": lap = torzsek.torzslap.Uj<akkpb>("Könyvelési alapadatok", () => new naplodataprovider().GetAllAkk((short)prgvar.Aktidoszak_id, 10),
                     (a, m) => { if (m == 0) { a.idoszak_azonosito = (short)prgvar.Aktidoszak_id; a.tipus = 10; } return db.AkkpbMuv(a, m); }); break;
             }
             tartalom.Content = lap;
@@ -129,7 +131,7 @@ namespace naplodotnet
         private void mifelhasznalok_Click(object sender, RoutedEventArgs e)
         {
             naplodataprovider db = new naplodataprovider();
-            torzsek.torzslap lap = torzsek.torzslap.Uj<kruser>("Felhasználók", db.GaetAllUser, (a, m) => Sikeres(m, db.UserMuv(a, m)));
+            torzsek.torzslap lap = torzsek.torzslap.Uj<kruser>("Felhasználók", () => new naplodataprovider().GaetAllUser(), (a, m) => Sikeres(m, db.UserMuv(a, m)));
             lap.Gomb("Jogok", o =>
             {
                 kruser u = o as kruser;
@@ -160,10 +162,7 @@ namespace naplodotnet
             {
                 kruser u = o as kruser;
                 if (u == null) return;
-                if (muv(u.kruserid))
-                    MessageBox.Show("A biztonsági kód " + mi + " megtörtént.", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Information);
-                else
-                    MessageBox.Show("A biztonsági kód " + mi + " nem sikerült!", "Felhasználók", MessageBoxButton.OK, MessageBoxImage.Error);
+                prgvar.Eredmeny("Felhasználók", "A biztonsági kód " + mi, muv(u.kruserid));
                 lap.dgitems_databind();
             });
         }
@@ -175,7 +174,7 @@ namespace naplodotnet
         private void micsoportok_Click(object sender, RoutedEventArgs e)
         {
             naplodataprovider db = new naplodataprovider();
-            torzsek.torzslap lap = torzsek.torzslap.Uj<krusergroup>("Felhasználói csoportok", db.GaetAllUsergroup, (a, m) => Sikeres(m, db.UserGroupMuv(a, m)));
+            torzsek.torzslap lap = torzsek.torzslap.Uj<krusergroup>("Felhasználói csoportok", () => new naplodataprovider().GaetAllUsergroup(), (a, m) => Sikeres(m, db.UserGroupMuv(a, m)));
             lap.Gomb("Tagok", o =>
             {
                 krusergroup g = o as krusergroup;
@@ -227,7 +226,7 @@ namespace naplodotnet
             {
                 case "partnerek": tartalom.Content = torzsek.partnerlap.Uj(); break;
                 // PartnerCsoportMuv gives the group's id for 0 and 1, and 1 for a delete done.
-                case "partnercsoport": tartalom.Content = torzsek.torzslap.Uj<pcsoptip>("Partnercsoportok", db.GetAllPartnercsoport, (a, m) => db.PartnerCsoportMuv(a, m) > 0); break;
+                case "partnercsoport": tartalom.Content = torzsek.torzslap.Uj<pcsoptip>("Partnercsoportok", () => new naplodataprovider().GetAllPartnercsoport(), (a, m) => db.PartnerCsoportMuv(a, m) > 0); break;
                 case "partnerimport":
                     Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog { Filter = "Táblázat vagy XML (*.xls;*.xlsx;*.xml)|*.xls;*.xlsx;*.xml" };
                     if (dlg.ShowDialog() != true) return;
@@ -236,8 +235,7 @@ namespace naplodotnet
                     {
                         ok = db.PartnerImport(dlg.FileName);
                     }
-                    MessageBox.Show(ok ? "A partnerek importálása megtörtént." : "A partnerek importálása nem sikerült!", "Partnerek importálása",
-                        MessageBoxButton.OK, ok ? MessageBoxImage.Information : MessageBoxImage.Error);
+                    prgvar.Eredmeny("Partnerek importálása", "A partnerek importálása", ok);
                     break;
             }
         }
@@ -260,7 +258,7 @@ namespace naplodotnet
         private torzsek.torzslap Kategorialap(int szulo, string cim)
         {
             naplodataprovider db = new naplodataprovider();
-            torzsek.torzslap lap = torzsek.torzslap.Uj<kategoria>(cim, () => db.KategoriakRead(szulo), (a, m) =>
+            torzsek.torzslap lap = torzsek.torzslap.Uj<kategoria>(cim, () => new naplodataprovider().KategoriakRead(szulo), (a, m) =>
             {
                 if (m == 0) a.kategoria_szulo = szulo;
                 return db.KatMuv(db.wkdc, a, m) >= 0;
@@ -286,15 +284,26 @@ namespace naplodotnet
             lap.Ujgomb = lap.Modigomb = false;
             lap.Gomb("Sorok", o => { if (o != null) tartalom.Content = Bevallassorok(((apeh_nyt)o).nyomtip_azon); });
             lap.Gomb("Cellák", o => { if (o != null) tartalom.Content = new bevallas.bevallaskeplet(((apeh_nyt)o).nyomtip_azon); });
-            lap.Gomb("Bevallás készítése", o =>
-            {
-                if (o == null) return;
-                bevallas.bevallaskeszit w = new bevallas.bevallaskeszit();
-                w.nyomtnev = ((apeh_nyt)o).nyomtip_azon;
-                w.Owner = this;
-                w.ShowDialog();
-            });
+            lap.Gomb("Bevallás készítése", o => { if (o != null) Bevallaskeszites(((apeh_nyt)o).nyomtip_azon); });
             tartalom.Content = lap;
+        }
+
+        /// <summary>
+        /// A form's return file (XML): the dates (the open period's by default) and the file, then
+        /// Navabevjavaxmlfelad for them.
+        /// </summary>
+        private void Bevallaskeszites(string nyomtnev)
+        {
+            bekeropopup b = new bekeropopup("Bevallás készítése: " + nyomtnev);
+            b.Datum("Kezdő dátum:", prgvar.Aktidoszak.idoszak_kezdete);
+            b.Datum("Záró dátum:", prgvar.Aktidoszak.idoszak_vege ?? DateTime.Today);
+            b.Owner = this;
+            if (b.ShowDialog() != true) return;
+            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog { Filter = "XML (*.xml)|*.xml", FileName = nyomtnev + ".xml" };
+            if (dlg.ShowDialog(this) != true) return;
+            string err = string.Empty;
+            bool ok = new naplodataprovider().Navabevjavaxmlfelad(nyomtnev, b.Datumertek(0), b.Datumertek(1), dlg.FileName, prgvar.Aktidoszak, ref err);
+            prgvar.Eredmeny("Bevallás készítése", "A bevallás elkészítése", ok, err);
         }
 
         /// <summary>
@@ -326,7 +335,7 @@ namespace naplodotnet
         private void miexceldef_Click(object sender, RoutedEventArgs e)
         {
             naplodataprovider db = new naplodataprovider();
-            torzsek.torzslap lap = torzsek.torzslap.Uj<kexfej>("Excel listák definíciói", db.GetAllKexfej,
+            torzsek.torzslap lap = torzsek.torzslap.Uj<kexfej>("Excel listák definíciói", () => new naplodataprovider().GetAllKexfej(),
                 (a, m) => m == 0 ? db.excellistaadd(a) : m == 1 ? db.excellistamodi(a) : db.excellistadel(a.kexfejid));
             lap.Gomb("Másolás", o =>
             {
@@ -370,7 +379,7 @@ namespace naplodotnet
             {
                 err = ex.Message;
             }
-            Eredmeny("Napló XML import", ok, err);
+            prgvar.Eredmeny(Title, "A Napló XML import", ok, err);
         }
 
         /// <summary>
@@ -401,7 +410,7 @@ namespace naplodotnet
             {
                 err = ex.Message;
             }
-            Eredmeny((string)mi.Header, ok, err);
+            prgvar.Eredmeny(Title, (string)mi.Header + ":", ok, err);
         }
 
         /// <summary>
@@ -420,7 +429,7 @@ namespace naplodotnet
                 ok = dbclient.IdoszakParam2Xml(new string[] { "idoszak", "fokonyvi_konyvek", "penzkp_mappak", "penzugy_eszk_mappak" }, dlg.FileName, prgvar.Aktidoszak.idoszak_nev, prgvar.Aktidoszak_id);
             else
                 ok = dbclient.NAVParam2Xml(new string[] { "Telephely", "Hitel" }, dlg.FileName, prgvar.Aktidoszak.idoszak_nev, (short)(prgvar.Aktidoszak.idoszak_kezdete.Year - 2000), ref err);
-            Eredmeny((string)mi.Header, ok, err);
+            prgvar.Eredmeny(Title, (string)mi.Header + ":", ok, err);
         }
 
         /// <summary>
@@ -450,15 +459,6 @@ namespace naplodotnet
                 MessageBox.Show("A frissítési szolgáltatás elutasította a letöltést (állapot: " + allapot + ").", Title, MessageBoxButton.OK, MessageBoxImage.Warning);
         }
 
-        /// <summary>The result of a file job: success, or failure with its error text.</summary>
-        private void Eredmeny(string mi, bool ok, string err)
-        {
-            if (ok)
-                MessageBox.Show(mi + ": kész.", Title, MessageBoxButton.OK, MessageBoxImage.Information);
-            else
-                MessageBox.Show(mi + ": nem sikerült." + Environment.NewLine + err, Title, MessageBoxButton.OK, MessageBoxImage.Error);
-        }
-
         /// <summary>
         /// Törzsek / Munkaszámok, Költséghelyek, Költségviselők: the breakdown codes of one kind
         /// (fbonttip 0, 1, 2 as the split window reads them) through GetAllFelbonttipmind and
@@ -466,7 +466,7 @@ namespace naplodotnet
         /// </summary>
         private static torzsek.torzslap Felbontaslap(naplodataprovider db, short tipus, string cim)
         {
-            torzsek.torzslap lap = torzsek.torzslap.Uj<felbonttipkhp>(cim, () => db.GetAllFelbonttipmind(tipus),
+            torzsek.torzslap lap = torzsek.torzslap.Uj<felbonttipkhp>(cim, () => new naplodataprovider().GetAllFelbonttipmind(tipus),
                 (a, m) => { if (m == 0) a.fbonttip = tipus; return Sikeres(m, db.FelbontastipkMuv(a, m)); });
             lap.Torolheto = o => db.FelbontastipTorolheto((felbonttipkhp)o);
             return lap;
@@ -497,7 +497,7 @@ namespace naplodotnet
             Func<banktipdispl> bank = () => cbbank.SelectedItem as banktipdispl;
 
             torzsek.torzslap lap = torzsek.torzslap.Uj<arfolyam>("Árfolyamok",
-                () => db.GetAllArfolyam(deviza() == null ? null : deviza().devrovnev, bank() == null ? 0 : bank().dt.bankid),
+                () => new naplodataprovider().GetAllArfolyam(deviza() == null ? null : deviza().devrovnev, bank() == null ? 0 : bank().dt.bankid),
                 (a, m) =>
                 {
                     if (m == 0 && deviza() != null && bank() != null)
@@ -516,7 +516,7 @@ namespace naplodotnet
             lap.Gomb("MNB árfolyamok letöltése", o =>
             {
                 if (d0.SelectedDate == null || d1.SelectedDate == null) return;
-                Arfolyambetoltes(db.MnbSoap(d0.SelectedDate.Value, d1.SelectedDate.Value));
+                prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", db.MnbSoap(d0.SelectedDate.Value, d1.SelectedDate.Value));
                 // The rates were written through the method's own context: read them afresh.
                 db = new naplodataprovider();
                 lap.dgitems_databind();
@@ -527,19 +527,11 @@ namespace naplodotnet
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                 dlg.Filter = "Excel munkafüzet (*.xlsx;*.xls)|*.xlsx;*.xls";
                 if (dlg.ShowDialog(this) != true) return;
-                Arfolyambetoltes(db.MnbExcelimport(d0.SelectedDate.Value, d1.SelectedDate.Value, dlg.FileName));
+                prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", db.MnbExcelimport(d0.SelectedDate.Value, d1.SelectedDate.Value, dlg.FileName));
                 db = new naplodataprovider();
                 lap.dgitems_databind();
             });
             return lap;
-        }
-
-        private void Arfolyambetoltes(bool ok)
-        {
-            if (ok)
-                MessageBox.Show("Az árfolyamok betöltése megtörtént.", "Árfolyamok", MessageBoxButton.OK, MessageBoxImage.Information);
-            else
-                MessageBox.Show("Az árfolyamok betöltése nem sikerült!", "Árfolyamok", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         /// <summary>

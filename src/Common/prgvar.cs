@@ -144,6 +144,18 @@ namespace naplodotnet
             return string.Empty;
         }
 
+        /// <summary>
+        /// The result of a job in a message box: "<mi> megtörtént." or "<mi> nem sikerült!" with the
+        /// job's error text.
+        /// </summary>
+        public static void Eredmeny(string cim, string mi, bool ok, string err = "")
+        {
+            if (ok)
+                MessageBox.Show(mi + " megtörtént.", cim, MessageBoxButton.OK, MessageBoxImage.Information);
+            else
+                MessageBox.Show(mi + " nem sikerült!" + (string.IsNullOrEmpty(err) ? string.Empty : Environment.NewLine + err), cim, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
         public static Visibility BooleanToVisibility(this bool lathato)
         {
             return lathato ? Visibility.Visible : Visibility.Collapsed;

@@ -1120,15 +1120,15 @@ namespace naplodotnet.konyveles
         #region btcheck2_Click()
         /// <summary>
         /// The document of the selected row: its rows in the journal and in the recorder, and its
-        /// balance from the journal in tools mode, otherwise from the recorder.
+        /// balance from the recorder, in the row's currency (the button is not shown in tools mode).
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btcheck2_Click(object sender, RoutedEventArgs e)
         {
             kontirsavdisplay kadat = dgItemssave.SelectedItem as kontirsavdisplay;
             if (kadat == null) return;
-            if (Tools) dbclient.RogzitettEgyenlegszamol(rogzitettegyenleg, konyvtip, kadat.bizonylatid);
-            else dbclient.RogzitettEgyenlegszamol_rogzitobol(rogzitettegyenleg, konyvtip, kadat.bizonylatid);
+            rogzitettegyenleg.Dev = string.IsNullOrEmpty(kadat.devrovnev) ? "HUF" : kadat.devrovnev;
+            dbclient.RogzitettEgyenlegszamol_rogzitobol(rogzitettegyenleg, konyvtip, kadat.bizonylatid);
             string szoveg = string.Empty;
             foreach (kontirsavdisplay sor in dbclient.GetAllKontirsavpluszkontirsavrbizonylathoz(kadat.bizonylatid))
                 szoveg += string.Format("{0}  {1}  {2} / {3}  {4:#,##0.00} {5}", sor.konyvtipdispl, sor.veglegesdispl, sor.s25, sor.s27, sor.brutto, sor.devrovnev) + System.Environment.NewLine;

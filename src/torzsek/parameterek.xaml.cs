@@ -58,12 +58,9 @@ namespace naplodotnet.torzsek
                 if (string.IsNullOrEmpty(s.ertek) && strproc.FindStringParam(p, s.nev.Trim(), null) == null) continue;
                 strproc.SetStringParam(ref p, s.nev.Trim(), s.ertek);
             }
-            if (!mento(p))
-            {
-                MessageBox.Show("A paraméterek mentése nem sikerült!", Title, MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
-            }
-            MessageBox.Show("A paraméterek mentése megtörtént.", Title, MessageBoxButton.OK, MessageBoxImage.Information);
+            bool ok = mento(p);
+            prgvar.Eredmeny(Title, "A paraméterek mentése", ok);
+            if (!ok) return;
             DialogResult = true;
         }
 

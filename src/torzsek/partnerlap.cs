@@ -92,9 +92,7 @@ namespace naplodotnet.torzsek
                 MessageBox.Show("Nincs kiválasztott partnercsoport!", "Csoporttagság", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
-            bool ok = dbclient.PartnerCsoportModi(pd.partnerid, cs.pcstipid, (short)b.Index(2), (short)(b.Index(1) == 0 ? 1 : 0));
-            MessageBox.Show(ok ? "A csoporttagság módosítása megtörtént." : "A csoporttagság módosítása nem sikerült!", "Csoporttagság",
-                MessageBoxButton.OK, ok ? MessageBoxImage.Information : MessageBoxImage.Error);
+            prgvar.Eredmeny("Csoporttagság", "A csoporttagság módosítása", dbclient.PartnerCsoportModi(pd.partnerid, cs.pcstipid, (short)b.Index(2), (short)(b.Index(1) == 0 ? 1 : 0)));
             lap.dgitems_databind();
         }
 
@@ -107,9 +105,7 @@ namespace naplodotnet.torzsek
                 "Levelezési cím: " + pd.nev, MessageBoxButton.OKCancel, MessageBoxImage.Question) != MessageBoxResult.OK)
                 return;
             if (lc.partnerid == 0) lc.partnerid = pd.partnerid;
-            bool ok = dbclient.SetLevCim(lc);
-            MessageBox.Show(ok ? "A levelezési cím mentése megtörtént." : "A levelezési cím mentése nem sikerült!", "Levelezési cím",
-                MessageBoxButton.OK, ok ? MessageBoxImage.Information : MessageBoxImage.Error);
+            prgvar.Eredmeny("Levelezési cím", "A levelezési cím mentése", dbclient.SetLevCim(lc));
         }
 
         private void Vevokartya(PartnerDisplay pd)
@@ -149,9 +145,7 @@ namespace naplodotnet.torzsek
             bekeropopup b = Bekero("E-számla azonosító: " + pd.nev);
             b.Szoveg("E-számla azonosító:", dbclient.EgyPartnerESzamlaidkiolvas(pd.partnerid));
             if (b.ShowDialog() != true) return;
-            bool ok = dbclient.EgyPartnerESzamlaidir(pd.partnerid, b.Ertek(0));
-            MessageBox.Show(ok ? "Az e-számla azonosító mentése megtörtént." : "Az e-számla azonosító mentése nem sikerült!", "E-számla azonosító",
-                MessageBoxButton.OK, ok ? MessageBoxImage.Information : MessageBoxImage.Error);
+            prgvar.Eredmeny("E-számla azonosító", "Az e-számla azonosító mentése", dbclient.EgyPartnerESzamlaidir(pd.partnerid, b.Ertek(0)));
         }
 
         private void KeresAdoszam()

@@ -90,12 +90,7 @@ namespace naplodotnet
             d.ev = adat == null ? (short)0 : adat.ev;
             d.partnerid = adat == null ? 0 : adat.partnerid;
             d.kategoriaid = (adat == null || adat.tipus == 0) ? 0 : adat.id;
-            dokumentumpopup w = new dokumentumpopup();
-            w.adat = d;
-            w.fajl = dlg.FileName;
-            w.kategoriak = Alkategoriak();
-            w.Owner = Window.GetWindow(this);
-            if (w.ShowDialog() == true) fabind();
+            Szerkeszt(d, dlg.FileName);
         }
 
         private void btn_modi_Click(object sender, RoutedEventArgs e)
@@ -116,8 +111,15 @@ namespace naplodotnet
             // The node's subcategory is the link that a change of category replaces.
             d.kategoriaid = adat.id;
             d.kategoriaid_old = adat.id;
+            Szerkeszt(d, null);
+        }
+
+        /// <summary>The document window for a new (with its file) or a changed document; reloads the tree when it saved.</summary>
+        private void Szerkeszt(dokdisplayseged d, string fajl)
+        {
             dokumentumpopup w = new dokumentumpopup();
             w.adat = d;
+            w.fajl = fajl;
             w.kategoriak = Alkategoriak();
             w.Owner = Window.GetWindow(this);
             if (w.ShowDialog() == true) fabind();

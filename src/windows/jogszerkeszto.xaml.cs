@@ -29,13 +29,9 @@ namespace naplodotnet
         private void btn_mentes_Click(object sender, RoutedEventArgs e)
         {
             dgjogok.CommitEdit(DataGridEditingUnit.Row, true);
-            if (!iro(jogok))
-            {
-                MessageBox.Show("A jogok mentése nem sikerült!", Title, MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
-            }
-            MessageBox.Show("A jogok mentése megtörtént.", Title, MessageBoxButton.OK, MessageBoxImage.Information);
-            DialogResult = true;
+            bool ok = iro(jogok);
+            prgvar.Eredmeny(Title, "A jogok mentése", ok);
+            if (ok) DialogResult = true;
         }
     }
 }

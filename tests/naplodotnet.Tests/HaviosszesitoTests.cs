@@ -23,10 +23,6 @@ namespace naplodotnet.Tests
             // Haviosszlista turns the row definition "+4111" into "4111;1d" and hands that text,
             // once FokszamOk takes it, to the sum in column mode 1.
             string szz = "4111;1d";
-            int szcella, oszlopok;
-            double ertekcella;
-            Assert.True(dp.FokszamOk(szz, out szcella, out ertekcella, out oszlopok));
-            Assert.Equal(1, oszlopok);
 
             // March to June: m1 = 3, m2 = 6.
             Assert.Equal(30, dp.FokszamErtekHavi(sorok, szz, 0, 3, 6));

@@ -71,5 +71,28 @@ namespace naplodotnet.Tests
             Assert.Equal("2023.01.01;2023.12.31;466;Pénztár;Igen;2023.03.15;SZ-1;\"Kovács; és Társa\";12345678-2-41;;B/7;-1000,5;27;-270,25;-1270,75;05", sor[0]);
             Assert.Equal("2023.01.01;2023.12.31;466;Bank;;2023.04.01;;Űr Bt.;;;;200;5;10;210;", sor[1]);
         }
+
+        [Fact]
+        public void Afaanallistacsv_writes_the_vat_analysis_records_signed_by_their_direction()
+        {
+            csvcreate csv = new csvcreate { filename = TempFajl("afa.csv") };
+            ObservableCollection<afaanalclass> sorok = new ObservableCollection<afaanalclass>
+            {
+                new afaanalclass { konyvtip = 23, valap = 1, afadat = new DateTime(2023, 5, 2), s35 = "B-12", nev = "Szállító Zrt.", adosz = "87654321-2-13",
+                    alap = 400m, s55 = 27m, s70 = 108m, elojel = 1, afagyujt = "12" },
+                new afaanalclass { konyvtip = 24, valap = 2, afadat = new DateTime(2023, 5, 9), s35 = "V-3", nev = "Vevő Kft.", alap = 50m, s55 = 18m, s70 = 9m, elojel = -1 }
+            };
+            Listaparams par = new Listaparams { datumtol = new DateTime(2023, 5, 1), datumig = new DateTime(2023, 5, 31), fokonyviszamtol = "466" };
+
+            new naplodataprovider().afaanallistacsv(sorok, csv, par, new TPDFReport(null, false));
+            csv.Save();
+
+            string[] sor = File.ReadAllLines(csv.filename, Encoding.UTF8);
+            Assert.Equal(new[]
+            {
+                "2023.05.01;2023.05.31;466;Szállító;Igen;2023.05.02;B-12;Szállító Zrt.;87654321-2-13;;;400;27;108;508;12",
+                "2023.05.01;2023.05.31;466;Vevő;;2023.05.09;V-3;Vevő Kft.;;;;-50;18;-9;-59;"
+            }, sor);
+        }
     }
 }
