@@ -46,7 +46,15 @@ namespace naplodotnet
             frmidoszakmuveletek w = new frmidoszakmuveletek();
             w.Muvelet = m;
             w.Owner = this;
-            if (w.ShowDialog() != true) return;
+            if (w.ShowDialog() == true) Idoszakokbetolt();
+        }
+
+        /// <summary>
+        /// Reloads the periods through a fresh data provider: the old one's context keeps the rows
+        /// it read, with their old names, end dates and parameters.
+        /// </summary>
+        private void Idoszakokbetolt()
+        {
             dbclient = new naplodataprovider();
             dbclient.IdoszakToDrpdown(ref cbidoszak);
         }
@@ -251,8 +259,8 @@ namespace naplodotnet
         }
 
         /// <summary>
-        /// The document categories under szulo (0: the top level) on the master-data page, written
-        /// by KatMuv on the context KategoriakRead reads. The document tree reads two levels, so a
+        /// The document categories under szulo (0: the top level) on the master-data page, read by
+        /// KategoriakRead and written by KatMuv on its provider's context. The document tree reads two levels, so a
         /// top-level category opens its subcategories on a page of their own.
         /// </summary>
         private torzsek.torzslap Kategorialap(int szulo, string cim)
@@ -517,8 +525,6 @@ namespace naplodotnet
             {
                 if (d0.SelectedDate == null || d1.SelectedDate == null) return;
                 prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", db.MnbSoap(d0.SelectedDate.Value, d1.SelectedDate.Value));
-                // The rates were written through the method's own context: read them afresh.
-                db = new naplodataprovider();
                 lap.dgitems_databind();
             });
             lap.Gomb("Árfolyamok táblázatból", o =>
@@ -528,7 +534,6 @@ namespace naplodotnet
                 dlg.Filter = "Excel munkafüzet (*.xlsx;*.xls)|*.xlsx;*.xls";
                 if (dlg.ShowDialog(this) != true) return;
                 prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", db.MnbExcelimport(d0.SelectedDate.Value, d1.SelectedDate.Value, dlg.FileName));
-                db = new naplodataprovider();
                 lap.dgitems_databind();
             });
             return lap;
@@ -552,10 +557,8 @@ namespace naplodotnet
             else
                 w = new torzsek.parameterek("Cégadatok", db.GetCegadatok(), torzsek.parameterek.Cegparameterek(), p => db.SaveCegParam(p));
             w.Owner = this;
-            if (w.ShowDialog() != true || (string)((MenuItem)sender).Tag != "idoszak") return;
             // The posting window and its checks read the period's parameters from prgvar.idoszakok.
-            dbclient = new naplodataprovider();
-            dbclient.IdoszakToDrpdown(ref cbidoszak);
+            if (w.ShowDialog() == true && (string)((MenuItem)sender).Tag == "idoszak") Idoszakokbetolt();
         }
 
         /// <summary>The lists that have no page of their own, on one list page.</summary>

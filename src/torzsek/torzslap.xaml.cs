@@ -52,11 +52,6 @@ namespace naplodotnet.torzsek
             dgitems_databind();
         }
 
-        public object Kijelolt
-        {
-            get { return dgItems.SelectedItem; }
-        }
-
         /// <summary>A further button on the page; its action gets the selected row (or null).</summary>
         public void Gomb(string felirat, Action<object> muvelet)
         {
