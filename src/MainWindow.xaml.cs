@@ -83,27 +83,27 @@ namespace naplodotnet
         }
 
         /// <summary>
-        /// The Törzsek entries: each hands the one master-data page its table's getter and writer. A
-        /// getter reads through a fresh data provider, so that the rows edited in the grid are not
-        /// tracked by the writer's context and reach the table only as the writer stores them.
+        /// The Törzsek entries: each hands the one master-data page its table's getter and writer. The
+        /// getter and each write go through a fresh data provider, so that the rows edited in the grid
+        /// reach the table only as the writer stores them, and a failed save leaves nothing tracked
+        /// for the next one.
         /// </summary>
         private void mitorzs_Click(object sender, RoutedEventArgs e)
         {
             if (!Vanidoszak()) return;
-            naplodataprovider db = new naplodataprovider();
             torzsek.torzslap lap = null;
             switch ((string)((MenuItem)sender).Tag)
             {
-                case "afatipus": lap = torzsek.torzslap.Uj<afatipusok>("ÁFA típusok", () => new naplodataprovider().GetAllAfatipus(), (a, m) => db.AfatipusokMuv(a, m) >= 0); break;
-                case "afakulcs": lap = torzsek.torzslap.Uj<afatip>("ÁFA kulcsok", () => new naplodataprovider().GetAllAfakulcs(), (a, m) => db.AfaMuv(a, m) >= 0); break;
-                case "bank": lap = torzsek.torzslap.Uj<bank>("Bankok", () => db.GetAllBanktip().ConvertAll(b => b.dt), (a, m) => db.BanktipMuv(a, m) >= 0); break;
-                case "deviza": lap = torzsek.torzslap.Uj<devizatip>("Devizák", () => new naplodataprovider().GetAllDevizatip(), db.DevizatipMuv); break;
-                case "arfolyam": lap = Arfolyamlap(db); break;
-                case "munkaszam": lap = Felbontaslap(db, 0, "Munkaszámok"); break;
-                case "koltseghely": lap = Felbontaslap(db, 1, "Költséghelyek"); break;
-                case "koltsegviselo": lap = Felbontaslap(db, 2, "Költségviselők"); break;
+                case "afatipus": lap = torzsek.torzslap.Uj<afatipusok>("ÁFA típusok", () => new naplodataprovider().GetAllAfatipus(), (a, m) => new naplodataprovider().AfatipusokMuv(a, m) >= 0); break;
+                case "afakulcs": lap = torzsek.torzslap.Uj<afatip>("ÁFA kulcsok", () => new naplodataprovider().GetAllAfakulcs(), (a, m) => new naplodataprovider().AfaMuv(a, m) >= 0); break;
+                case "bank": lap = torzsek.torzslap.Uj<bank>("Bankok", () => new naplodataprovider().GetAllBanktip().ConvertAll(b => b.dt), (a, m) => new naplodataprovider().BanktipMuv(a, m) >= 0); break;
+                case "deviza": lap = torzsek.torzslap.Uj<devizatip>("Devizák", () => new naplodataprovider().GetAllDevizatip(), (a, m) => new naplodataprovider().DevizatipMuv(a, m)); break;
+                case "arfolyam": lap = Arfolyamlap(); break;
+                case "munkaszam": lap = Felbontaslap(0, "Munkaszámok"); break;
+                case "koltseghely": lap = Felbontaslap(1, "Költséghelyek"); break;
+                case "koltsegviselo": lap = Felbontaslap(2, "Költségviselők"); break;
                 case "akkpb": lap = torzsek.torzslap.Uj<akkpb>("Könyvelési alapadatok", () => new naplodataprovider().GetAllAkk((short)prgvar.Aktidoszak_id, 10),
-                    (a, m) => { if (m == 0) { a.idoszak_azonosito = (short)prgvar.Aktidoszak_id; a.tipus = 10; } return db.AkkpbMuv(a, m); }); break;
+                    (a, m) => { if (m == 0) { a.idoszak_azonosito = (short)prgvar.Aktidoszak_id; a.tipus = 10; } return new naplodataprovider().AkkpbMuv(a, m); }); break;
             }
             tartalom.Content = lap;
         }
@@ -118,7 +118,7 @@ namespace naplodotnet
             if (!Vanidoszak()) return;
             naplodataprovider db = new naplodataprovider();
             short iid = (short)prgvar.Aktidoszak_id;
-            torzsek.torzslap lap = torzsek.torzslap.Uj<fokonyvitorzsdisplay>("Számlatükör", () => db.GetAllSzamlatukorDisplay(iid), (a, m) => db.SzamlatukorMuv(a, m));
+            torzsek.torzslap lap = torzsek.torzslap.Uj<fokonyvitorzsdisplay>("Számlatükör", () => db.GetAllSzamlatukorDisplay(iid), (a, m) => new naplodataprovider().SzamlatukorMuv(a, m));
             lap.Torolheto = o => db.SzamlatukorTorolheto((fokonyvitorzsdisplay)o);
             lap.Szerkeszto = o =>
             {
@@ -138,15 +138,14 @@ namespace naplodotnet
         /// </summary>
         private void mifelhasznalok_Click(object sender, RoutedEventArgs e)
         {
-            naplodataprovider db = new naplodataprovider();
-            torzsek.torzslap lap = torzsek.torzslap.Uj<kruser>("Felhasználók", () => new naplodataprovider().GaetAllUser(), (a, m) => Sikeres(m, db.UserMuv(a, m)));
+            torzsek.torzslap lap = torzsek.torzslap.Uj<kruser>("Felhasználók", () => new naplodataprovider().GaetAllUser(), (a, m) => Sikeres(m, new naplodataprovider().UserMuv(a, m)));
             lap.Gomb("Jogok", o =>
             {
                 kruser u = o as kruser;
-                if (u != null) Jogszerkesztes("Felhasználó jogai: " + u.krusernev, d => d.UserJogokKiolvas(u.kruserid, u.krusergroupid, false), (d, l) => d.JogokWrite(l, u.kruserid), true);
+                if (u != null) Jogszerkesztes("Felhasználó jogai: " + u.krusernev, d => d.UserJogokKiolvas(u.kruserid), (d, l) => d.JogokWrite(l, u.kruserid), true);
             });
-            Kodgomb(lap, "Biztonsági kód", "módosítása", db.UserbiztkodModi);
-            Kodgomb(lap, "Biztonsági kód törlése", "törlése", db.UserbiztkodDel);
+            Kodgomb(lap, "Biztonsági kód", "módosítása", id => new naplodataprovider().UserbiztkodModi(id));
+            Kodgomb(lap, "Biztonsági kód törlése", "törlése", id => new naplodataprovider().UserbiztkodDel(id));
             tartalom.Content = lap;
         }
 
@@ -182,7 +181,7 @@ namespace naplodotnet
         private void micsoportok_Click(object sender, RoutedEventArgs e)
         {
             naplodataprovider db = new naplodataprovider();
-            torzsek.torzslap lap = torzsek.torzslap.Uj<krusergroup>("Felhasználói csoportok", () => new naplodataprovider().GaetAllUsergroup(), (a, m) => Sikeres(m, db.UserGroupMuv(a, m)));
+            torzsek.torzslap lap = torzsek.torzslap.Uj<krusergroup>("Felhasználói csoportok", () => new naplodataprovider().GaetAllUsergroup(), (a, m) => Sikeres(m, new naplodataprovider().UserGroupMuv(a, m)));
             lap.Gomb("Tagok", o =>
             {
                 krusergroup g = o as krusergroup;
@@ -234,7 +233,7 @@ namespace naplodotnet
             {
                 case "partnerek": tartalom.Content = torzsek.partnerlap.Uj(); break;
                 // PartnerCsoportMuv gives the group's id for 0 and 1, and 1 for a delete done.
-                case "partnercsoport": tartalom.Content = torzsek.torzslap.Uj<pcsoptip>("Partnercsoportok", () => new naplodataprovider().GetAllPartnercsoport(), (a, m) => db.PartnerCsoportMuv(a, m) > 0); break;
+                case "partnercsoport": tartalom.Content = torzsek.torzslap.Uj<pcsoptip>("Partnercsoportok", () => new naplodataprovider().GetAllPartnercsoport(), (a, m) => new naplodataprovider().PartnerCsoportMuv(a, m) > 0); break;
                 case "partnerimport":
                     Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog { Filter = "Táblázat vagy XML (*.xls;*.xlsx;*.xml)|*.xls;*.xlsx;*.xml" };
                     if (dlg.ShowDialog() != true) return;
@@ -265,10 +264,10 @@ namespace naplodotnet
         /// </summary>
         private torzsek.torzslap Kategorialap(int szulo, string cim)
         {
-            naplodataprovider db = new naplodataprovider();
             torzsek.torzslap lap = torzsek.torzslap.Uj<kategoria>(cim, () => new naplodataprovider().KategoriakRead(szulo), (a, m) =>
             {
                 if (m == 0) a.kategoria_szulo = szulo;
+                naplodataprovider db = new naplodataprovider();
                 return db.KatMuv(db.wkdc, a, m) >= 0;
             });
             if (szulo == 0)
@@ -472,11 +471,11 @@ namespace naplodotnet
         /// (fbonttip 0, 1, 2 as the split window reads them) through GetAllFelbonttipmind and
         /// FelbontastipkMuv, with FelbontastipTorolheto before a delete.
         /// </summary>
-        private static torzsek.torzslap Felbontaslap(naplodataprovider db, short tipus, string cim)
+        private static torzsek.torzslap Felbontaslap(short tipus, string cim)
         {
             torzsek.torzslap lap = torzsek.torzslap.Uj<felbonttipkhp>(cim, () => new naplodataprovider().GetAllFelbonttipmind(tipus),
-                (a, m) => { if (m == 0) a.fbonttip = tipus; return Sikeres(m, db.FelbontastipkMuv(a, m)); });
-            lap.Torolheto = o => db.FelbontastipTorolheto((felbonttipkhp)o);
+                (a, m) => { if (m == 0) a.fbonttip = tipus; return Sikeres(m, new naplodataprovider().FelbontastipkMuv(a, m)); });
+            lap.Torolheto = o => new naplodataprovider().FelbontastipTorolheto((felbonttipkhp)o);
             return lap;
         }
 
@@ -485,8 +484,9 @@ namespace naplodotnet
         /// ArftipMuv; a new rate takes the chosen currency and bank), and the central bank's rates for
         /// a date range fetched (MnbSoap) or read from a spreadsheet (MnbExcelimport).
         /// </summary>
-        private torzsek.torzslap Arfolyamlap(naplodataprovider db)
+        private torzsek.torzslap Arfolyamlap()
         {
+            naplodataprovider db = new naplodataprovider();
             ComboBox cbdeviza = new ComboBox();
             cbdeviza.Width = 100;
             cbdeviza.ItemsSource = db.GetAllDevizatip();
@@ -513,7 +513,7 @@ namespace naplodotnet
                         a.devrovnev = deviza().devrovnev;
                         a.bankid = bank().dt.bankid;
                     }
-                    return db.ArftipMuv(a, m);
+                    return new naplodataprovider().ArftipMuv(a, m);
                 });
             lap.Mezo("Deviza:", cbdeviza);
             lap.Mezo("Bank:", cbbank);
@@ -524,7 +524,7 @@ namespace naplodotnet
             lap.Gomb("MNB árfolyamok letöltése", o =>
             {
                 if (d0.SelectedDate == null || d1.SelectedDate == null) return;
-                prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", db.MnbSoap(d0.SelectedDate.Value, d1.SelectedDate.Value));
+                prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", new naplodataprovider().MnbSoap(d0.SelectedDate.Value, d1.SelectedDate.Value));
                 lap.dgitems_databind();
             });
             lap.Gomb("Árfolyamok táblázatból", o =>
@@ -533,7 +533,7 @@ namespace naplodotnet
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                 dlg.Filter = "Excel munkafüzet (*.xlsx;*.xls)|*.xlsx;*.xls";
                 if (dlg.ShowDialog(this) != true) return;
-                prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", db.MnbExcelimport(d0.SelectedDate.Value, d1.SelectedDate.Value, dlg.FileName));
+                prgvar.Eredmeny("Árfolyamok", "Az árfolyamok betöltése", new naplodataprovider().MnbExcelimport(d0.SelectedDate.Value, d1.SelectedDate.Value, dlg.FileName));
                 lap.dgitems_databind();
             });
             return lap;
@@ -555,7 +555,13 @@ namespace naplodotnet
                     torzsek.parameterek.Idoszakparameterek(prgvar.Aktidoszak), p => db.SaveParam(iid, p));
             }
             else
-                w = new torzsek.parameterek("Cégadatok", db.GetCegadatok(), torzsek.parameterek.Cegparameterek(), p => db.SaveCegParam(p));
+                w = new torzsek.parameterek("Cégadatok", db.GetCegadatok(), torzsek.parameterek.Cegparameterek(), p =>
+                {
+                    // The lists print the company name that the sign-in read: it follows what is saved.
+                    if (!db.SaveCegParam(p)) return false;
+                    prgvar.Cegnyitasbolcegadat.Nev = strproc.FindStringParam(p, "CegNev", "");
+                    return true;
+                });
             w.Owner = this;
             // The posting window and its checks read the period's parameters from prgvar.idoszakok.
             if (w.ShowDialog() == true && (string)((MenuItem)sender).Tag == "idoszak") Idoszakokbetolt();

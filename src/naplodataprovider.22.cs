@@ -94,6 +94,18 @@ namespace naplodotnet
         {
             ObjectParameter sikeres = new ObjectParameter("ret", 0);
             sikeres.Value = 0;
+            // The letter address is the partner's tipus 0 contact, the row GetLevCim reads; it is
+            // added when the partner has none.
+            try
+            {
+                levcim.tipus = 0;
+                if (!wkdc.pkontakt.Any(m => m.partnerid == levcim.partnerid && m.tipus == 0)) wkdc.pkontakt.Add(levcim);
+                wkdc.SaveChanges();
+                sikeres.Value = 1;
+            }
+            catch
+            {
+            }
             return (Convert.ToInt16(sikeres.Value) == 1);
         }
 

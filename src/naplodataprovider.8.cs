@@ -241,8 +241,11 @@ namespace naplodotnet
 			}
 		// Copies every row staged in partneraud into partner with torolt 0 and csoport 'E'. This
 		// runs once, after the loop, so every partner in the XML must already be staged here or it
-		// is not inserted.
+		// is not inserted. partner.partnerid is an identity column, so the staged ids are let in
+		// on the import's one open connection for this insert alone.
+		_wkdc.Database.ExecuteSqlCommand("SET IDENTITY_INSERT dbo.partner ON");
 		_wkdc.Database.ExecuteSqlCommand("INSERT INTO partner(partnerid, nev,hatalyba, hkod,torolt,csoport) select partnerid, nev, hatalyba, hkod,0,'E' FROM partneraud");
+		_wkdc.Database.ExecuteSqlCommand("SET IDENTITY_INSERT dbo.partner OFF");
 
 		}
 

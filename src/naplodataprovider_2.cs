@@ -39,11 +39,11 @@ namespace naplodotnet
 				if (newormodi == 2)
 				{
 					npel = 0;
-					//itt kellene leellenorizni, hogy a user sehol nthasznyalatban
+					// A user still named in a table with a kruserid column (kruser itself aside) is kept.
 					string SqlQ = "select TABLE_NAME from INFORMATION_SCHEMA.COLUMNS where COLUMN_NAME = 'kruserid'";
 					IEnumerable<string> query2 =  wkdc.Database.SqlQuery<string>( SqlQ );
 					int szamlalo = 0;
-					foreach (var tablanev in query2)
+					foreach (var tablanev in query2.Where(t => t != "kruser"))
 					{
 						string SqlQx = "select count(*) as num from " + tablanev + " where kruserid = " + adat.kruserid.ToString();
 						IEnumerable<int> query3 = wkdc.Database.SqlQuery<int>( SqlQx);
@@ -222,6 +222,13 @@ namespace naplodotnet
 		{
 			try
 			{
+				var query = wkdc.kruser.Where(a => a.kruserid == uid);
+				foreach (var item in query)
+				{
+					item.biztkod = Guid.NewGuid().ToString("N");
+					item.generalva = DateTime.Now;
+				}
+				wkdc.SaveChanges();
 				return true;
 			}
 			catch 

@@ -97,6 +97,7 @@ namespace naplodotnet
             prgsettings.rootpath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["RootPath"] ?? "."));
             Directory.CreateDirectory(PdfListDir);
             Directory.CreateDirectory(templatepath);
+            Directory.CreateDirectory(TemplatePathCeg());
         }
 
         /// <summary>

@@ -108,8 +108,9 @@ namespace naplodotnet
     /// <summary>Order of the cash/bank analysis list (Listaparams.sorrend).</summary>
     public enum pbanalrendezes { azonositoszerint = 0, datumszerint = 1 }
 
-    /// <summary>Account side (szamlatukornaplo.tartorkov): 0 debit (T), 1 credit (K).</summary>
-    public enum enTartozik_e { Tartozik = 0, Kovetel = 1 }
+    /// <summary>szamlatukornaplo.tartorkov as the posting check reads it: the Számla (s25) account may not be
+    /// Tartozik (1), the Ellenszámla (s27) account may not be Kovetel (0).</summary>
+    public enum enTartozik_e { Kovetel = 0, Tartozik = 1 }
 
     /// <summary>Whether an account has a VAT column (szamlatukornaplo.afaoszlop): 0 no (1 yes).</summary>
     public enum enAfaoszlop_e { Nem = 0 }

@@ -60,7 +60,7 @@ namespace naplodotnet.listak
                 new Listaleiro { listakod = ListákKodjai.Listakod1, mezok = "datum tipus fksz fkszig partner nemnulla csoport bontas kijelol kimenet", tipusok = munkaszamtipusok, kijelolesek = new short[] { 0, 1, 2 }, indit = p => dbclient.Munkaszamlista1(ref p) },
                 new Listaleiro { listakod = ListákKodjai.Listakod1, mezok = "datum tipus fksz fkszig partner novekv csoport bontas kijelol kimenet", tipusok = munkaszamtipusok, kijelolesek = new short[] { 0, 1, 2 }, indit = p => dbclient.Munkaszamlista2(ref p) },
                 new Listaleiro { listakod = 135, mezok = "tipus kimenet", tipusok = akktipusok, tipusertekek = akktipusertekek, indit = p => dbclient.Akkpblista(ref p) },
-                new Listaleiro { listakod = 106, mezok = "datum nyomtip kimenet", indit = p => dbclient.NAVEllista(ref p) },
+                new Listaleiro { listakod = 106, mezok = "datum nyomtip", indit = p => dbclient.NAVEllista(ref p) },
                 new Listaleiro { listakod = 136, mezok = "datum bontas kexfej", indit = p => dbclient.excellistakieretekel(ref p) }
             };
             InitializeComponent();
@@ -171,6 +171,21 @@ namespace naplodotnet.listak
                 MessageBox.Show("Kérem adjon meg egy dátumot!", "Lista");
                 return;
             }
+            if (l.Mezo("datum"))
+            {
+                // The list runs in the period of its start date: both dates must lie in it.
+                idoszakwidthparams ido = dbclient.GetIdoszak(datumtol.Value.Value);
+                if (ido.idoszak_azonosito == 0)
+                {
+                    MessageBox.Show("Nem kezelhető a \"Tól\" dátum!");
+                    return;
+                }
+                if (datumig.Value < ido.idoszak_kezdete || datumig.Value > ido.idoszak_vege)
+                {
+                    MessageBox.Show("Nem kezelhető az \"Ig\" dátum!");
+                    return;
+                }
+            }
             if (l.Mezo("kexfej") && cbkexfej.SelectedItem == null)
             {
                 MessageBox.Show("Kérem válasszon Excel listát!", "Lista");
@@ -187,7 +202,9 @@ namespace naplodotnet.listak
             if (sikerult)
             {
                 // The Excel evaluation writes its workbook as CSV.
-                prgvar.ListaView(par.pdffilename, l.Mezo("kimenet") ? par.output : (int)outputtype.CSV);
+                prgvar.ListaView(par.pdffilename, l.Mezo("kexfej") ? (int)outputtype.CSV : par.output);
+                // A list whose rows stopped on an error gives what it made, with the reason in err.
+                if (!string.IsNullOrEmpty(par.err)) MessageBox.Show(par.err, "Lista");
             }
             else
             {
@@ -198,7 +215,8 @@ namespace naplodotnet.listak
         private void Controlbol(Listaleiro l, Listaparams par)
         {
             par.listakod = l.listakod;
-            par.output = (short)cbListatip.SelectedIndex;
+            // Without the output choice a list writes its PDF.
+            par.output = (short)(l.Mezo("kimenet") ? cbListatip.SelectedIndex : 0);
             par.pdfoldaltip = cbOldaltip.SelectedIndex;
             par.pdffont = betutipcombo.SelectedIndex;
 

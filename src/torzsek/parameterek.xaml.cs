@@ -48,7 +48,7 @@ namespace naplodotnet.torzsek
 
         private void btn_mentes_Click(object sender, RoutedEventArgs e)
         {
-            dgItems.CommitEdit(DataGridEditingUnit.Row, true);
+            if (!dgItems.CommitEdit(DataGridEditingUnit.Row, true)) return;
             string p = param;
             foreach (parametersor s in sorok)
             {

@@ -12,7 +12,9 @@ namespace naplodotnet.torzsek
     /// </summary>
     public class partnerlap
     {
-        naplodataprovider dbclient = new naplodataprovider();
+        // Each call goes through a fresh data provider: a failed save leaves nothing tracked for
+        // the next one, and a letter reads the partner as it is stored now.
+        naplodataprovider dbclient { get { return new naplodataprovider(); } }
         torzslap lap;
         // The inputs of GetAllPartnerDisplay: 1 lists only the partners shown (megjelenik), a
         // nonzero ord sorts by id, a nonzero pcsid keeps one partner group.

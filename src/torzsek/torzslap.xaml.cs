@@ -107,7 +107,8 @@ namespace naplodotnet.torzsek
                 return;
             }
             IList l = dgItems.ItemsSource as IList;
-            if (l == null || ujsor != null) return;
+            // ItemsSource cannot change while a row is being edited.
+            if (l == null || ujsor != null || !dgItems.CommitEdit(DataGridEditingUnit.Row, true)) return;
             ujsor = Activator.CreateInstance(tipus);
             dgItems.ItemsSource = null;
             l.Add(ujsor);
@@ -134,7 +135,8 @@ namespace naplodotnet.torzsek
         {
             object sv = dgItems.SelectedItem;
             if (sv == null) return;
-            dgItems.CommitEdit(DataGridEditingUnit.Row, true);
+            // A value the grid could not take (it marks the cell) stops the save.
+            if (!dgItems.CommitEdit(DataGridEditingUnit.Row, true)) return;
             if (!iro(sv, (short)(sv == ujsor ? 0 : 1)))
             {
                 MessageBox.Show("A mentés nem sikerült!", txtTitle.Text, MessageBoxButton.OK, MessageBoxImage.Error);

@@ -108,9 +108,12 @@ namespace naplodotnet
             d.doknev = dok.doknev;
             d.ev = dok.ev;
             d.partnerid = dok.partnerid;
-            // The node's subcategory is the link that a change of category replaces.
-            d.kategoriaid = adat.id;
-            d.kategoriaid_old = adat.id;
+            // The document's own link (dockat) is the one that a change of category replaces: the
+            // node's subcategory where the document is filed under it, as a year node lists
+            // documents of other categories too.
+            List<int> katok = dbclient.wkdc.dockat.Where(x => x.dokid == dok.dokid).Select(x => x.kategoriaid).ToList();
+            d.kategoriaid = katok.Contains(adat.id) ? adat.id : katok.FirstOrDefault();
+            d.kategoriaid_old = d.kategoriaid;
             Szerkeszt(d, null);
         }
 

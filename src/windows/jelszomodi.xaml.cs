@@ -24,6 +24,11 @@ namespace naplodotnet
                 MessageBox.Show("A két új jelszó nem egyezik!", Title, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
+            if (string.IsNullOrEmpty(pbuj.Password))
+            {
+                MessageBox.Show("Az új jelszó nem lehet üres!", Title, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             try
             {
                 if (!dbclient.PasswordModi(prgvar.Aktuseradat.kruserid, pbregi.Password, pbuj.Password))
