@@ -328,8 +328,7 @@ namespace naplodotnet
                 }, 0));
             lap.Gomb("Átsorszámozás", o =>
             {
-                if (!db.Apeh_ael_atsorszamoz(nyomtnev))
-                    MessageBox.Show("Az átsorszámozás nem sikerült!", Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                prgvar.Eredmeny(Title, "Az átsorszámozás", db.Apeh_ael_atsorszamoz(nyomtnev));
                 lap.dgitems_databind();
             });
             return lap;
@@ -347,8 +346,7 @@ namespace naplodotnet
             lap.Gomb("Másolás", o =>
             {
                 if (o == null) return;
-                if (db.excellistaduplical((kexfej)o) == 0)
-                    MessageBox.Show("A másolás nem sikerült!", Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                prgvar.Eredmeny(Title, "A másolás", db.excellistaduplical((kexfej)o) != 0);
                 lap.dgitems_databind();
             });
             lap.Gomb("Tartományok", o =>

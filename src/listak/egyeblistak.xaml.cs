@@ -160,7 +160,7 @@ namespace naplodotnet.listak
                 sikerult = dbclient.PartnerKijeloltSave(dgkijelol.ItemsSource as List<PartnerDisplay>, l.listakod);
             else
                 sikerult = dbclient.MunkaszamKijeloltSave(dgkijelol.ItemsSource as List<munkaszamDisplay>, l.listakod, fajta);
-            MessageBox.Show(sikerult ? "A kijelölés mentése megtörtént." : "A kijelölés mentése sikertelen volt!", "Kijelölés");
+            prgvar.Eredmeny("Kijelölés", "A kijelölés mentése", sikerult);
         }
 
         private void btnLista_Click(object sender, RoutedEventArgs e)

@@ -137,8 +137,7 @@ namespace naplodotnet.torzsek
             };
             // An empty answer is a failure or, for a new card, a card number already in use.
             string r = dbclient.VevokartyaMuv(k, (short)b.Index(0));
-            MessageBox.Show(string.IsNullOrEmpty(r) ? "A vevőkártya mentése nem sikerült (a kártyaszám foglalt, vagy hiba történt)!" : "A vevőkártya mentése megtörtént: " + r,
-                "Vevőkártya", MessageBoxButton.OK, string.IsNullOrEmpty(r) ? MessageBoxImage.Error : MessageBoxImage.Information);
+            prgvar.Eredmeny("Vevőkártya", "A vevőkártya mentése", !string.IsNullOrEmpty(r), "A kártyaszám foglalt, vagy hiba történt.");
         }
 
         private void Eszamla(PartnerDisplay pd)
@@ -212,7 +211,7 @@ namespace naplodotnet.torzsek
                 ok = dbclient.TemplateFeldolgoz(ref par);
             }
             if (ok) prgvar.PdfView(par.pdffilename, false);
-            else MessageBox.Show("A levél elkészítése nem sikerült!", "Levél", MessageBoxButton.OK, MessageBoxImage.Error);
+            else prgvar.Eredmeny("Levél", "A levél elkészítése", false);
         }
     }
 }

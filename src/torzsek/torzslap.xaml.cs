@@ -121,7 +121,6 @@ namespace naplodotnet.torzsek
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
             object sv = dgItems.SelectedItem;
-            if (sv == null) return;
             if (Szerkeszto != null)
             {
                 if (Szerkeszto(sv)) dgitems_databind();
@@ -134,21 +133,16 @@ namespace naplodotnet.torzsek
         private void btn_mentes_Click(object sender, RoutedEventArgs e)
         {
             object sv = dgItems.SelectedItem;
-            if (sv == null) return;
             // A value the grid could not take (it marks the cell) stops the save.
             if (!dgItems.CommitEdit(DataGridEditingUnit.Row, true)) return;
-            if (!iro(sv, (short)(sv == ujsor ? 0 : 1)))
-            {
-                MessageBox.Show("A mentés nem sikerült!", txtTitle.Text, MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
-            }
-            dgitems_databind();
+            bool ok = iro(sv, (short)(sv == ujsor ? 0 : 1));
+            prgvar.Eredmeny(txtTitle.Text, "A mentés", ok);
+            if (ok) dgitems_databind();
         }
 
         private void btn_del_Click(object sender, RoutedEventArgs e)
         {
             object sv = dgItems.SelectedItem;
-            if (sv == null) return;
             if (sv == ujsor)
             {
                 dgitems_databind();
@@ -161,8 +155,7 @@ namespace naplodotnet.torzsek
             }
             if (MessageBox.Show("Biztosan törli a kijelölt tételt?", txtTitle.Text, MessageBoxButton.OKCancel, MessageBoxImage.Question) != MessageBoxResult.OK)
                 return;
-            if (!iro(sv, 2))
-                MessageBox.Show("A törlés nem sikerült!", txtTitle.Text, MessageBoxButton.OK, MessageBoxImage.Error);
+            prgvar.Eredmeny(txtTitle.Text, "A törlés", iro(sv, 2));
             dgitems_databind();
         }
     }

@@ -22,11 +22,5 @@ namespace naplodotnet.tools
         {
             bongeszo.Navigate(new Uri(System.IO.Path.GetFullPath(fajl)));
         }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing) bongeszo.Dispose();
-            base.Dispose(disposing);
-        }
     }
 }

@@ -1,29 +1,25 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Input;
 
 namespace naplodotnet
 {
     /// <summary>
-    /// Egérkurzor felülírása egy using blokk idejére. Az egymásba ágyazott felülírások veremként
-    /// állnak vissza: a blokk végén az előtte érvényes kurzor jön vissza.
+    /// Egérkurzor felülírása egy using blokk idejére: a blokk végén az előtte érvényes kurzor jön
+    /// vissza, így az egymásba ágyazott felülírások is sorban állnak vissza.
     /// </summary>
     public sealed class StackedCursorOverride : IDisposable
     {
-        private static readonly Stack<Cursor> elozok = new Stack<Cursor>();
-        private bool lezarva = false;
+        private readonly Cursor elozo;
 
         public StackedCursorOverride(Cursor cursor)
         {
-            elozok.Push(Mouse.OverrideCursor);
+            elozo = Mouse.OverrideCursor;
             Mouse.OverrideCursor = cursor;
         }
 
         public void Dispose()
         {
-            if (lezarva) return;
-            lezarva = true;
-            Mouse.OverrideCursor = elozok.Count > 0 ? elozok.Pop() : null;
+            Mouse.OverrideCursor = elozo;
         }
     }
 }

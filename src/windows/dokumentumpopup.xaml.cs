@@ -82,7 +82,7 @@ namespace naplodotnet
             if (ret < 0)
             {
                 if (tarolt != null) File.Delete(tarolt);
-                MessageBox.Show("A mentés nem sikerült!", Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                prgvar.Eredmeny(Title, "A mentés", false);
                 return;
             }
             DialogResult = true;

@@ -14,8 +14,6 @@ namespace naplodotnet
             InitializeComponent();
             Title = title;
             txtTitle.Text = title;
-            if (Application.Current != null && Application.Current.MainWindow != null && Application.Current.MainWindow != this && Application.Current.MainWindow.IsLoaded)
-                Owner = Application.Current.MainWindow;
             lbErrors.ItemsSource = (text ?? string.Empty).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None)
                 .Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
         }

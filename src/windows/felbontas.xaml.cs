@@ -189,7 +189,6 @@ namespace naplodotnet
             }
             Szerkeszt(false);
             Betolt(adat.f_id);
-            Szerkeszt(false);
             // rögzítés utáni felbontásnál a maradékra rögtön új sor indul
             if (rogzit && maxertek - Felbontott(0) > 0.005) btUj_Click(btUj, null);
         }

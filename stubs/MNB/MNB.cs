@@ -1,7 +1,6 @@
 // Stand-in for the central bank's exchange-rate web service, which cannot be reached from here:
 // MnbRequest, as naplodataprovider.6.cs (MnbSoap) calls it. The rates come from this machine: the
-// address is the setting MnbUrl of App.config's appSettings (default
-// http://localhost:8090/mnb/arfolyamok.txt), an http(s) address or a local file path. What it
+// address is the setting MnbUrl of App.config's appSettings, an http(s) address or a local file path. What it
 // serves is a plain list, one rate a line:
 //     2024-01-02;EUR;390.15        (date yyyy-MM-dd; currency; rate with a decimal point or comma)
 // blank lines and lines starting with # are skipped. MnbRequest picks the lines of the currency
@@ -19,22 +18,11 @@ namespace naplodotnet
 {
     public static class MNB
     {
-        public const string CimBeallitas = "MnbUrl";
-        public const string AlapCim = "http://localhost:8090/mnb/arfolyamok.txt";
         private static readonly HttpClient kliens = new HttpClient() { Timeout = TimeSpan.FromSeconds(30) };
-
-        public static string Cim
-        {
-            get
-            {
-                string c = ConfigurationManager.AppSettings[CimBeallitas];
-                return string.IsNullOrWhiteSpace(c) ? AlapCim : c.Trim();
-            }
-        }
 
         public static string MnbRequest(DateTime d0, DateTime d1, string currency)
         {
-            string cim = Cim;
+            string cim = ConfigurationManager.AppSettings["MnbUrl"];
             Uri uri;
             string lista = Uri.TryCreate(cim, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
                 ? kliens.GetStringAsync(uri).GetAwaiter().GetResult()

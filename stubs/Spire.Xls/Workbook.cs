@@ -81,7 +81,6 @@ namespace Spire.Xls
 
         internal object Ertek(int row, int col)
         {
-            if (row < 1 || col < 1) throw new ArgumentOutOfRangeException(row < 1 ? "row" : "col");
             if (row > sorok.Count || col > sorok[row - 1].Length) return null;
             return sorok[row - 1][col - 1];
         }

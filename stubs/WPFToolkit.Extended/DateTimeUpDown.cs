@@ -7,7 +7,7 @@ using System.Windows.Data;
 
 namespace Xceed.Wpf.Toolkit
 {
-    public enum DateTimeFormat { ShortDate, LongDate, ShortTime, LongTime, FullDateTime, Custom }
+    public enum DateTimeFormat { ShortDate }
 
     public class DateTimeUpDown : UserControl
     {

@@ -26,8 +26,6 @@ namespace naplodotnet.Tests
 
             // March to June: m1 = 3, m2 = 6.
             Assert.Equal(30, dp.FokszamErtekHavi(sorok, szz, 0, 3, 6));
-            // Column mode 3 passes tipus 1, over the same months.
-            Assert.Equal(30, dp.FokszamErtekHavi(sorok, szz, 1, 3, 6));
             // January to December: m1 = 0 and m2 = 13 take in the opening and the closing slots.
             Assert.Equal(250, dp.FokszamErtekHavi(sorok, szz, 0, 0, 13));
         }

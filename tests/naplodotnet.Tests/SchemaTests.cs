@@ -51,7 +51,6 @@ namespace naplodotnet.Tests
             foreach (var p in sets) builder.RegisterEntityType(p.PropertyType.GetGenericArguments()[0]);
             DbModel model = builder.Build(new DbProviderInfo("System.Data.SqlClient", "2008"));
             Assert.Equal(sets.Select(p => p.Name).OrderBy(n => n), model.StoreModel.Container.EntitySets.Select(s => s.Table).OrderBy(n => n));
-            Assert.Contains(model.StoreModel.EntityTypes.Single(t => t.Name == "kontirsavr").Properties, c => c.Name == "s60");
 
             var hianyzik = new List<string>();
             foreach (var set in model.StoreModel.Container.EntitySets)

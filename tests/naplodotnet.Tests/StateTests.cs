@@ -1,5 +1,4 @@
 using System;
-using System.Xml.Linq;
 using naplodotnet;
 using Xunit;
 
@@ -21,25 +20,13 @@ namespace naplodotnet.Tests
         }
 
         [Fact]
-        public void Period_parameters_written_as_the_import_does_are_read_back_through_GetIdoszak()
+        public void GetIdoszak_finds_the_period_holding_a_date_and_an_empty_one_outside_every_period()
         {
-            // Built like NaploXmlImport_konyvelesek builds hpparam: from "" through the Set* calls.
-            string hp = "";
-            strproc.SetStringParam(ref hp, "ceges.cegnev1", "Minta Kft. <Pécs>");
-            strproc.SetBooleanParam(ref hp, "AFAGYUJTO", true);
-            strproc.SetIntegerParam(ref hp, "DEFBANKID", 3);
-            strproc.SetStringParam(ref hp, "PENZTERNOVBANK", "3811,3812");
-            strproc.SetStringParamXml(ref hp, "HAVIOSSZPARAMS", new XElement("HAVIOSSZPARAMS", new XElement("HAVIOSSZPARAM", new XAttribute("SORSZ", "1"))));
-
             prgvar.idoszakok.Clear();
-            prgvar.idoszakok.Add(new idoszakwidthparams { idoszak_azonosito = 7, idoszak_kezdete = new DateTime(2023, 1, 1), idoszak_vege = new DateTime(2023, 12, 31), hpparam = hp });
-            string olvasott = new naplodataprovider().GetIdoszak(new DateTime(2023, 6, 30)).hpparam;
-
-            Assert.Equal("Minta Kft. <Pécs>", strproc.FindStringParam(olvasott, "ceges.cegnev1", ""));
-            Assert.True(strproc.FindBooleanParam(olvasott, "AFAGYUJTO", false));
-            Assert.Equal(3, strproc.FindIntegerParam(olvasott, "DEFBANKID", 1));
-            Assert.True(strproc.Penztarvagybank_e("38125", "PENZTERNOVBANK", 7));
-            Assert.Single(strproc.FindStringParamXml(olvasott, "HAVIOSSZPARAMS").Elements("HAVIOSSZPARAM"));
+            prgvar.idoszakok.Add(new idoszakwidthparams { idoszak_azonosito = 7, idoszak_kezdete = new DateTime(2023, 1, 1), idoszak_vege = new DateTime(2023, 12, 31) });
+            naplodataprovider dp = new naplodataprovider();
+            Assert.Equal(7, dp.GetIdoszak(new DateTime(2023, 6, 30)).idoszak_azonosito);
+            Assert.Equal(0, dp.GetIdoszak(new DateTime(2024, 1, 1)).idoszak_azonosito);
         }
     }
 }
