@@ -79,6 +79,8 @@ namespace naplodotnet.torzsek
         {
             object sv = dgItems.SelectedItem;
             ujsor = null;
+            // The rows are read anew, so an edit still open is dropped before ItemsSource changes.
+            dgItems.CancelEdit(DataGridEditingUnit.Row);
             dgItems.IsReadOnly = true;
             dgItems.ItemsSource = null;
             dgItems.ItemsSource = getter();
