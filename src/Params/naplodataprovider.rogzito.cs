@@ -176,33 +176,26 @@ namespace naplodotnet
         }
 
         /// <summary>
-        /// Deletes a recorder row with its breakdowns and customs decision. kiti widens it: 1 also
-        /// the rows that refer to it, 2 also the row it refers to, 3 the whole document (bizonylatid).
+        /// Runs munka on a context of its own in one transaction: saved and committed when it gives
+        /// true, rolled back when it gives false or throws (err then holds the exception's message).
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool KontirsavrTorol(kontirsavdisplay kadat, short kiti, out string err)
+        private bool Tranzakcioban(Func<kontirdataEntities, bool> munka, out string err)
         {
             err = string.Empty;
-            bool res = true;
+            bool res = false;
             kontirdataEntities _wkdc = new kontirdataEntities(ConnString);
             DbContextTransaction transaction = null;
             try
             {
                 _wkdc.Database.Connection.Open();
                 transaction = _wkdc.Database.BeginTransaction();
-                List<kontirsavr> torlendo = kiti == 3 && kadat.bizonylatid != 0
-                    ? _wkdc.kontirsavr.Where(k => k.bizonylatid == kadat.bizonylatid && k.konyvtip == kadat.konyvtip).ToList()
-                    : _wkdc.kontirsavr.Where(k => k.kulcs == kadat.kulcs).ToList();
-                foreach (kontirsavr k in torlendo)
+                res = munka(_wkdc);
+                if (res)
                 {
-                    if (kiti == 1) KontirsavrTorolHivatkozott(_wkdc, k.kulcs);
-                    if (kiti == 2 && (k.sorazonosito ?? 0) != 0) KontirsavrTorolHivatkozo(_wkdc, k.sorazonosito ?? 0);
-                    KontirsavrTorolFelbontas(_wkdc, k.kulcs);
-                    KontirsavrTorolVamhatarozat(_wkdc, k.kulcs);
-                    _wkdc.kontirsavr.Remove(k);
+                    _wkdc.SaveChanges();
+                    transaction.Commit();
                 }
-                _wkdc.SaveChanges();
-                transaction.Commit();
+                else transaction.Rollback();
             }
             catch (Exception e)
             {
@@ -218,6 +211,30 @@ namespace naplodotnet
         }
 
         /// <summary>
+        /// Deletes a recorder row with its breakdowns and customs decision. kiti widens it: 1 also
+        /// the rows that refer to it, 2 also the row it refers to, 3 the whole document (bizonylatid).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool KontirsavrTorol(kontirsavdisplay kadat, short kiti, out string err)
+        {
+            return Tranzakcioban(_wkdc =>
+            {
+                List<kontirsavr> torlendo = kiti == 3 && kadat.bizonylatid != 0
+                    ? _wkdc.kontirsavr.Where(k => k.bizonylatid == kadat.bizonylatid && k.konyvtip == kadat.konyvtip).ToList()
+                    : _wkdc.kontirsavr.Where(k => k.kulcs == kadat.kulcs).ToList();
+                foreach (kontirsavr k in torlendo)
+                {
+                    if (kiti == 1) KontirsavrTorolHivatkozott(_wkdc, k.kulcs);
+                    if (kiti == 2 && (k.sorazonosito ?? 0) != 0) KontirsavrTorolHivatkozo(_wkdc, k.sorazonosito ?? 0);
+                    KontirsavrTorolFelbontas(_wkdc, k.kulcs);
+                    KontirsavrTorolVamhatarozat(_wkdc, k.kulcs);
+                    _wkdc.kontirsavr.Remove(k);
+                }
+                return true;
+            }, out err);
+        }
+
+        /// <summary>
         /// Finalises a drawer in the active period (the rows the posting screen shows and checks):
         /// every recorder row goes into the journal (kontirsav) with its breakdowns (felbontas_kont)
         /// and customs decision (apeh_ias), and leaves the recorder. All or nothing.
@@ -225,50 +242,28 @@ namespace naplodotnet
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool veglegesitfiok(short konyvtip, short fiok, out string err)
         {
-            err = string.Empty;
-            bool res = true;
-            kontirdataEntities _wkdc = new kontirdataEntities(ConnString);
-            DbContextTransaction transaction = null;
-            try
+            bool res = Tranzakcioban(_wkdc =>
             {
-                _wkdc.Database.Connection.Open();
-                transaction = _wkdc.Database.BeginTransaction();
+                bool ok = true;
                 foreach (kontirsavr r in Fioksorai(_wkdc, konyvtip, fiok, prgvar.Aktidoszak_id).OrderBy(k => k.kulcs).ToList())
                 {
                     kontirsav k = new kontirsav();
                     KontirsavMasol(r, k);
                     k.kulcs = 0;
                     k.vegleges = 1;
-                    res &= KontirsavUjmodi(_wkdc, k, 0);
+                    ok &= KontirsavUjmodi(_wkdc, k, 0);
                     foreach (felbontasr f in _wkdc.felbontasr.Where(f => f.kulcs == r.kulcs).ToList())
                         _wkdc.felbontas_kont.Add(new felbontas_kont { kulcs = k.kulcs, bizonylatid = k.bizonylatid, f_ertek = f.f_ertek, f_ertekvaluta = f.f_ertekvaluta, f_szazalek = f.f_szazalek, kh_kod = f.kh_kod, kv_kod = f.kv_kod, m01 = f.m01 });
                     apeh_ias v = GetVamhatarozatrogzitobol(_wkdc, r.kulcs);
-                    if (v.kulcs != 0) { v.kulcs = k.kulcs; res &= VamhatarozatrInsertModi(_wkdc, v); }
+                    if (v.kulcs != 0) { v.kulcs = k.kulcs; ok &= VamhatarozatrInsertModi(_wkdc, v); }
                     KontirsavrTorolFelbontas(_wkdc, r.kulcs);
                     KontirsavrTorolVamhatarozat(_wkdc, r.kulcs);
                     _wkdc.kontirsavr.Remove(r);
                 }
-                if (res)
-                {
-                    _wkdc.SaveChanges();
-                    transaction.Commit();
-                }
-                else
-                {
-                    transaction.Rollback();
-                    err = "A fiók véglegesítése nem sikerült.";
-                }
-            }
-            catch (Exception e)
-            {
-                if (transaction != null) transaction.Rollback();
-                err = e.Message + ((e.InnerException != null) ? "\r\n" + e.InnerException.Message : null);
-                res = false;
-            }
-            finally
-            {
-                if (_wkdc.Database.Connection.State == ConnectionState.Open) _wkdc.Database.Connection.Close();
-            }
+                return ok;
+            }, out err);
+            // A write that failed without an exception leaves no message of its own.
+            if (!res && err.Length == 0) err = "A fiók véglegesítése nem sikerült.";
             return res;
         }
     }
