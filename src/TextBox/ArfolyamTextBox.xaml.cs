@@ -333,7 +333,7 @@ namespace TextBox
                     else
                     {
                         ak = ak - agr;
-                        if (ak < 0) ak = 0;
+                        if (ak < 0) ak = (asz > 0) ? 0 : -1;
                         cv = true;
                         e.Handled = false;
                     }

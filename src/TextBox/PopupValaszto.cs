@@ -90,7 +90,7 @@ namespace TextBox
             if (!popup.IsOpen) { popup.IsOpen = true; return; }
             int lepes = lap ? 5 : 1;
             int idx = (e.Key == Key.Down || e.Key == Key.PageDown) ? Math.Min(grid.SelectedIndex + lepes, tukor.Count - 1) : Math.Max(grid.SelectedIndex - lepes, 0);
-            if (idx >= 0) { grid.SelectedIndex = idx; Gorget(grid.SelectedItem); }
+            if (idx >= 0 && idx < tukor.Count) { grid.SelectedIndex = idx; Gorget(grid.SelectedItem); }
             e.Handled = true;
         }
 

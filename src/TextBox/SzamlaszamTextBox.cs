@@ -285,7 +285,7 @@ namespace TextBox
                     else
                     {
                         index -= mozzanat;
-                        if (index < 0) index = 0;
+                        if (index < 0) index = (counter > 0) ? 0 : -1;
                         ismozgatas = true;
                         e.Handled = false;
                     }
