@@ -71,12 +71,11 @@ namespace TextBox
                 // prefix match.
                 _textbox.TextChanged -= _textbox_TextChanged;
                 _textbox.GotFocus -= new RoutedEventHandler(_textbox_GotFocus);
-                if (cdatagrid.ItemsSource != null)
+                if (tukor != null)
                 {
-                    // The lookup runs against whatever list the grid currently shows, which after
-                    // typing may be a filtered copy of tukor, so an id missing from that filter
-                    // clears the text.
-                    PartnerDisplay pd1 = (cdatagrid.ItemsSource as List<PartnerDisplay>).Find(dsp => dsp.partnerid == value);
+                    // The lookup runs against the full tukor list, not the possibly filtered list
+                    // the grid shows, so only an id missing from tukor clears the text.
+                    PartnerDisplay pd1 = tukor.Find(dsp => dsp.partnerid == value);
                     if (pd1 != null)
                     {
                         _textbox.Text = pd1.nev;
@@ -233,7 +232,9 @@ namespace TextBox
             // list instance, undoing any earlier filter.
             cdatagrid.ItemsSource = null;
             cdatagrid.ItemsSource = tukor;
-            // Throws if tukor is null, since the cast result is used without a check.
+            if (tukor == null)
+                return;
+            // tukor is not null here, so the cast result can be used without a check.
             PartnerDisplay definedpartner = (cdatagrid.ItemsSource as List<PartnerDisplay>).Find(dsp => dsp.partnerid == LastPartner);
             if (definedpartner != null)
             {
