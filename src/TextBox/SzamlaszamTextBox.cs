@@ -231,8 +231,8 @@ namespace TextBox
         {
             if (Mask == nameof(naplodotnet.szamlatukornaplo.postafiok_szam)) _ertekkeszlet = prgvar.operators; else _ertekkeszlet = prgvar.operators + ",";
 
-            // Assumes the list is set; with no ItemsSource this Find call throws.
-            szamlatukornaplo rec = (cdatagrid.ItemsSource as List<szamlatukornaplo>).Find(dsp => dsp.fokszam == LastSzamlaszam);
+            // With no ItemsSource there is no row to select.
+            szamlatukornaplo rec = (cdatagrid.ItemsSource as List<szamlatukornaplo>)?.Find(dsp => dsp.fokszam == LastSzamlaszam);
             if (rec != null)
             {
                 cdatagrid.SelectedItem = rec;
@@ -355,9 +355,9 @@ namespace TextBox
                     }
                     break;
                 default:
-                    // Other keys are blocked unless the Key enum's name appears in the allowed
-                    // set, so this tests key names, not typed characters.
-                    e.Handled = !(_ertekkeszlet.Contains(e.Key.ToString()));
+                    // Other keys are blocked unless their character appears in the allowed set;
+                    // digit and comma keys are mapped to the characters they type.
+                    e.Handled = !(_ertekkeszlet.Contains(KeyKarakter(e.Key)));
                     break;
             }
             //Paste
@@ -407,6 +407,14 @@ namespace TextBox
         }
 
 
+
+        private static string KeyKarakter(Key key)
+        {
+            if (key >= Key.D0 && key <= Key.D9) return ((char)('0' + (key - Key.D0))).ToString();
+            if (key >= Key.NumPad0 && key <= Key.NumPad9) return ((char)('0' + (key - Key.NumPad0))).ToString();
+            if (key == Key.OemComma) return ",";
+            return key.ToString();
+        }
 
         private void _textbox_TextChanged(object sender, TextChangedEventArgs e)
         {
