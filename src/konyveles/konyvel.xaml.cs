@@ -1553,6 +1553,7 @@ namespace naplodotnet.konyveles
             }
             cbkonyvtip.SelectedIndex = (_.konyvtip ?? 1) - 21;
             cbfiok.SelectedIndex = (_.fiokkod ?? 1) - 1;
+            fiok = Convert.ToInt16(_.fiokkod ?? 1);
             cbkonyvtip_SelectionChanged(cbkonyvtip, null);
             aktkulcs = _.kulcs;
             dgitemssave_bind();
