@@ -69,7 +69,7 @@ namespace naplodotnet.listak
             if (sender == btCancel) DialogResult = false;
             if (sender == btOk)
             {
-                adat.type = (sortip.SelectedValue as hotip).type;
+                adat.type = (sortip.SelectedValue as hotip)?.type ?? adat.type;
                 // o2 and o3, which no type uses, are cleared, so stale values are never stored.
                 adat.nev = tb_nev.Text;
                 adat.o1 = o1.Text;
