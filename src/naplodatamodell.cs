@@ -176,9 +176,9 @@ namespace naplodotnet
                             decimal sumITEM = 0;
                             foreach (var itemitem in bizonylatsorok)
                             {
-                                // Column numbering starts at 1 here although the header starts at
-                                // 0, so the data sits one column to the right of its header.
-                                short ssz = 1;
+                                // Column numbering starts at 0 here, the same as the header, so
+                                // each value sits under its heading.
+                                short ssz = 0;
                                 csv.Cellamodi(ssz, (adat.nev1 + "  " + adat.nev2).Trim(), csvCellState.texString); ssz += 1;
                                 csv.Cellamodi(ssz, adat.adoszam, csvCellState.texString); ssz += 1;
                                 csv.Cellamodi(ssz, adat.euadoszam, csvCellState.texString); ssz += 1;
