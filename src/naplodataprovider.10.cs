@@ -293,14 +293,14 @@ namespace naplodotnet
         public double ervenyes_afakulcs(kontirdataEntities wkdcx, int afatipusid, DateTime mikor)
         {
             afatip a;
-            // Among rows of this type started on or before mikor, the highest rate wins, not the
-            // latest start. With 27 and 25 both started earlier, it returns 27.
+            // Among rows of this type started on or before mikor, the latest start wins.
             var e = from i in wkdcx.afatip
                     where i.afatipusid == afatipusid && i.ervkezd <= Convert.ToDateTime(mikor)
-                    orderby ((decimal?)i.afa) ?? 0 descending
+                    orderby i.ervkezd descending
                     select i;
             a = e.FirstOrDefault();
 
+            if (a == null) return 0;
             return Convert.ToDouble(a.afa);
         }
 
