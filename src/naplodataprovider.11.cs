@@ -109,10 +109,9 @@ namespace naplodotnet
         public string AkkpbListasqlosszeallit(Listaparams par)
         {
             string retstr=string.Empty;
-            // The column aliases equal the akkpb property names so SqlQuery can map each column to
-            // a property. The placeholder order here fixes the argument order at the SqlQuery
-            // call.
-            retstr += "select akkpb.akkpbid as akkpbid, akkpb.akkpbmegnevezes as akkpbmegnevezes, akkpb.akkfksz as akkfksz, akkpb.akkpbafa as akkpbafa, akkpb.akkpbell as akkpbell, akkpb.akkpbkjell as akkpbkjell from akkpb as akkpb where akkpb.tipus=? and akkpb.idoszak_azonosito=? order by akkpb.akkpbid";
+            // Every column of akkpb is selected, as SqlQuery needs each mapped property of the
+            // entity. @p0 and @p1 are the names EF gives the SqlQuery arguments in order.
+            retstr += "select akkpb.* from akkpb as akkpb where akkpb.tipus=@p0 and akkpb.idoszak_azonosito=@p1 order by akkpb.akkpbid";
             return retstr;
         }
 
@@ -258,7 +257,7 @@ namespace naplodotnet
                 string sqlstr = AkkpbListasqlosszeallit(par);
                 bool b1 = true;
 
-                // The arguments bind to the two positional "?" placeholders in order, so tipus
+                // The arguments bind to @p0 and @p1 in order, so tipus
                 // must come before idoszak_azonosito, as in the WHERE clause of the query text.
                 IEnumerable<akkpb> somedata = _wkdc.Database.SqlQuery<akkpb>(sqlstr, par.tipus,par.idoszak_azonosito);
                 // All rows are read into memory before the dialog opens, so the total count is
@@ -312,28 +311,28 @@ namespace naplodotnet
                                         // the same type above, or values land under the wrong
                                         // header.
                                         valatomb.Add(observable[i].akkpbid.ToString());
-                                        valatomb.Add(observable[i].akkpbafa.ToString());
-                                        valatomb.Add(observable[i].akkfksz.ToString());
-                                        valatomb.Add(observable[i].akkpbell.ToString());
-                                        valatomb.Add(observable[i].akkpbkjell.ToString());
-                                        valatomb.Add(observable[i].gyujto_kod.ToString());
+                                        valatomb.Add(observable[i].akkpbafa ?? string.Empty);
+                                        valatomb.Add(observable[i].akkfksz ?? string.Empty);
+                                        valatomb.Add(observable[i].akkpbell ?? string.Empty);
+                                        valatomb.Add(observable[i].akkpbkjell ?? string.Empty);
+                                        valatomb.Add(observable[i].gyujto_kod ?? string.Empty);
                                         break;
                                     case 2:
                                     case 10:
                                         valatomb.Add(observable[i].akkpbid.ToString());
-                                        valatomb.Add(observable[i].akkpbafa.ToString());
-                                        valatomb.Add(observable[i].akkpbkjell.ToString());
-                                        valatomb.Add(observable[i].akkfksz.ToString());
-                                        valatomb.Add(observable[i].akkpbell.ToString());
-                                        valatomb.Add(observable[i].gyujto_kod.ToString());
-                                        valatomb.Add(observable[i].akkpbmegj.ToString());
+                                        valatomb.Add(observable[i].akkpbafa ?? string.Empty);
+                                        valatomb.Add(observable[i].akkpbkjell ?? string.Empty);
+                                        valatomb.Add(observable[i].akkfksz ?? string.Empty);
+                                        valatomb.Add(observable[i].akkpbell ?? string.Empty);
+                                        valatomb.Add(observable[i].gyujto_kod ?? string.Empty);
+                                        valatomb.Add(observable[i].akkpbmegj ?? string.Empty);
                                         break;
                                     case 4:
                                         valatomb.Add(observable[i].akkpbid.ToString());
-                                        valatomb.Add(observable[i].akkpbkjell.ToString());
-                                        valatomb.Add(observable[i].akkpbell.ToString());
-                                        valatomb.Add(observable[i].gyujto_kod.ToString());
-                                        valatomb.Add(observable[i].akkpbmegj.ToString());
+                                        valatomb.Add(observable[i].akkpbkjell ?? string.Empty);
+                                        valatomb.Add(observable[i].akkpbell ?? string.Empty);
+                                        valatomb.Add(observable[i].gyujto_kod ?? string.Empty);
+                                        valatomb.Add(observable[i].akkpbmegj ?? string.Empty);
                                         break;
                                     case 3:
                                         break;
@@ -355,28 +354,28 @@ namespace naplodotnet
                                         csv.Cellamodi(1, observable[i].akkpbid.ToString(), csvCellState.texString);
                                         // For types 0 and 1 the VAT cell is written with the
                                         // texNumber4 format; types 2 and 10 write it as text.
-                                        csv.Cellamodi(2, observable[i].akkpbafa.ToString(), csvCellState.texNumber4);
-                                        csv.Cellamodi(3, observable[i].akkfksz.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(4, observable[i].akkpbell.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(5, observable[i].akkpbkjell.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(6, observable[i].gyujto_kod.ToString(), csvCellState.texString);
+                                        csv.Cellamodi(2, observable[i].akkpbafa ?? string.Empty, csvCellState.texNumber4);
+                                        csv.Cellamodi(3, observable[i].akkfksz ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(4, observable[i].akkpbell ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(5, observable[i].akkpbkjell ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(6, observable[i].gyujto_kod ?? string.Empty, csvCellState.texString);
                                         break;
                                     case 2:
                                     case 10:
                                         csv.Cellamodi(1, observable[i].akkpbid.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(2, observable[i].akkpbafa.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(3, observable[i].akkpbkjell.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(4, observable[i].akkfksz.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(5, observable[i].akkpbell.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(6, observable[i].gyujto_kod.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(7, observable[i].akkpbmegj.ToString(), csvCellState.texString);
+                                        csv.Cellamodi(2, observable[i].akkpbafa ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(3, observable[i].akkpbkjell ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(4, observable[i].akkfksz ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(5, observable[i].akkpbell ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(6, observable[i].gyujto_kod ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(7, observable[i].akkpbmegj ?? string.Empty, csvCellState.texString);
                                         break;
                                     case 4:
                                         csv.Cellamodi(1, observable[i].akkpbid.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(2, observable[i].akkpbkjell.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(3, observable[i].akkpbell.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(4, observable[i].gyujto_kod.ToString(), csvCellState.texString);
-                                        csv.Cellamodi(5, observable[i].akkpbmegj.ToString(), csvCellState.texString);
+                                        csv.Cellamodi(2, observable[i].akkpbkjell ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(3, observable[i].akkpbell ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(4, observable[i].gyujto_kod ?? string.Empty, csvCellState.texString);
+                                        csv.Cellamodi(5, observable[i].akkpbmegj ?? string.Empty, csvCellState.texString);
                                         break;
                                     case 3:
                                         break;
@@ -386,6 +385,10 @@ namespace naplodotnet
                             }
                         }
                     }, new ProgressDialogSettings(true, true, false));
+                if (result.Error != null)
+                {
+                    return false;
+                }
                 if (par.output == (int)RiportOutput.ToPDF)
                 {
                     // Draws a line across the full width, from 0 to 100, under the last row before

@@ -64,5 +64,16 @@ namespace naplodotnet.Tests
             }
             Assert.Empty(hianyzik);
         }
+
+        /// <summary>The Akkpb list's query parses as T-SQL and reads whole akkpb rows, as SqlQuery of the entity needs.</summary>
+        [Fact]
+        public void Akkpblista_query_parses_and_reads_every_column()
+        {
+            IList<ParseError> hibak;
+            string sql = new naplodataprovider().AkkpbListasqlosszeallit(new Listaparams());
+            new TSql160Parser(true).Parse(new StringReader(sql), out hibak);
+            Assert.Empty(hibak.Select(h => h.Message));
+            Assert.StartsWith("select akkpb.* from akkpb", sql);
+        }
     }
 }
