@@ -253,6 +253,7 @@ namespace naplodotnet
                         // BitmapSource, not a System.Drawing.Icon.
                         MemoryStream ms = new MemoryStream();
                         ic.Save(ms);
+                        ms.Position = 0;
                         var decoder = new IconBitmapDecoder(ms, BitmapCreateOptions.None, BitmapCacheOption.Default);
                         icon = decoder.Frames[0];
                     }
