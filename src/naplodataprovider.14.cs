@@ -438,7 +438,7 @@ s1.osszegszoveg, s1.f06, s1.f07, s1.f08, s1.f09, s1.idoszak_azonosito, s1.sorsza
 fogalmak.fjelleg,fogalmak.ffajta,fogalmak.fonev,fogalmak.formatum,fogalmak.fogalomtar,fogalmak.fmertekegyseg,fogalmak.fmegnevezes,fogalmak.fegysegar,fogalmak.forintertek,fogalmak.bfogalom,
 fogalmak.drhpkategoria,fogalmak.drhpvalasztek,fogalmak.drhpvalaszszam,fogalmak.drhprovnev,fogalmak.hbizbizonyl,fogalmak.hidegbizonyl,fogalmak.hnummutat,
 (case when(s1.f00=cast(fogalmak.fjelleg as nvarchar(50)) and fogalmak.fjelleg>=1 and fogalmak.fjelleg <=20) then 1 else 0 end) eleje_e,
-(case when (fogalmak.fjelleg=21 and s1.fokonyvitipus<>null) then 1 else 0 end) vege_e             ,s1.ujsor szembesor,s1.afaoszlop,modositas            
+(case when (fogalmak.fjelleg=21 and s1.fokonyvitipus is not null) then 1 else 0 end) vege_e             ,s1.ujsor szembesor,s1.afaoszlop,modositas            
 
 from
 (
