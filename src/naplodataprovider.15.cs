@@ -50,7 +50,7 @@ namespace naplodotnet
                 {
                     s = s + "select f01,f02,f17,f18,f13 from  " + System.Environment.NewLine;
                     s = s + "( " + System.Environment.NewLine;
-                    s = s + "(select f01,f02,f17+f06k+f07k f17,f09,f12,f13 from p_fokonyv  where f19!='F' ) as q1 " + System.Environment.NewLine;
+                    s = s + "(select f01,f02,f17+f06k+f07k f17,f09,f12,f13,f19 from p_fokonyv  where f19!='F' ) as q1 " + System.Environment.NewLine;
                     s = s + "  " + System.Environment.NewLine;
                     // Each @idoszak_azonosito, @datumtol and @datumig reference here and below
                     // binds to the same single SqlParameter, so every fszf call sees the same
@@ -61,9 +61,10 @@ namespace naplodotnet
                 }
                 if (strproc.Eleme_e(par.teteltipus, new int[] { 1, 2, 3 }))
                 {
+                    if (par.teteltipus == 1) s = s + "union " + System.Environment.NewLine;
                     s = s + "select f01,f02,f17,f18,f13 from  " + System.Environment.NewLine;
                     s = s + "( " + System.Environment.NewLine;
-                    s = s + "(select "+elektortom+" f17,fk.f01,fk.f02,fk.f09,fk.f12,fk.f13 from p_fokonyv fk " + System.Environment.NewLine;
+                    s = s + "(select "+elektortom+" f17,fk.f01,fk.f02,fk.f09,fk.f12,fk.f13,fk.f19 from p_fokonyv fk " + System.Environment.NewLine;
                     s = s + ") as q1 " + System.Environment.NewLine;
                     s = s + "  " + System.Environment.NewLine;
                     s = s + "cross apply (select f16+f20 f18 from fszf(q1.f19,  @idoszak_azonosito,  @datumtol,@datumig) where f06=q1.f09 and q1.f12=f20  ) cs1 " + System.Environment.NewLine;
@@ -77,7 +78,7 @@ namespace naplodotnet
                 s = s + "( " + System.Environment.NewLine;
                 if (strproc.Eleme_e(par.teteltipus, new int[] { 0, 1}))
                 {
-                    s = s + "(select f06,f07,f08,f09,f10,f11,f12,f14,f15,f16,f17+f06k+f07k f17,f09,f12,f13 from p_fokonyv p left join p_teteltervsor t on p.f12=t.f05  where f19!='F' and p.f13>0 ) as q1 " + System.Environment.NewLine;
+                    s = s + "(select f06,f07,f08,f09,f10,f11,f12,f14,f15,f16,f17+f06k+f07k f17,f13,f19 from p_fokonyv p left join p_teteltervsor t on p.f12=t.f05  where f19!='F' and p.f13>0 ) as q1 " + System.Environment.NewLine;
                     s = s + "  " + System.Environment.NewLine;
                     s = s + "cross apply (select f16+f20 f18 from fszf(q1.f19,  @idoszak_azonosito,  @datumtol,@datumig) where f06=q1.f09 and q1.f12=f20  ) cs1 " + System.Environment.NewLine;
                     s = s + "  cross apply (select f02 from p_fokonyv where f13=0 and f01=c01 ) cs2  " + System.Environment.NewLine;
@@ -86,7 +87,7 @@ namespace naplodotnet
                 }
                 if (strproc.Eleme_e(par.teteltipus, new int[] { 1, 2, 3 }))
                 {
-                    s = s + "(select "+elektortom+" f17,fk.f01,fk.f02,fk.f09,fk.f12,fk.f13 from p_fokonyv fk left join p_teteltervsor t on fk.f12=t.f05 where fk.f13>0 ) as q1 " + System.Environment.NewLine;
+                    s = s + "(select "+elektortom+" f17,fk.f01,fk.f02,fk.f09,fk.f12,fk.f13,fk.f19 from p_fokonyv fk left join p_teteltervsor t on fk.f12=t.f05 where fk.f13>0 ) as q1 " + System.Environment.NewLine;
                     s = s + "  " + System.Environment.NewLine;
                     s = s + " cross apply (select f16+f20 f18 from fszf(q1.f19,  @idoszak_azonosito,  @datumtol,@datumig) where f06=q1.f09 and q1.f12=f20  ) cs1 " + System.Environment.NewLine;
                     s = s + "  cross apply (select f02 from p_fokonyv where f13=0 and f01=c01 ) cs2  " + System.Environment.NewLine;
@@ -115,6 +116,7 @@ namespace naplodotnet
                 }
                 s = s + "  do0 on q2.f01= do0.f06 and q2.f06 = do0.f06 and q2.f10 = do0.f07 and q2.f11 = do0.f08  " + System.Environment.NewLine;
                 s = s + " group by fk.f01,fk.f02,do0.f17,do0.f18,fk.f13 " + System.Environment.NewLine;
+                s = s + ") as fk " + System.Environment.NewLine;
 
  
             // Only elektortom, a fixed column name from the switch, is spliced into the text,
