@@ -34,30 +34,31 @@ namespace naplodotnet
             sqstr = sqstr + @"      ( " + Environment.NewLine;
 
             // UNION pairs columns by position, not by name, so every branch must return the same
-            // number of columns in the same order. UNION also drops identical rows, so two
-            // branches producing equal values count only once in the sums.
+            // number of columns in the same order. UNION ALL keeps identical rows, so every
+            // row produced by a branch counts in the sums.
             sqstr = sqstr + @"SELECT [Azonosito],0 as pem,0 as ezuj,[AktualisErtek],-[Ertek] as nyitotarto ,0 as bekeviszony, [Kezdodatum]  FROM [kontirdata].[dbo].[fokonyvitorzsertek] " + Environment.NewLine;
                         // @d1 is the period start. Rows that begin after it take the negated Ertek
                         // as their opening contribution.
-                        sqstr = sqstr + @"                    where(azonosito = @i and (kezdodatum is null or Kezdodatum > @d1))                                     union" + Environment.NewLine;
-            sqstr = sqstr + @"                    SELECT [Azonosito],0 as pem,0 as ezuj, Case When Zarodatum > @d1 Then  [AktualisErtek]                                 Else 0 END ,Case When Kezdodatum > @d1 Then -[Ertek]                                  Else 0 END ,0 as bekeviszony , [Kezdodatum]     FROM[kontirdata].[dbo].[fokonyvitorzsertek]    where(azonosito = @i and Kezdodatum <= @d1)                                                   union" + Environment.NewLine;
+                        sqstr = sqstr + @"                    where(azonosito = @i and (kezdodatum is null or Kezdodatum > @d1))                                     union all" + Environment.NewLine;
+            sqstr = sqstr + @"                    SELECT [Azonosito],0 as pem,0 as ezuj, Case When Zarodatum > @d1 Then  [AktualisErtek]                                 Else 0 END ,Case When Kezdodatum > @d1 Then -[Ertek]                                  Else 0 END ,0 as bekeviszony , [Kezdodatum]     FROM[kontirdata].[dbo].[fokonyvitorzsertek]    where(azonosito = @i and Kezdodatum <= @d1)                                                   union all" + Environment.NewLine;
             sqstr = sqstr + @"                    SELECT [Azonosito],0 as pem,0 as ezuj,  [AktualisErtek] - [Ertek],[AktualisErtek],0 as bekeviszony, [Kezdodatum]  FROM[kontirdata].[dbo].[fokonyvitorzsertek]    "+
-                                                "where(azonosito = @i and(kezdodatum is null or(Kezdodatum >Zar And kezdodatum <= @d2)))                                union" + Environment.NewLine;
+                                                "where(azonosito = @i and(kezdodatum is null or(Kezdodatum >Zar And kezdodatum <= @d2)))                                union all" + Environment.NewLine;
             sqstr = sqstr + @"                    SELECT [Azonosito],0 as pem,0 as ezuj,0,-[Ertek],[AktualisErtek], [Kezdodatum]  FROM [kontirdata].[dbo].[fokonyvitorzsertek]" + Environment.NewLine +
-            "where(azonosito = @i and(Kezdodatum > Zar And kezdodatum> @d2))                                                                                             union" + Environment.NewLine +
+            "where(azonosito = @i and(Kezdodatum > Zar And kezdodatum> @d2))                                                                                             union all" + Environment.NewLine +
             "SELECT [Azonosito],0 as pem,0 as ezuj,-[Ertek] + ec_1.EredetiErtek,0,[Ertek] as bekeviszony, [Kezdodatum]  FROM[kontirdata].[dbo].[fokonyvitorzsertek]       " +
-            "left join kimaradtertek as ec_1 on(fokonyvitorzsertek.Azonosito = ec_1.HovaID) where(azonosito = @i And  Kezdodatum <= @d1 And(kezdodatum is null or(Kezdodatum>@d1 And kezdodatum<= @d2)))  union" + Environment.NewLine +
-                        "                         SELECT [Azonosito],0 as pem,0 as ezuj,0,-[Ertek] + ec_1.EredetiErtek,0,[Ertek] as bekeviszony, [Kezdodatum]  FROM[kontirdata].[dbo].[fokonyvitorzsertek]                        left join kimaradtertek as ec_1 on(fokonyvitorzsertek.Azonosito = ec_1.HovaID)  where(azonosito = @i And Kezdodatum <= @d1 And(Kezdodatum>@d2))         union                             " + Environment.NewLine +
+            "left join kimaradtertek as ec_1 on(fokonyvitorzsertek.Azonosito = ec_1.HovaID) where(azonosito = @i And  Kezdodatum <= @d1 And(kezdodatum is null or(Kezdodatum>@d1 And kezdodatum<= @d2)))  union all" + Environment.NewLine +
+                        "                         SELECT [Azonosito],0 as pem,0 as ezuj,0,-[Ertek] + ec_1.EredetiErtek,0,[Ertek] as bekeviszony, [Kezdodatum]  FROM[kontirdata].[dbo].[fokonyvitorzsertek]                        left join kimaradtertek as ec_1 on(fokonyvitorzsertek.Azonosito = ec_1.HovaID)  where(azonosito = @i And Kezdodatum <= @d1 And(Kezdodatum>@d2))         union all                         " + Environment.NewLine +
             "SELECT [Azonosito],0 as pem,0 as ezuj,0,-[Ertek] ,-[Ertek] as bekeviszony, [Kezdodatum]  FROM[kontirdata].[dbo].[fokonyvitorzsertek]" +
-            "left join kimaradtertek as ec_1 on(fokonyvitorzsertek.Azonosito = ec_1.HovaID) where(azonosito = @i and Kezdodatum<= @d1 and Zar<= @d1) else union" + Environment.NewLine +
+            "left join kimaradtertek as ec_1 on(fokonyvitorzsertek.Azonosito = ec_1.HovaID) where(azonosito = @i and Kezdodatum<= @d1 and Zar<= @d1) union all" + Environment.NewLine +
             "SELECT [Azonosito],0 as pem,0 as ezuj,0,-[Ertek] +ec_1.Ertek,-[AktualisErtek] ,-[Ertek] +ec_1.Ertek as bekeviszony, [Kezdodatum]  FROM[kontirdata].[dbo].[fokonyvitorzsertek] left join kimaradtertek as ec_1 on (fokonyvitorzsertek.Azonosito = ec_1.HovaID) where(azonosito = @i and Kezdodatum<= @d1" +
-            " and Zarodatum> @d1)  union" + Environment.NewLine +
+            " and Zarodatum> @d1)  union all" + Environment.NewLine +
             "SELECT [Azonosito],0 as pem,0 as ezuj,0,0,-[Ertek]  ,  -[Ertek] as bekeviszony, [Kezdodatum]    FROM[kontirdata].[dbo].[fokonyvitorzsertek] where (azonosito = @i and Kezdodatum<= @d1" +
-            " and(kezdodatum is null or(Kezdodatum > @d1 and kezdodatum <= @d2)))    union" + Environment.NewLine +
+            " and(kezdodatum is null or(Kezdodatum > @d1 and kezdodatum <= @d2)))    union all" + Environment.NewLine +
             "SELECT[Azonosito], 0 as pem, 0 as ezuj, 0, -[Ertek], -[Ertek],0 bekeviszony, [Kezdodatum]     FROM[kontirdata].[dbo].[fokonyvitorzsertek]         where (azonosito = @i and Kezdodatum<= @d1" +
-            " and(Kezdodatum > @d1 and kezdodatum > @d2)    union" + Environment.NewLine +
-            "SELECT[Azonosito], 0 as pem, 0 as ezuj, 0, -[Ertek], -[Ertek],0 bekeviszony, [Kezdodatum]    FROM[kontirdata].[dbo].[fokonyvitorzsertek]     where (azonosito = @i And(kezdodatum is null Or Zarodatum <= @d1))             union" +
-            "SELECT [Azonosito],0 as pem,0 as ezuj,0, [AktualisErtek] -[Ertek],[AktualisErtek], -[Ertek],  [Kezdodatum]"
+            " and(Kezdodatum > @d1 and kezdodatum > @d2))    union all" + Environment.NewLine +
+            "SELECT[Azonosito], 0 as pem, 0 as ezuj, 0, -[Ertek], -[Ertek],0 bekeviszony, [Kezdodatum]    FROM[kontirdata].[dbo].[fokonyvitorzsertek]     where (azonosito = @i And(kezdodatum is null Or Zarodatum <= @d1))             union all" + Environment.NewLine +
+            "SELECT [Azonosito],0 as pem,0 as ezuj,0, [AktualisErtek] -[Ertek],[AktualisErtek], -[Ertek],  [Kezdodatum]  FROM [kontirdata].[dbo].[fokonyvitorzsertek] where(azonosito = @i)" + Environment.NewLine +
+            "      ) AS t GROUP BY azonosito ) AS s"
                         ;
 
 
