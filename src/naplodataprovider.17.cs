@@ -286,7 +286,7 @@ namespace naplodotnet
 				// the text. Every parameter is passed even when its filter line was not added, and
 				// unused ones are ignored by SQL Server. The SqlParameter objects are created new
 				// on every call because one instance cannot be attached to two commands.
-				// @p_idoszakid is taken from prgvar.Aktuseradat.kruserid, not from par.
+				// @p_idoszakid is taken from par.idoszak_azonosito.
 				System.Data.Entity.Infrastructure.DbRawSqlQuery<fokonyvitorzsertek> list = wkdcloc.Database.SqlQuery<fokonyvitorzsertek>(sqlstr
 				   , new System.Data.SqlClient.SqlParameter("p_datumtol", par.datumtol)
 				   , new System.Data.SqlClient.SqlParameter("p_datumig", par.datumig)
@@ -297,7 +297,7 @@ namespace naplodotnet
 					, new System.Data.SqlClient.SqlParameter("p_koltsegviselotol", par.koltsegviselotol)
 					, new System.Data.SqlClient.SqlParameter("p_koltsegviseloig", par.koltsegviseloig)
 					, new System.Data.SqlClient.SqlParameter("p_listakod", par.listakod)
-					, new System.Data.SqlClient.SqlParameter("p_idoszakid", prgvar.Aktuseradat.kruserid)
+					, new System.Data.SqlClient.SqlParameter("p_idoszakid", par.idoszak_azonosito)
 					);
 				// The query only runs here. ToList enumerates the raw query once, and the returned
 				// objects are not tracked by the context.
