@@ -126,20 +126,17 @@ namespace naplodotnet
             if (adat.fbonttip == 0)
             {
                 strSQL += "select count(*) as darab from felbontas_kont ";
-                strSQL += "where fbonttip=0 ";
-                strSQL += "and (m01=@felbonttipid or kh_kod=@felbonttipid or kv_kod=@felbonttipid)";
+                strSQL += "where (m01=@felbonttipid)";
             }
             if (adat.fbonttip == 1)
             {
                 strSQL += "select count(*) as darab from felbontas_kont ";
-                strSQL += "where fbonttip=0 ";
-                strSQL += "and (m01=@felbonttipid)";
+                strSQL += "where (kh_kod=@felbonttipid)";
             }
             if (adat.fbonttip == 2)
             {
                 strSQL += "select count(*) as darab from felbontas_kont ";
-                strSQL += "where fbonttip=0 ";
-                strSQL += "and (kh_kod=@felbonttipid or kv_kod=@felbonttipid)";
+                strSQL += "where (kv_kod=@felbonttipid)";
             }
             using (kontirdataEntities kdc = new kontirdataEntities(ConnString))
             {
@@ -269,8 +266,9 @@ namespace naplodotnet
 
                            if (par.output == 0)
                            {
-                               PDFReport.r[1].fejlecadat[0] = m.fbontnev;
-                               PDFReport.r[1].fejlecadat[1] = m.fbontleiras;
+                               PDFReport.r[1].fejlecadat[0] = i.ToString();
+                               PDFReport.r[1].fejlecadat[1] = m.fbontnev;
+                               PDFReport.r[1].fejlecadat[2] = m.fbontleiras;
 
                                PDFReport.PDFtablazat(
                                    PDFReport.r[1].fejlecadat,
@@ -284,7 +282,7 @@ namespace naplodotnet
                            }
                            if (par.output == 1)
                            {
-                               switch (m.felbonttipid)
+                               switch (m.fbonttip)
                                {
                                    case 0:
                                        csv.Cellamodi(1, "Köt.drekord", csvCellState.texString);
