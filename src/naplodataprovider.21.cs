@@ -211,8 +211,20 @@ namespace naplodotnet
             }
             catch
             {
-                // Every error becomes 0, so callers cannot tell a failure apart from a missing id.
-                return 0;
+                // Pending partner changes are dropped from the context and the error is passed on.
+                foreach (var entry in _wkdc.ChangeTracker.Entries<partner>().ToList())
+                {
+                    if (entry.State == System.Data.Entity.EntityState.Added)
+                    {
+                        entry.State = System.Data.Entity.EntityState.Detached;
+                    }
+                    else if (entry.State == System.Data.Entity.EntityState.Modified)
+                    {
+                        entry.CurrentValues.SetValues(entry.OriginalValues);
+                        entry.State = System.Data.Entity.EntityState.Unchanged;
+                    }
+                }
+                throw;
             }
         }
 
