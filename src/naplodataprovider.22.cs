@@ -70,8 +70,10 @@ namespace naplodotnet
             catch
             {
                 // Any exception, including one from SaveChanges, becomes -1. An entity added in
-                // mode 0 stays tracked as Added on wkdc, so a later SaveChanges on the same
-                // context tries to insert it again.
+                // mode 0 is detached from wkdc, so a later SaveChanges on the same context does
+                // not try to insert it again.
+                if (newormodi == 0 && adat != null)
+                    wkdc.Entry(adat).State = System.Data.Entity.EntityState.Detached;
                 return -1;
             }
         }
