@@ -22,12 +22,12 @@ namespace naplodotnet
             ltfgv = ltfgv.Replace("#NAP.CEGADAT.CIM", strproc.FindStringParam(hpparam, "cegadatok_cegcim", String.Empty));
 
             //homonal
-            ltfgv = ltfgv.Replace("#NAP.HOMON.ISMERTETO", strproc.FindStringParam(hpparam, "homon_ismerteto_szoveg", String.Empty));
             ltfgv = ltfgv.Replace("#NAP.HOMON.ISMERTETO2", strproc.FindStringParam(hpparam, "homon_ismerteto_szoveg2", String.Empty));
+            ltfgv = ltfgv.Replace("#NAP.HOMON.ISMERTETO", strproc.FindStringParam(hpparam, "homon_ismerteto_szoveg", String.Empty));
             ltfgv = ltfgv.Replace("#NAP.HOMON.NKIERT", strproc.FindStringParam(hpparam, "homon_nkiertekeles_szoveg", String.Empty));
             ltfgv = ltfgv.Replace("#NAP.HOMON.FOKONYV", strproc.FindStringParam(hpparam, "homon_fokonyv_szoveg", String.Empty));
-            ltfgv = ltfgv.Replace("#NAP.HOMON.AFA", strproc.FindStringParam(hpparam, "homon_afa_szoveg", String.Empty));
             ltfgv = ltfgv.Replace("#NAP.HOMON.AFAAZON", strproc.FindStringParam(hpparam, "homon_afauss_szoveg", String.Empty));
+            ltfgv = ltfgv.Replace("#NAP.HOMON.AFA", strproc.FindStringParam(hpparam, "homon_afa_szoveg", String.Empty));
             ltfgv = ltfgv.Replace("#NAP.HOMON.TAMAPLEIRAS", strproc.FindStringParam(hpparam, "homon_tamaplklemond_szoveg", String.Empty));
             ltfgv = ltfgv.Replace("#NAP.HOMON.VIZSGALATELN", strproc.FindStringParam(hpparam, "homon_vizsgalatelno_szoveg", String.Empty));
             ltfgv = ltfgv.Replace("#NAP.HOMON.NYILATKOZAT", strproc.FindStringParam(hpparam, "homon_nyilatkozat_szoveg", String.Empty));
@@ -35,7 +35,7 @@ namespace naplodotnet
             ltfgv = ltfgv.Replace("#NAP.HOMON.EGYEBINF", strproc.FindStringParam(hpparam, "homon_egyebinformacio_szoveg", String.Empty));
             //APEH valtozokat az APEH APV táblából
             var valtquery = _wkdc.apeh_apv
-                .Where(p => (p.valt_mezobol == 0 || p.valt_mezobol == 1 || p.valt_mezobol == 100));
+                .Where(p => (p.valt_mezobol == 0 || p.valt_mezobol == 1 || p.valt_mezobol == 100)).OrderByDescending(p => p.valt_nev.Length);
 
             foreach (apeh_apv valt in valtquery)
             {
@@ -94,12 +94,13 @@ namespace naplodotnet
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             Listaparams par = parx;
             // The workbook is opened from the company template folder plus the template name in
-            // the header, before the try block, so the finally block can always close it.
-            csvcreate exc = new csvcreate(prgvar.TemplatePathCeg() + par.kfej.exc_sablonnev, "");
+            // the header, inside the try block; the finally block closes it when it was opened.
+            csvcreate exc = null;
             bool bbreak = false;
 
             try
             {
+                exc = new csvcreate(prgvar.TemplatePathCeg() + par.kfej.exc_sablonnev, "");
                 var _wkdc = new kontirdataEntities(this.ConnString);
                 
                 idoszakwidthparams idoszak = GetIdoszak(par.datumtol);
@@ -217,7 +218,7 @@ namespace naplodotnet
             finally
             {
                 Thread.CurrentThread.CurrentCulture = oldCI;
-                exc.Close();
+                if (exc != null) exc.Close();
             }
         }
 
