@@ -140,7 +140,7 @@ namespace naplodotnet
             szov = szov.Substring(0, szov.Length - 1);
             if (par.partnerek == 1)
             {
-                szov += "INNER JOIN kiv_kv_kh p ON a.value = p.kombinacio ";
+                szov += " INNER JOIN kiv_kv_kh p ON a.value = p.kombinacio ";
             }
 
             return szov + Environment.NewLine;
@@ -172,7 +172,7 @@ namespace naplodotnet
             }
             if (par.khkell)
             {
-                szov += "and a.sorrend = 1 ";
+                szov += (szov.Length == 0 ? "where" : "and") + " a.sorrend = 1 ";
                 if (!par.nemaktivkhkell) szov += " and a.nezoaktiv <> '0' ";
                 if (par.khtipus == 1)
                 {
@@ -192,7 +192,7 @@ namespace naplodotnet
             }
             if (par.kvkell)
             {
-                szov += "and a.sorrend = 1 ";
+                szov += (szov.Length == 0 ? "where" : "and") + " a.sorrend = 1 ";
                 if (!par.nemaktivkvkell) szov += " and a.nezoaktiv <> '0' ";
                 if (par.kvtipus == 1)
                 {
@@ -218,7 +218,7 @@ namespace naplodotnet
             string szov = string.Empty;
             if (par.teljes)
             {
-                szov += "and (";
+                szov += "and ((";
                 szov += o1 + " >= '" + SqlSzoveg(par.fokonyviszamtol) + "' and " + o1 + " <= '" + SqlSzoveg(par.fokonyviszamig) + "') " + Environment.NewLine;
                 szov += "or (";
                 szov += o2 + " >= '" + SqlSzoveg(par.fokonyviszamtol) + "' and " + o2 + " <= '" + SqlSzoveg(par.fokonyviszamig) + "') " + Environment.NewLine;
@@ -251,8 +251,8 @@ namespace naplodotnet
             string a1 = string.Empty;
             a1 += Munkaszamlista1SqlOszlopok(par);
             a1 += "    ,fokonyvisz.Name szamlaszamnev ,b.value potlodosszeg ,b.name potlodosszegview " + System.Environment.NewLine;
-            a1 += "    " + select1 + " " + System.Environment.NewLine;
             a1 += Munkaszamlista1SqlFrom(par);
+            a1 += "    " + select1 + " " + System.Environment.NewLine;
             a1 += "inner join lot_uscodes fokonyvisz on fokonyvisz.lotuscode = Iif(b.name = '',a.name,b.name) " + System.Environment.NewLine;
             a1 = a1 + Munkaszamlista1SqlWhere(par) + System.Environment.NewLine;
             a1 = a1 + "order by " + System.Environment.NewLine;
