@@ -332,12 +332,12 @@ namespace naplodotnet
                     var cstok = par.csoportszempont.display.Split('-');
 
                     // Recursion descends one level while the grouping display holds more than two
-                    // '-' separated parts and r is at most 3. It always uses cstok[2], so every
-                    // deeper call groups by the third criterion.
+                    // '-' separated parts and r is at most 3. It uses cstok[r - 1], so each deeper
+                    // call groups by the next criterion.
                     if (cstok.Count() > 2 && r <= 3)
                     {
                         //rekurzió
-                        PdfReszletes2Alszint(_wkdc, PR, par, szeln, cstok[2].Trim(), r + 1);
+                        PdfReszletes2Alszint(_wkdc, PR, par, szeln, cstok[r - 1].Trim(), r + 1);
                     }
                     else
                     {
