@@ -128,7 +128,7 @@ namespace naplodotnet
                     PDFReport.r[8].fejfontstyle = 2;
                     PDFReport.r[8].fejfontsize = 8;
                     PDFReport.r[8].fejlecalavonal = true;
-                    PDFReport.r[8].oszlopokszama = 5;
+                    PDFReport.r[8].oszlopokszama = 8;
                     PDFReport.r[8].tablaszelesseg = 100;
                     PDFReport.r[8].balmargo = 0;
 
@@ -137,18 +137,24 @@ namespace naplodotnet
                     PDFReport.r[8].fejlecadat[2] = string.Empty;
                     PDFReport.r[8].fejlecadat[3] = string.Empty;
                     PDFReport.r[8].fejlecadat[4] = string.Empty;
+                    PDFReport.r[8].fejlecadat[5] = string.Empty;
+                    PDFReport.r[8].fejlecadat[6] = string.Empty;
+                    PDFReport.r[8].fejlecadat[7] = string.Empty;
 
-                    // The widths add up to 100: 48 + 4 × 13.
-                    PDFReport.r[8].szelesseg[0] = 48;
-                    PDFReport.r[8].szelesseg[1] = 13;
-                    PDFReport.r[8].szelesseg[2] = 13;
-                    PDFReport.r[8].szelesseg[3] = 13;
+                    // The widths add up to 100: 8 + 10 + 12 + 18 + 4 × 13.
+                    PDFReport.r[8].szelesseg[0] = 8;
+                    PDFReport.r[8].szelesseg[1] = 10;
+                    PDFReport.r[8].szelesseg[2] = 12;
+                    PDFReport.r[8].szelesseg[3] = 18;
                     PDFReport.r[8].szelesseg[4] = 13;
+                    PDFReport.r[8].szelesseg[5] = 13;
+                    PDFReport.r[8].szelesseg[6] = 13;
+                    PDFReport.r[8].szelesseg[7] = 13;
 
-                    PDFReport.r[8].igazitas[1] = 2;
-                    PDFReport.r[8].igazitas[2] = 2;
-                    PDFReport.r[8].igazitas[3] = 2;
                     PDFReport.r[8].igazitas[4] = 2;
+                    PDFReport.r[8].igazitas[5] = 2;
+                    PDFReport.r[8].igazitas[6] = 2;
+                    PDFReport.r[8].igazitas[7] = 2;
 
                     PDFReport.r[8].fontsize = 8;
                 }
@@ -238,7 +244,7 @@ namespace naplodotnet
                                      string keverikod = msokes + ms.ToString();
                                      if (par.ms_novekv == 0) keverikod = ms.ToString() + msokes;
 
-                                     if (_t == 0 && _k == 0) break;
+                                     if (_t == 0 && _k == 0) { akti++; continue; }
                                      if (par.output == (int)NLprinttipus.PDF)
                                      {
                                          PDFReport.TablazatSorRajzol(7, false);
