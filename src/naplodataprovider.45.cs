@@ -113,10 +113,9 @@ namespace naplodotnet
         public string Valtertek(kontirdataEntities _wkdc, string valt, ValtozoKiertekelesehezseged vseged)
         {
             var res = string.Empty;
-            // This matches with Contains, not equality, so every variable whose name contains valt
-            // is processed. The last row that sets res decides the result. Callers pass valt
-            // already lower-cased.
-            var vv = vseged.apeh_apv_ossz.Where(x => x.valt_nev.ToLower().Contains(valt));
+            // This matches variables whose lower-cased name equals valt. The last row that sets
+            // res decides the result. Callers pass valt already lower-cased.
+            var vv = vseged.apeh_apv_ossz.Where(x => x.valt_nev.ToLower() == valt);
             foreach (var item in vv)
             {
                 // valt_mezobol selects the source. 0 and 1 read company parameters, 2 reads period

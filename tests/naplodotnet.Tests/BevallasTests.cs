@@ -23,7 +23,9 @@ namespace naplodotnet.Tests
             vseged.apeh_apv_ossz = new List<apeh_apv>
             {
                 new apeh_apv { valt_nev = "kpalap", valt_mezobol = 0, valt_tipus = "INTEGER" },
-                new apeh_apv { valt_nev = "kpadoszam", valt_mezobol = 0, valt_tipus = "SZOVEG", valt_hossz = 8 }
+                new apeh_apv { valt_nev = "kpadoszam", valt_mezobol = 0, valt_tipus = "SZOVEG", valt_hossz = 8 },
+                // A longer name holding "kpalap" is another variable: it does not give kpalap's value.
+                new apeh_apv { valt_nev = "kpalapx", valt_mezobol = 1, valt_tabla = "cegadat", valt_mezo = "kpadoszam" }
             };
             var kiertekelo = new KontirKiertekelo(vseged);
             var lap = new List<apeh_nyo>
