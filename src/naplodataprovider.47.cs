@@ -668,7 +668,8 @@ namespace naplodotnet
                                                 olv2 = Convert.ToDouble(sorok.Sum(x => x.tors_eft_so));
                                                 if (olv2 != 0)
                                                     PDFReport.r[1].cells[0, 2] = strproc.Valutaformatum(olv1, false);
-                                                PDFReport.r[1].cells[0, 3] = strproc.Valutaformatum(0 / olv2 * 100, true);
+                                                if (olv2 != 0)
+                                                    PDFReport.r[1].cells[0, 3] = strproc.Valutaformatum(0 / olv2 * 100, true);
                                             }
                                             if (par.tipus == 0)
                                             {
@@ -937,7 +938,8 @@ namespace naplodotnet
                                     if (par.tipus == 1)
                                     {
                                         PDFReport.r[1].cells[0, q + 1] = strproc.Valutaformatum(olv1, false);
-                                        PDFReport.r[1].cells[0, q + 2] = Convert.ToString(olv1 / olv2) + "%";
+                                        if (olv2 != 0)
+                                            PDFReport.r[1].cells[0, q + 2] = strproc.Valutaformatum(olv1 / olv2 * 100, true) + "%";
                                     }
                                 }
                                 if (par.output == 1)
@@ -1046,7 +1048,8 @@ namespace naplodotnet
                                         if (par.tipus == 1)
                                         {
                                             csv.Cellamodi(++cella, olv1, csvCellState.strDouble);
-                                            csv.Cellamodi(++cella, olv1 / olv2 * 100, csvCellState.strDouble);
+                                            if (olv2 != 0)
+                                                csv.Cellamodi(++cella, olv1 / olv2 * 100, csvCellState.strDouble);
                                         }
                                         csv.Write();
                                     }
@@ -1056,7 +1059,8 @@ namespace naplodotnet
                                     if (par.tipus == 1)
                                     {
                                         csv.Cellamodi(3, olv1, csvCellState.strDouble);
-                                        csv.Cellamodi(4, olv1 / olv2 * 100, csvCellState.strDouble);
+                                        if (olv2 != 0)
+                                            csv.Cellamodi(4, olv1 / olv2 * 100, csvCellState.strDouble);
                                     }
                                 }
                                 i++;
