@@ -245,7 +245,11 @@ namespace naplodotnet
                         // Cancellation is checked only after the current row is written, so that
                         // row is already in the output.
                         if (wo.CancellationPending)
+                        {
                             wev.Cancel = true;
+                            bbreak = true;
+                            break;
+                        }
                         else
                             wo.ReportProgress(0);
                     }

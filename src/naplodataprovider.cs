@@ -289,6 +289,7 @@ namespace naplodotnet
                             we.Cancel = true;
                             bw.ReportProgress(0, string.Concat(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(51352), " -- ", periodus.nevu));
                             exc = true;
+                            bbreak = true;
                             break;
                         }
                         else
