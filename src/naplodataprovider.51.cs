@@ -138,11 +138,11 @@ namespace naplodotnet
                 sorok = wkdc.Database.SqlQuery<pbanalclass>(sqlst, new System.Data.SqlClient.SqlParameter("datumtol", par.datumtol), new System.Data.SqlClient.SqlParameter("datumig", par.datumig), new System.Data.SqlClient.SqlParameter("idoszak_azonosito", par.idoszak_azonosito)).ToList();
                 List<pbanalclass> wksorok = new List<pbanalclass>();
                 List<pbanalclass> fwksorok = new List<pbanalclass>();
-                // Keeps the first row of each (bizonylatkelte, afakod) group, sorted by document
-                // date. Other rows with the same date and VAT code do not reach the list. Sorrend
-                // 0 and 1 produce the same result, and any other value leaves the list empty.
-                if (par.sorrend == 0) wksorok = sorok.GroupBy(x => new {x.bizonylatkelte, x.afakod}).OrderBy(x => x.Key.bizonylatkelte).Select(y => y.FirstOrDefault()).ToList();
-                if (par.sorrend == 1) wksorok = sorok.GroupBy(x => new { x.bizonylatkelte, x.afakod }).OrderBy(x => x.Key.bizonylatkelte).Select(y => y.FirstOrDefault()).ToList();
+                // Keeps one head row of each (s05, s35) group for sorrend 0 and (s05, pbiz) group for
+                // sorrend 1, sorted by date: PbHaviNaplo.Feldolgoz prints each head's whole group from
+                // sorok on the same key. Any other sorrend leaves the list empty.
+                if (par.sorrend == 0) wksorok = sorok.GroupBy(x => new {x.s05, x.s35}).OrderBy(x => x.Key.s05).Select(y => y.FirstOrDefault()).ToList();
+                if (par.sorrend == 1) wksorok = sorok.GroupBy(x => new { x.s05, x.pbiz }).OrderBy(x => x.Key.s05).Select(y => y.FirstOrDefault()).ToList();
                 observable = new ObservableCollection<pbanalclass>(wksorok);
                 jx = observable.Count();
                 // The shared counters must be reset here, because feldolgoz1 accumulates into them
