@@ -152,8 +152,8 @@ namespace naplodotnet
                     sqlseged = new SQLseged_2012v2.SQLseged_2012v2("KontirWiefw");
                     log(sqlseged.Logger());
                     var seged1 = (from x in sqlseged.dat0007 where x.minid.Equals(par.pcsopid) select x).FirstOrDefault();
-                    var seged = (from x in sqlseged.dat0007m where x.mintid.Equals(par.listakod) && x.miazon.Equals(seged1.azonosito) select x).FirstOrDefault();
-                    if (!seged.minose.Equals(11))
+                    var seged = seged1 == null ? null : (from x in sqlseged.dat0007m where x.mintid.Equals(par.listakod) && x.miazon.Equals(seged1.azonosito) select x).FirstOrDefault();
+                    if (seged != null && !seged.minose.Equals(11))
                     {
                         seged.mindb += 1;
                     }
@@ -167,8 +167,7 @@ namespace naplodotnet
                             adat = new partner();
                             adat.fokonyv = item.fokonyv;
                             adat.neve = item.nevtol;
-                            sqlseged.StackContext.Database.ExecuteSqlCommand("SET IDENTITY_INSERT PARTNER ON ");
-                            int ix = sqlseged.StackContext.Database.ExecuteSqlCommand("INSERT INTO \r\n" + "PARTNER(fokonyv,neve) \r\n" + "VALUES(@fokonyv,@neve) ", new SqlParameter("@fokonyv", adat.fokonyv), new SqlParameter("@neve", (object)adat.neve ?? DBNull.Value));
+                            int ix = sqlseged.StackContext.Database.ExecuteSqlCommand("SET IDENTITY_INSERT PARTNER ON; \r\n" + "INSERT INTO \r\n" + "PARTNER(partnerid,fokonyv,neve) \r\n" + "VALUES(@fokonyv,@fokonyv,@neve); \r\n" + "SET IDENTITY_INSERT PARTNER OFF ", new SqlParameter("@fokonyv", adat.fokonyv), new SqlParameter("@neve", (object)adat.neve ?? DBNull.Value));
                         }
                         else if (adat.neve != item.nevtol)
                         {
@@ -294,9 +293,12 @@ namespace naplodotnet
                     for (int z = 0; z < PDFReport.r[2].oszlopokszama; z++) PDFReport.r[2].adat[z] = string.Empty;
                     PDFReport.r[2].fontstyle = (int)TPDFReport.EnumfontStyle.Bold;
                     PDFReport.r[2].adat[1] = "Összesen";
-                    PDFReport.r[2].adat[5] = string.Format(prgvar.numformat, sumeloir);
-                    PDFReport.r[2].adat[8] = string.Format(prgvar.numformat, sumkiegy);
-                    PDFReport.r[2].adat[9] = string.Format(prgvar.numformat, sumeloir - sumkiegy);
+                    PDFReport.r[2].adat[8] = string.Format(prgvar.numformat, sumeloir);
+                    PDFReport.r[2].adat[9] = string.Format(prgvar.numformat, sumkiegy);
+                    PDFReport.TablazatSorRajzol(2, false);
+                    PDFReport.r[2].adat[1] = "Egyenleg";
+                    PDFReport.r[2].adat[8] = string.Format(prgvar.numformat, sumeloir - sumkiegy);
+                    PDFReport.r[2].adat[9] = string.Empty;
                     PDFReport.TablazatSorRajzol(2, false);
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
