@@ -146,6 +146,7 @@ namespace naplodotnet
                            // finished before the loop stops.
                            if (bw.CancellationPending == true)
                            {
+                               bbreak = true;
                                break ;
                            }
 
@@ -175,9 +176,9 @@ namespace naplodotnet
                                    PDFReport.r[1].adat[2] = string.Format(prgvar.numformat, sor.s70);
                                    // A missing amount counts as zero in the row total, e.g. alap
                                    // 1200 and s70 null give 1200.
-                                   PDFReport.r[1].adat[3] = ((sor.alap ?? 0 )+ (sor.s70 ??0)).ToString(prgvar.numformat);
-                                   sumi.alap = sumi.alap + sor.alap;
-                                   sumi.s70 = sumi.s70 + sor.s70;
+                                   PDFReport.r[1].adat[3] = string.Format(prgvar.numformat, (sor.alap ?? 0 )+ (sor.s70 ??0));
+                                   sumi.alap = sumi.alap + (sor.alap ?? 0);
+                                   sumi.s70 = sumi.s70 + (sor.s70 ?? 0);
                                    PDFReport.TablazatSorRajzol(1, false );
                                }
                                catch (Exception)
@@ -214,7 +215,7 @@ namespace naplodotnet
                            .OrderBy(x => x.KozpontNeve)
                            .ThenBy(x => x.kozpontid))
                      {
-                         short col=0;
+                         short col=1;
                          csv.Cellamodi(col ++, row.KozpontKod, csvCellState.texString);
                           csv.Cellamodi(col ++, row.kozpVezH, csvCellState.texString);
                            csv.Cellamodi(col ++, row.KozpontNeve, csvCellState.texString);

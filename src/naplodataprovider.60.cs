@@ -191,8 +191,8 @@ namespace naplodotnet
                     int a = 0;
                     foreach (vsafaanalclass c in alsorok)
                     {
-                        sumi.alap += c.alap;
-                        sumi.s70 += c.s70;
+                        sumi.alap += c.alap ?? 0;
+                        sumi.s70 += c.s70 ?? 0;
 
                         PDFReport.r[1].adat[0] = c.nev;
                         PDFReport.r[1].adat[1] = String.Format(prgvar.numformat, c.alap);

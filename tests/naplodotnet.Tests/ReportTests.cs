@@ -31,7 +31,7 @@ namespace naplodotnet.Tests
             }
             pdf.r[1].fejlecadat[0] = "Név";
             ObservableCollection<vsafaanalclass> sorok = new ObservableCollection<vsafaanalclass>(
-                Enumerable.Range(1, 150).Select(i => new vsafaanalclass { nev = "Őrző Űrhajó Kft. " + i, alap = 1000m, s70 = 270m }));
+                Enumerable.Range(1, 150).Select(i => new vsafaanalclass { nev = "Őrző Űrhajó Kft. " + i, alap = i == 150 ? (decimal?)null : 1000m, s70 = 270m }));
 
             new naplodataprovider().vsafaanallistaanal(pdf, sorok, new Listaparams { datumstring = "2023.01.01 - 2023.12.31" });
             pdf.Veglegesit();
@@ -39,10 +39,11 @@ namespace naplodotnet.Tests
             byte[] adat = new byte[1];
             pdf.pdfSave(ref adat);
 
-            // The totals row adds up every record: 150 * 1000 base, 150 * 270 VAT.
-            Assert.Equal(string.Format(prgvar.numformat, 150000m), pdf.r[2].adat[1]);
+            // The totals row adds up every record, the last one having no base: 149 * 1000 base,
+            // 150 * 270 VAT.
+            Assert.Equal(string.Format(prgvar.numformat, 149000m), pdf.r[2].adat[1]);
             Assert.Equal(string.Format(prgvar.numformat, 40500m), pdf.r[2].adat[2]);
-            Assert.Equal(string.Format(prgvar.numformat, 190500m), pdf.r[2].adat[3]);
+            Assert.Equal(string.Format(prgvar.numformat, 189500m), pdf.r[2].adat[3]);
             byte[] fajl = File.ReadAllBytes(pdf.fname);
             Assert.Equal(adat, fajl);
             string szoveg = Encoding.ASCII.GetString(fajl);
