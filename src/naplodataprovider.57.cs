@@ -315,12 +315,10 @@ namespace naplodotnet
                                   double ag = FokszamErtek(sorok, item.o1, par.teteltipus, par.datumig.Year * 100 + m2x, par.datumig.Year * 100 + m2);
 
                                   csv.Cellamodi(z1++, ag);
-                                  // In the CSV path the cumulative start adds the month of
-                                  // idoszak_kezdete, for example 202307 for a July start. The PDF
-                                  // path and the difference rows start at Year*100, for example
-                                  // 202300, so with a mid-year period start the two outputs can
-                                  // hold different cumulative values.
-                                  double be = FokszamErtek(sorok, item.o1, par.teteltipus, aktidoszak.idoszak_kezdete.Year * 100+aktidoszak.idoszak_kezdete.Month, par.datumig.Year * 100 + m2);
+                                  // In the CSV path the cumulative start is Year*100 of
+                                  // idoszak_kezdete, for example 202300, the same as the PDF
+                                  // path and the difference rows.
+                                  double be = FokszamErtek(sorok, item.o1, par.teteltipus, aktidoszak.idoszak_kezdete.Year * 100, par.datumig.Year * 100 + m2);
 
                                   csv.Cellamodi(z1++, be);
 
@@ -333,6 +331,7 @@ namespace naplodotnet
                                   var aktx = akt.OrderBy(y => y.fokszam);
                                   double osszesen = 0;
                                   double tavolsag = 0;
+                                  bool kiirva = false;
                                   foreach (szamlatukornaplo s in aktx)
                                   {
                                       // Detail rows in the CSV start one column past the parent's
@@ -354,6 +353,7 @@ namespace naplodotnet
                                                   // Write(false) is used for detail lines, while every
                                                   // other item closes its row with Write(true).
                                                   csv.Write(false);
+                                                  kiirva = true;
                                               }
                                           }
                                           else
@@ -361,12 +361,13 @@ namespace naplodotnet
                                               csv.Cellamodi(z1++, "   " + s.fokszam + "  " + s.oszlopnev, csvCellState.texString);
                                               csv.Cellamodi(z1++, osszesen);
                                               csv.Write(false);
+                                              kiirva = true;
                                           }
                                       }
                                       if (par.tipus == 1)
                                       {
                                           osszesen = FokszamErtek(sorok, s.fokszam, par.teteltipus, par.datumig.Year * 100 + m2x, par.datumig.Year * 100 + m2);
-                                          tavolsag = FokszamErtek(sorok, s.fokszam, par.teteltipus, aktidoszak.idoszak_kezdete.Year * 100 + aktidoszak.idoszak_kezdete.Month, par.datumig.Year * 100 + m2);
+                                          tavolsag = FokszamErtek(sorok, s.fokszam, par.teteltipus, aktidoszak.idoszak_kezdete.Year * 100, par.datumig.Year * 100 + m2);
                                           if (par.nemnulla)
                                           {
                                               if (osszesen != 0 || tavolsag != 0)
@@ -375,6 +376,7 @@ namespace naplodotnet
                                                   csv.Cellamodi(z1++, osszesen);
                                                   csv.Cellamodi(z1++, tavolsag);
                                                   csv.Write(false);
+                                                  kiirva = true;
                                               }
                                           }
                                           else
@@ -383,14 +385,17 @@ namespace naplodotnet
                                               csv.Cellamodi(z1++, osszesen);
                                               csv.Cellamodi(z1++, tavolsag);
                                               csv.Write(false);
+                                              kiirva = true;
                                           }
                                       }
                                   }
+                                  if (!kiirva)
+                                      csv.Write(true);
                               }
                               else
                               {
                                   // Without a detail breakdown, the summary row is closed here.
-                                  // With a breakdown, it is left to the detail writes above.
+                                  // With a breakdown, it is left to the detail writes above, or closed alone when none was written.
                                   csv.Write(true);
                               }
 
