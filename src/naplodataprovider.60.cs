@@ -153,8 +153,8 @@ namespace naplodotnet
             // Runs the loop synchronously; the totals below are printed only after it returns,
             // whether it finished or was cancelled.
             work(worker, new DoWorkEventArgs(null));
-            // The s68 column of the totals row repeats the summed base amount.
-            sumi.s68 = sumi.alap;
+            // The s68 column of the totals row holds the summed base amount plus the summed VAT.
+            sumi.s68 = sumi.alap + sumi.s70;
             // The totals row is template row 2 and has its own column layout, starting at index 1.
             PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, sumi.alap); ;
             PDFReport.r[2].adat[2] = String.Format(prgvar.numformat, sumi.s70);
@@ -382,8 +382,8 @@ namespace naplodotnet
             kontirdataEntities _wkdc = new kontirdataEntities();
             PDFReport.r[1].feher = prgsettings.trring;
             PDFReport.r[1].nyomtat = true;
-            // One representative per VAT type, as in the PDF version; each detail call below
-            // writes the whole collection again.
+            // One representative per VAT type, as in the PDF version; the single detail call below
+            // writes the whole collection.
             var alsorok = (from c in observable group c by c.afatipid into g select g.FirstOrDefault()).ToList();
             afaanalclass sumi = new afaanalclass();
             int jx = alsorok.Count;
@@ -411,10 +411,10 @@ namespace naplodotnet
                         {
                             var gyuj = _wkdc.apeh_agy.Where(x => x.gyujto_kod == c.afagyujt).FirstOrDefault();
 
-                            if (par.reszletes)
+                            if (par.reszletes && a == 0)
                             {
-                                // Each call writes every record of the collection, so the output
-                                // holds one full copy per VAT type processed.
+                                // The call writes every record of the collection, so it is made
+                                // only for the first VAT type processed.
                                 afaanallistareszletes45(observable, par, c, csv);
                             }
 
