@@ -221,7 +221,7 @@ namespace naplodotnet
 		_wkdc.Database.ExecuteSqlCommand("delete from [PARTNER] where [KODSZAM] in ('421','451','471','481','491','902','903') ");
 		// The staging table is emptied first, so partneraud holds only the partners from this XML.
 		_wkdc.Database.ExecuteSqlCommand("TRUNCATE TABLE partneraud");
-		string sqlkifejezes = "insert into partneraud(partnerid, nev,kruserid) " + "values (@partnerid,@nev,@kruserid) ";
+		string sqlkifejezes = "insert into partneraud(partnerid, nev,hatalyba,kruserid) " + "values (@partnerid,@nev,@hatalyba,@kruserid) ";
 
 		var az = from elemek in partnerek.Elements("partner") select elemek;
 		foreach (var xx in az)
