@@ -36,10 +36,10 @@ public partial class naplodataprovider
          strproc.SetStringParam(ref cegparam, "KepesitoTeruletKod", strproc.GetXElementStringValue(cegadat, "KepesitoTeruletKod") ?? string.Empty);
          strproc.SetStringParam(ref cegparam, "Jogosultsag", strproc.GetXElementStringValue(cegadat, "Jogosultsag") ?? string.Empty);
 
-        // Select maps every non-matching record to null, so FirstOrDefault returns the first
-        // Dolgozo only if it is the head and null otherwise; later records are never considered. A
+        // Where keeps only the matching records, so FirstOrDefault returns the first Dolgozo that
+        // is the head, wherever it stands, and null if there is none. A
         // missing TitKozmVisel or Beosztasnev yields null through the ?. chain and does not match.
-        XElement igazgato = dolgozok.Elements("Dolgozo").Select(xe => xe.Element("TitKozmVisel")?.Element("Beosztasnev")?.Value?.ToUpper() == "IGAZGATÓ" ? xe : null)
+        XElement igazgato = dolgozok.Elements("Dolgozo").Where(xe => xe.Element("TitKozmVisel")?.Element("Beosztasnev")?.Value?.ToUpper() == "IGAZGATÓ")
             .FirstOrDefault();
         // With no matching head, the stored head fields keep their previous values.
         if (igazgato != null)
