@@ -86,6 +86,7 @@ namespace naplodotnet {
 					CSV.Cellamodi(sx++, "Nem", csvCellState.texString);
 					CSV.Cellamodi(sx++, "Ty.", csvCellState.texString);
 					CSV.Cellamodi(sx++, "Nap", csvCellState.texString);
+					CSV.Cellamodi(sx++, "Alapadó", csvCellState.texString);
 					CSV.Cellamodi(sx++, "TAJ szám", csvCellState.texString);
 					CSV.Cellamodi(sx++, "EKHO azon.", csvCellState.texString);
 
@@ -155,25 +156,18 @@ namespace naplodotnet {
 				// raw row count instead.
 				int jx = alsorok.Count();
 
-				// sum stays at zero through the whole method, so the "Összesen:" row prints zeros.
+				// sum holds the grand total over all rows for the "Összesen:" row.
 				afaanalclass sum = new afaanalclass();
 
-				sum.alap = (decimal)0;
-				sum.s70 = (decimal)0;
+				sum.alap = observable.Sum(r => r.alap);
+				sum.s70 = observable.Sum(r => r.s70);
 
                 if (par.output == 0) {
 					ProgressDialogResult pr = ProgressDialog.ProgressDialog.Execute(System.Windows.Application.Current.MainWindow,
 						"Kérem várjon lekérdezés", (bw, ev) =>
 						{
-							int j = 0;   //index a tömbhöz
-							// The step grows with row count: 1 up to 200 rows, 5 below 2000, 10
-							// beyond, so large lists need fewer progress updates. Rows skipped by
-							// the step are neither reported nor drawn.
-							int jlepes = ((jx <= 200) ? j = 1 : ((jx > 200 & jx < 2000) ? j = 5 : j = 10)); // ez a lépésköz miatt kell
-							Stopwatch sw = Stopwatch.StartNew();
-							// The bound jx - 1 leaves the last grouped row out of the loop, and
-							// with one row the loop does not run.
-							for (int i = 0; i < jx - 1; i += jlepes)
+							// The loop runs over every grouped row, including the last.
+							for (int i = 0; i < jx; i++)
 							{
 								var bw1 = bw as IProgressReporter;
 								if (bw1 != null)
@@ -192,40 +186,25 @@ namespace naplodotnet {
                                 if (par.teteltipus == 1)
                                     bw.ReportProgress((i + 1) * 100 / jx, alsorok[i].hsznev == null ? "" : alsorok[i].hsznev);
 
-								// Row 0 is never drawn. Later rows are drawn only when more than
-								// 500 ms have passed since the last drawn row, or at the last
-								// index, so the PDF holds a time-sampled subset of the groups.
-								if (i > 0)
+								// Every row, row 0 included, is drawn.
+								if (par.teteltipus == 0)
 								{
-									// jx - i == 1 and i == jx - 1 are the same test, and the loop
-									// bound keeps i below jx - 1, so in practice only the timer
-									// lets a row through.
-									if ((sw.ElapsedMilliseconds > 500) || (jx - i == 1) || (i == jx - 1))
-									{
-										if (par.teteltipus == 0)
-										{
-											PDFReport.r[1].adat[1] = alsorok[i].tip == 0 ? "Alanyi adózó" : alsorok[i].tip == 1 ? "Társas vállalkozó" : "";
-											PDFReport.r[1].adat[2] = String.Format(prgvar.numformat, alsorok[i].alap);
-											PDFReport.r[1].adat[3] = string.Empty;
-											PDFReport.r[1].adat[4] = String.Format(prgvar.numformat, alsorok[i].s70);
-											PDFReport.r[1].adat[5] = String.Format(prgvar.numformat, alsorok[i].alap + alsorok[i].s70);
-											PDFReport.TablazatSorRajzol(1, b1);
-										}
+									PDFReport.r[1].adat[1] = alsorok[i].tip == 0 ? "Alanyi adózó" : alsorok[i].tip == 1 ? "Társas vállalkozó" : "";
+									PDFReport.r[1].adat[2] = String.Format(prgvar.numformat, alsorok[i].alap);
+									PDFReport.r[1].adat[3] = string.Empty;
+									PDFReport.r[1].adat[4] = String.Format(prgvar.numformat, alsorok[i].s70);
+									PDFReport.r[1].adat[5] = String.Format(prgvar.numformat, alsorok[i].alap + alsorok[i].s70);
+									PDFReport.TablazatSorRajzol(1, b1);
+								}
 
-										if (par.teteltipus == 1)
-										{
-											PDFReport.r[1].adat[1] = alsorok[i].hsznev == null ? "" : alsorok[i].hsznev;
-											PDFReport.r[1].adat[2] = String.Format(prgvar.numformat, alsorok[i].alap);
-											PDFReport.r[1].adat[3] = string.Empty;
-											PDFReport.r[1].adat[4] = String.Format(prgvar.numformat, alsorok[i].s70);
-											PDFReport.r[1].adat[5] = String.Format(prgvar.numformat, alsorok[i].alap + alsorok[i].s70);
-											PDFReport.TablazatSorRajzol(1, false);
-										}
-										// Restarting the stopwatch makes the 500 ms window count
-										// from the last drawn row.
-										sw.Reset();
-										sw.Start();
-									}
+								if (par.teteltipus == 1)
+								{
+									PDFReport.r[1].adat[1] = alsorok[i].hsznev == null ? "" : alsorok[i].hsznev;
+									PDFReport.r[1].adat[2] = String.Format(prgvar.numformat, alsorok[i].alap);
+									PDFReport.r[1].adat[3] = string.Empty;
+									PDFReport.r[1].adat[4] = String.Format(prgvar.numformat, alsorok[i].s70);
+									PDFReport.r[1].adat[5] = String.Format(prgvar.numformat, alsorok[i].alap + alsorok[i].s70);
+									PDFReport.TablazatSorRajzol(1, false);
 								}
 							}
 						}, new ProgressDialogSettings(true, true, false));
@@ -239,10 +218,7 @@ namespace naplodotnet {
 					ProgressDialogResult pr = ProgressDialog.ProgressDialog.Execute(System.Windows.Application.Current.MainWindow,
 							  "Kérem várjon lekérdezés", (bw, ev) =>
 							  {
-								  int j = 0;   //index a tömbhöz
-								  int jlepes = ((jx <= 200) ? j = 1 : ((jx > 200 & jx < 2000) ? j = 5 : j = 10)); // ez a lépésköz miatt kell
-								  Stopwatch sw = Stopwatch.StartNew();
-								  for (int i = 0; i < jx; i += jlepes)
+								  for (int i = 0; i < jx; i++)
 								  {
 									  var bw1 = bw as IProgressReporter;
 									  if (bw1 != null)
@@ -253,8 +229,6 @@ namespace naplodotnet {
 											  ev.Cancel = true;
 										  }
 									  }
-									  // Here observable is indexed directly, so the step values
-									  // must stay within jx for the index to hold.
 									  bw.ReportProgress((i + 1) * 100 / jx, observable[i].hsznev);
 									  short sx = 1;
 									  CSV.Cellamodi(sx++, observable[i].hterulet, csvCellState.texString);
