@@ -94,13 +94,13 @@ namespace naplodotnet
             {
                 //az utolsó esetében kizárólag s a feltéel
                 if (s != distinctszarray.Last())
-                    result = result + attr + ".f01 LIKE " + "'%|" + s.Replace("'", "''") + "%|%')" + " OR ";
+                    result = result + "(" + attr + ".f01 LIKE " + "'%|" + s.Replace("'", "''") + "%|%')" + " OR ";
                 else
-                    result = result + attr + ".f01 LIKE " + "'%|" + s.Replace("'", "''") + "%|%')"; ;
+                    result = result + "(" + attr + ".f01 LIKE " + "'%|" + s.Replace("'", "''") + "%|%')"; ;
 
             }
             result = result + ")";
-            if (result == "and ()") result = attr + ".idegen=idegen"; // amikor üres a szövegmező, akkor az SqlQuery nem jól működik
+            if (result == "and ()") result = "and (" + attr + ".idegen=idegen)"; // amikor üres a szövegmező, akkor az SqlQuery nem jól működik
 
             return result;
         }
@@ -131,7 +131,7 @@ namespace naplodotnet
         {
             List<devizaszamlaszamdisplay> result = new List<devizaszamlaszamdisplay>();
             string szamlakonditions = Fokonyviszamok2like(szamlak);
-            var szamlakquery = wkdc.Database.SqlQuery<szamlatukor>("select * from dbo.szamlatukornaplo where idoszak_azonosito=@iid " + szamlakonditions, iid);
+            var szamlakquery = wkdc.Database.SqlQuery<szamlatukor>("select * from dbo.szamlatukornaplo where idoszak_azonosito=@iid " + szamlakonditions, new SqlParameter("@iid", (object)iid));
             foreach (var a in szamlakquery)
             {
                 devizaszamlaszamdisplay ujadat = new devizaszamlaszamdisplay();
@@ -240,7 +240,7 @@ namespace naplodotnet
             {
 
 
-                return _wkdc.Database.SqlQuery<mennyi>(sql, new SqlParameter("@iid", (object)adat.idoszak_azonosito), new SqlParameter("@f01", (object)adat.fokszam)).FirstOrDefault().darab == 0;
+                return _wkdc.Database.SqlQuery<mennyi>(sql, new SqlParameter("@iid", (object)adat.idoszak_azonosito), new SqlParameter("@f01", (object)adat.fokszam)).ToList().All(r => r.darab == 0);
             }
             
         }

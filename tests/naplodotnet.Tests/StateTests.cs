@@ -17,6 +17,9 @@ namespace naplodotnet.Tests
             naplodataprovider dp = new naplodataprovider();
             Assert.Equal("and ((f01 LIKE '%|381%|%') OR (f01 LIKE '%|4''5%|%'))", dp.Fokonyviszamok2like("381,,4'5,381"));
             Assert.Equal("and (idegen=idegen)", dp.Fokonyviszamok2like(","));
+            // The form naming the table's alias balances its parentheses the same way.
+            Assert.Equal("and ((a.f01 LIKE '%|381%|%') OR (a.f01 LIKE '%|4''5%|%'))", dp.Fokonyviszamok2like("381,,4'5,381", "a"));
+            Assert.Equal("and (a.idegen=idegen)", dp.Fokonyviszamok2like(",", "a"));
         }
 
         [Fact]
