@@ -294,7 +294,7 @@ namespace naplodotnet
                     
                     c_m.kadat.s40 = strproc.GetXElementStringValue(tetel, "eloirataz");
                     if (!string.IsNullOrEmpty(c_m.kadat.s40))
-                        c_m.kadat.s35 = c_m.kadat.s40.ToUpper();
+                        c_m.kadat.s40 = c_m.kadat.s40.ToUpper();
                     
                     c_m.kadat.s45 = strproc.GetXElementStringValue(tetel, "szoveg");
                     c_m.kadat.s50 = strproc.GetXElementStringValue(tetel, "devnem");
@@ -346,7 +346,7 @@ namespace naplodotnet
                                         _wkdc.felbontashp.Add(f_n.fadat);
                                         _wkdc.SaveChanges();
                                     }
-catch { }
+catch { _wkdc.Entry(f_n.fadat).State = EntityState.Detached; }
                                 }
                             }
                         }
