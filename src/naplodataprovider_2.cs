@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
+using System.Text.RegularExpressions;
 
 namespace naplodotnet
 {
@@ -295,7 +296,8 @@ namespace naplodotnet
 			document.Load(filename);
 			string sxml = document.InnerXml;
 			sxml = strproc.LowerCaseTags(sxml);
-			sxml = sxml.Replace(" xmlns=", ""); // XmlReader class is sensitive to this field in any xml tag
+			sxml = Regex.Replace(sxml, @"^\s*<\?xml[^>]*\?>", ""); // XmlReader class is sensitive to this field in any xml tag
+			sxml = Regex.Replace(sxml, @"\s+xmlns\s*=\s*(""[^""]*""|'[^']*')", ""); // XmlReader class is sensitive to this field in any xml tag
 			sxml = sxml.Replace(" AixExchange", ""); // XmlReader class is sensitive to this field in any xml tag
 			sxml = sxml.Replace(" version=", ""); // XmlReader class is sensitive to this field in any xml tag
 			sxml = sxml.Replace(" encoding=", ""); // XmlReader class is sensitive to this field in any xml tag
