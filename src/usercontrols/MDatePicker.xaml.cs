@@ -172,8 +172,8 @@ namespace naplodotnet.usercontrols
                 isReadOnly = value;
                 datum.IsEnabled = !value;
                 datum_txt.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
-                // The getter returns the backing field, so setting the dependency property
-                // directly does not change what IsReadOnly reports.
+                // The getter returns the backing field; the change callback keeps it in step
+                // when the dependency property is set directly.
                 SetValue(ReadOnlyProperty, value);
             }
         }
@@ -182,9 +182,18 @@ namespace naplodotnet.usercontrols
                 DependencyProperty.Register("IsReadOnly",
                 typeof(bool),
                 typeof(MDatePicker),
-                new PropertyMetadata(false)
+                new PropertyMetadata(false, ReadOnlyChanged)
             );
         private bool isReadOnly;
+
+        private static void ReadOnlyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            MDatePicker p = (MDatePicker)sender;
+            bool value = (bool)e.NewValue;
+            p.isReadOnly = value;
+            p.datum.IsEnabled = !value;
+            p.datum_txt.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+        }
 
     }
 }
