@@ -48,7 +48,7 @@ namespace naplodotnet
         public static regisztracioadat Regisztracio = new regisztracioadat();
         public static string Regkod = string.Empty;
         /// <summary>
-        /// The demo edition, whose limits (naplodataprovider.28.cs) stay in force: there is no
+        /// The demo edition, whose limits (naplodataprovider.sorcheck.cs) stay in force: there is no
         /// registration in this build.
         /// </summary>
         public static bool IsDemo { get { return true; } }

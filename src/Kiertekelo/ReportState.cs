@@ -1,7 +1,7 @@
 namespace naplodotnet
 {
     /// <summary>
-    /// The progress state that the monthly summary and the tax listing (naplodataprovider.47.cs)
+    /// The progress state that the monthly summary and the tax listing (naplodataprovider.haviosszesito.cs)
     /// report from their worker; the progress window shows its text (ToString) under the bar.
     /// </summary>
     public class ReportState

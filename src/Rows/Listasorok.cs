@@ -90,7 +90,7 @@ namespace naplodotnet
 
     /// <summary>
     /// One document line of the partner account lists (folyoszamlalista, the open-items
-    /// statements of naplodatamodell and the item analysis of .56), filled by SqlQuery or by the
+    /// statements of naplodatamodell and the item analysis of .szallanallista), filled by SqlQuery or by the
     /// stored procedures through ExecuteStoreQuery.
     /// </summary>
     public class Folyoszamlalistaclass
@@ -169,7 +169,7 @@ namespace naplodotnet
         public string v3 { get; set; }
         public string valutanem { get; set; }
 
-        // Filled in by the item listing of folyoszamlalista (.53) for printing, not by the query.
+        // Filled in by the item listing of folyoszamlalista (.folyoszamla) for printing, not by the query.
         public int b200 { get; set; }
         public string DATB { get; set; }
         public string DATS { get; set; }
@@ -314,7 +314,7 @@ namespace naplodotnet
     }
 
     /// <summary>
-    /// One account of the shadow (arnyék) trial balance built in .38: f00 the state mark, f01 the
+    /// One account of the shadow (arnyék) trial balance built in .munkaszamlista1: f00 the state mark, f01 the
     /// account number, f02 its name, with debit, credit and balance.
     /// </summary>
     public class arnyekossz

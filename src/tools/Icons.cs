@@ -6,7 +6,7 @@ namespace naplodotnet.tools
 {
     /// <summary>
     /// The Windows shell's icon for a file extension (SHGetFileInfo), as the document tree
-    /// (naplodataprovider.12.cs, GetMainIcon) shows it, small. Null when the shell has no icon for it.
+    /// (naplodataprovider.dokumentum.cs, GetMainIcon) shows it, small. Null when the shell has no icon for it.
     /// </summary>
     public static class Icons
     {

@@ -1,4 +1,4 @@
-// Stand-in for the string extension "...".Decrypt(key) (naplodataprovider.21.cs), which decodes
+// Stand-in for the string extension "...".Decrypt(key) (naplodataprovider.partner.cs), which decodes
 // the program's hidden text. Nothing is decoded: every call gives an empty string.
 namespace naplodotnet
 {

@@ -1,4 +1,4 @@
-// Stand-in for the text store Szovegtar.Get(int) (naplodataprovider.50.cs), which hands out the
+// Stand-in for the text store Szovegtar.Get(int) (naplodataprovider.gazdasagiessql.cs), which hands out the
 // program's hidden text by number. Nothing is decoded: every number gives an empty string.
 namespace naplodotnet
 {

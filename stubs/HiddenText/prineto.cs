@@ -1,4 +1,4 @@
-// Stand-in for prineto.strcrypto.detxt(string) (naplodataprovider.52.cs), which decodes the
+// Stand-in for prineto.strcrypto.detxt(string) (naplodataprovider.folyoszamlasql.cs), which decodes the
 // program's hidden text. Nothing is decoded: every call gives an empty string.
 namespace naplodotnet
 {

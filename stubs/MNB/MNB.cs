@@ -1,5 +1,5 @@
 // Stand-in for the central bank's exchange-rate web service, which cannot be reached from here:
-// MnbRequest, as naplodataprovider.6.cs (MnbSoap) calls it. The rates come from this machine: the
+// MnbRequest, as naplodataprovider.mnbuser.cs (MnbSoap) calls it. The rates come from this machine: the
 // address is the setting MnbUrl of App.config's appSettings, an http(s) address or a local file path. What it
 // serves is a plain list, one rate a line:
 //     2024-01-02;EUR;390.15        (date yyyy-MM-dd; currency; rate with a decimal point or comma)

@@ -1,5 +1,5 @@
 // Stand-in for the NetTemplate text-template library (not served): the tag substitution that the
-// payment-reminder letter (naplodataprovider.31.cs) uses. A tag is written {Name} in the template
+// payment-reminder letter (naplodataprovider.template.cs) uses. A tag is written {Name} in the template
 // text; ParseTemplateString puts each added tag's value in its place (names match without regard
 // to case, a null value gives empty text) and leaves unknown tags as they stand.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the Spire.Xls spreadsheet library (not served): only the members that the partner
-// import (naplodataprovider.21.cs) and the exchange-rate import (naplodataprovider.6.cs) call.
+// import (naplodataprovider.partner.cs) and the exchange-rate import (naplodataprovider.mnbuser.cs) call.
 // It reads .xls and .xlsx for real by handing on to the ExcelDataReader package; rows and columns
 // are numbered from 1, as the callers use them.
 using System;

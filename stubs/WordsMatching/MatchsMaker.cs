@@ -1,5 +1,5 @@
 // Stand-in for the WordsMatching string-similarity library (not served): the score of two partner
-// names that naplodataprovider.23.cs (PartnerekKeresHasonlo) compares against 80 percent.
+// names that naplodataprovider.partnerkereses.cs (PartnerekKeresHasonlo) compares against 80 percent.
 // Score is 1 - edit distance / length of the longer name, over the names lower-cased with their
 // runs of blanks made single: 1 for equal names, 0 for names with nothing in common.
 using System;
