@@ -186,13 +186,10 @@ namespace naplodotnet.usercontrols
             );
         private bool isReadOnly;
 
+        // Runs the setter, whose SetValue with the same value changes nothing further.
         private static void ReadOnlyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            MDatePicker p = (MDatePicker)sender;
-            bool value = (bool)e.NewValue;
-            p.isReadOnly = value;
-            p.datum.IsEnabled = !value;
-            p.datum_txt.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+            ((MDatePicker)sender).IsReadOnly = (bool)e.NewValue;
         }
 
     }
