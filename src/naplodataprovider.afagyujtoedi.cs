@@ -213,7 +213,9 @@ public bool AnyFileConvert(string filename)
                         XmlNode rh = doc.CreateElement("ediinvoice");
                         foreach (var ss in rows)
                         {
-                            if (Editoken(ss) == "odkharakter")
+                            // The token field holds nine characters, so the root's
+                            // odkharakter line carries it as "odkharakt".
+                            if (Editoken(ss) == "odkharakt")
                             {
                                 XmlAttribute ro = doc.CreateAttribute("odkharakter");
                                 ro.Value = EdiValue(ss);

@@ -402,9 +402,9 @@ namespace naplodotnet
             foreach (var item in allobservable)
             {
                 PDFReport.r[2].adat[0] = item.valap == 1 ? "*" : string.Empty;
-                PDFReport.r[2].adat[1] = Convert.ToDateTime(item.afadat).ToString("yyyy.MM.dd");
-                PDFReport.r[2].adat[2] = item.s35;
-                PDFReport.r[2].adat[3] = item.nev;
+                PDFReport.r[2].adat[1] = item.s35;
+                PDFReport.r[2].adat[2] = item.nev;
+                PDFReport.r[2].adat[3] = item.azonosito;
                 PDFReport.r[2].adat[4] = item.elojel == 1 ? "+" : "-";
                 PDFReport.r[2].adat[5] = string.Format(prgvar.numformat, item.alap);
                 PDFReport.r[2].adat[6] = string.Format(prgvar.numformat, item.s55);

@@ -707,6 +707,7 @@ namespace naplodotnet
                 return;
             else
                 path = dlg.FileName;
+            csv.filename = path;
 
             var worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
 
@@ -908,6 +909,7 @@ namespace naplodotnet
                 return;
             else
                 path = dlg.FileName;
+            csv.filename = path;
 
             var worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
 
@@ -1024,6 +1026,7 @@ namespace naplodotnet
                 return;
             else
                 path = dlg.FileName;
+            csv.filename = path;
 
             var worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
 

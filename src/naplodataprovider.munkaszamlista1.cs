@@ -102,7 +102,7 @@ namespace naplodotnet
                     csv.Cellamodi(iw++, "Tartozik", csvCellState.texString);
                     csv.Cellamodi(iw++, "Követelés", csvCellState.texString);
                     csv.Cellamodi(iw++, "Tartozik/Kövektelés", csvCellState.texString);
-                    csv.Cellamodi(iw++, "Számlanév", csvCellState.texString);
+                    csv.Cellamodi(iw++, "Követelés/Tartozik", csvCellState.texString);
                     csv.Write(true);
                 }
                 #endregion
@@ -183,8 +183,7 @@ namespace naplodotnet
                     }
                 }
 
-                // The totals are reset here and are not added to by the code shown, so the PDF
-                // total row below prints blank amount cells while they remain zero.
+                // The totals are reset here; the worker below adds every written row to them.
                 sumt = 0;
                 sumk = 0;
 
@@ -194,11 +193,40 @@ namespace naplodotnet
 
                 var observable = new ObservableCollection<arnyekossz>(arn);
                 var jx = observable.Count();
-                // The dialog only sleeps 10 ms in its worker and does no listing work; the output
-                // is written after it returns.
+                // The worker writes one line per account: debit, credit and the balance on the
+                // side where it lies. The total line is written after it returns.
                 var res = ProgressDialog.ProgressDialog.Execute(Application.Current.MainWindow, "Munkaszámlista lista készítése", (bw, e) =>
                 {
                     Thread.Sleep(10);
+                    foreach (arnyekossz item in observable)
+                    {
+                        item.egyenleg = item.tartozik - item.kovetel;
+                        sumt += item.tartozik;
+                        sumk += item.kovetel;
+                        if (par.output == (byte)Listakimenet.pdf)
+                        {
+                            rc.r[1].adat[0] = item.f00;
+                            rc.r[1].adat[1] = item.f01;
+                            rc.r[1].adat[2] = item.f02;
+                            rc.r[1].adat[3] = string.Format(prgvar.numformat, item.tartozik);
+                            rc.r[1].adat[4] = string.Format(prgvar.numformat, item.kovetel);
+                            rc.r[1].adat[5] = item.egyenleg > 0 ? string.Format(prgvar.numformat, item.egyenleg) : "";
+                            rc.r[1].adat[6] = item.egyenleg < 0 ? string.Format(prgvar.numformat, -item.egyenleg) : "";
+                            rc.TablazatSorRajzol(1, b1);
+                            b1 = false;
+                        }
+                        if (par.output == (byte)Listakimenet.csv)
+                        {
+                            iw = 1;
+                            csv.Cellamodi(iw++, item.f01, csvCellState.texString);
+                            csv.Cellamodi(iw++, item.f02, csvCellState.texString);
+                            csv.Cellamodi(iw++, item.tartozik);
+                            csv.Cellamodi(iw++, item.kovetel);
+                            csv.Cellamodi(iw++, item.egyenleg > 0 ? (object)item.egyenleg : "");
+                            csv.Cellamodi(iw++, item.egyenleg < 0 ? (object)(-item.egyenleg) : "");
+                            csv.Write(true);
+                        }
+                    }
                 }, new ProgressDialogSettings(true, true, false));
                 if (par.output == (byte)Listakimenet.pdf)
                 {

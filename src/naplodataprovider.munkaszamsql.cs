@@ -255,14 +255,13 @@ namespace naplodotnet
             a1 += "    " + select1 + " " + System.Environment.NewLine;
             a1 += "inner join lot_uscodes fokonyvisz on fokonyvisz.lotuscode = Iif(b.name = '',a.name,b.name) " + System.Environment.NewLine;
             a1 = a1 + Munkaszamlista1SqlWhere(par) + System.Environment.NewLine;
+            a1 = a1 + Munkaszamlista1SqlFokszam(par, "b.fokonyviszam", "fokonyvisz.fokonyviszam") + System.Environment.NewLine;
+            a1 = a1 + Munkaszamlista1SqlPartner(par) + System.Environment.NewLine;
             a1 = a1 + "order by " + System.Environment.NewLine;
             a1 = a1 + "     Isnull(Iif(fokonyvisz.fokonyviszam = b.fokonyviszam, fokonyvisz.Name, null), b.fokonyviszamvalue) " + System.Environment.NewLine;
             a1 = a1 + "    ,fokonyvisz.Name" + System.Environment.NewLine;
             a1 = a1 + "    ,b.value" + Environment.NewLine;
-
-            a1 = a1 + Munkaszamlista1SqlFokszam(par, "b.fokonyviszam", "fokonyvisz.fokonyviszam") + System.Environment.NewLine;
-            a1 = a1 + Munkaszamlista1SqlPartner(par) + System.Environment.NewLine;
-            a1 += "order by ";
+            a1 += "    ,";
             a1 += par.csoportszempont.orderbyteljes;
             return a1;
         }

@@ -363,8 +363,9 @@ catch { _wkdc.Entry(f_n.fadat).State = EntityState.Detached; }
                 kontirsav c_m = new kontirsav();
                 c_m.afabais = "0";
                 if (strproc.GetXElementStringValue(unas,"datum") != "00000000") c_m.afadat = Convert.ToDateTime(strproc.GetXElementStringValue(unas,"datum"));
-                // The year for the VAT type lookup comes from afadat rather than from a period.
-                c_m.afatipid = Afaosszerendelesbenkeres(afaossze,Convert.ToInt32(strproc.GetXElementStringValue(unas, "afatipid")??"0"),Convert.ToDateTime(c_m.afadat).Year);
+                // The year for the VAT type lookup comes from afadat; with no date, from the
+                // period, as for the entries above.
+                c_m.afatipid = Afaosszerendelesbenkeres(afaossze,Convert.ToInt32(strproc.GetXElementStringValue(unas, "afatipid")??"0"),Convert.ToDateTime(c_m.afadat ?? _wkdc.idoszak.Find(idoszakid).idoszak_kezdete).Year);
                 c_m.arfolyam = 0;
                 c_m.bankid = 0;
                 c_m.bizonylatid = 0;
@@ -382,7 +383,7 @@ catch { _wkdc.Entry(f_n.fadat).State = EntityState.Detached; }
                 c_m.kruserid = prgvar.Aktuseradat.kruserid;
                 c_m.partnerid = Convert.ToInt32(strproc.GetXElementStringValue(unas,"partner")??"0");
                 c_m.rogzdat = DateTime.Now;
-                c_m.s05 =Convert.ToDateTime(strproc.GetXElementStringValue(unas,"datum")) ;
+                if (strproc.GetXElementStringValue(unas,"datum") != "00000000") c_m.s05 =Convert.ToDateTime(strproc.GetXElementStringValue(unas,"datum")) ;
                 c_m.s20 = "0";
                 c_m.s25 = strproc.GetXElementStringValue(unas,"tartozikell");
                 c_m.s30 = strproc.GetXElementStringValue(unas,"tartozik"); 
@@ -416,9 +417,8 @@ catch { _wkdc.Entry(f_n.fadat).State = EntityState.Detached; }
                     c_m.s65 = 0;
                 }
                 
-                // The due date has no "00000000" guard, so each opening balance needs a parseable
-                // esedekes.
-                c_m.s85 = Convert.ToDateTime(strproc.GetXElementStringValue(unas,"esedekes"));
+                // An absent due date ("00000000") leaves s85 unset, as for datum above.
+                if (strproc.GetXElementStringValue(unas,"esedekes") != "00000000") c_m.s85 = Convert.ToDateTime(strproc.GetXElementStringValue(unas,"esedekes"));
                 
 
                 c_m.sorazonosito = 0;

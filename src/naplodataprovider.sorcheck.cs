@@ -172,10 +172,10 @@ namespace naplodotnet
                 if (strproc.Eleme_e((int)kadat.konyvtip, new int[] { 21, 22, 25 }))
                 {
                     // The key has no zero padding, so month 3 gives a key ending in "_3", not
-                    // "_03". A missing s05 falls back to today. A missing parameter defaults to
-                    // false and fails the line, so each month must be set to true explicitly to
-                    // accept bookings.
-                    if (!strproc.FindBooleanParam(idoszakadat.hpparam, "PARAM_STORNOTILT_HO" + (kadat.s05 ?? DateTime.Today).Year.ToString() + "_" + (kadat.s05 ?? DateTime.Today).Month.ToString(), false))
+                    // "_03". A missing s05 falls back to today. A month whose prohibition flag is
+                    // true is closed and fails the line; a missing parameter defaults to false, so
+                    // the month stays open.
+                    if (strproc.FindBooleanParam(idoszakadat.hpparam, "PARAM_STORNOTILT_HO" + (kadat.s05 ?? DateTime.Today).Year.ToString() + "_" + (kadat.s05 ?? DateTime.Today).Month.ToString(), false))
                     {
                         b_result = false;
                         err = err + "A  hónap le-vagy fel van zárva!" + Environment.NewLine;

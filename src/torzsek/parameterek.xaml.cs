@@ -66,7 +66,7 @@ namespace naplodotnet.torzsek
 
         /// <summary>
         /// The names that the program reads from a period's parameters (hpparam) with a fixed name,
-        /// and for each month of the period the month's open switch as EgySorCheck reads it.
+        /// and for each month of the period the month's closing switch as EgySorCheck reads it.
         /// </summary>
         public static List<parametersor> Idoszakparameterek(idoszakwidthparams ido)
         {
@@ -75,7 +75,7 @@ namespace naplodotnet.torzsek
             DateTime vege = ido.idoszak_vege ?? kezd.AddMonths(11);
             for (DateTime d = kezd; d <= vege; d = d.AddMonths(1))
                 l.Add(new parametersor("PARAM_STORNOTILT_HO" + d.Year.ToString() + "_" + d.Month.ToString(),
-                    d.Year.ToString() + ". " + d.Month.ToString("00") + ". hó: True = nyitva, könyvelhető; False vagy üres = lezárva"));
+                    d.Year.ToString() + ". " + d.Month.ToString("00") + ". hó: True = lezárva; False vagy üres = nyitva, könyvelhető"));
             l.Add(new parametersor("112", "Pénztár és bank számlák (kezdetek, vesszővel): hivatkozásos vagy ÁFA-s pénztár/bank tételnél a számla vagy az ellenszámla ilyen"));
             l.Add(new parametersor("AFAGYUJTO", "True: a könyvelésben ÁFA gyűjtő mező, ÁFA-s tételnél kötelező"));
             l.Add(new parametersor("TARTKOV", "True: költséghely felbontás"));

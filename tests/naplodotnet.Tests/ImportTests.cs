@@ -54,6 +54,7 @@ namespace naplodotnet.Tests
 
                 XElement x = XElement.Load(fajl + ".edi.xml");
                 Assert.Equal("ediinvoice", x.Name.LocalName);
+                Assert.Equal("2", (string)x.Attribute("odkharakter"));
                 Assert.Equal("Árvíztűrő", (string)x.Attribute("abszchar"));
                 Assert.Equal("07", (string)x.Attribute("hosszkar"));
                 XElement csoport = x.Elements("r3h").Single();

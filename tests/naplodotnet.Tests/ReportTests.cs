@@ -53,6 +53,18 @@ namespace naplodotnet.Tests
         }
 
         [Fact]
+        public void Vsafaanallistareszletes_prints_tax_number_name_and_invoice_id_under_their_headings()
+        {
+            TPDFReport pdf = new TPDFReport(null, false);
+            vsafaanalclass sor = new vsafaanalclass { s35 = "12345678", nev = "Kovács Bt.", azonosito = "SZ-7", afadat = new DateTime(2023, 3, 15), alap = 1000m, s55 = 27m, s70 = 270m, elojel = 1 };
+
+            new naplodataprovider().vsafaanallistareszletes(pdf, new ObservableCollection<vsafaanalclass> { sor }, new Listaparams(), sor);
+
+            // Columns 1 to 3 are headed Adósz, Vevő neve and Számla azon.
+            Assert.Equal(new[] { "12345678", "Kovács Bt.", "SZ-7" }, pdf.r[2].adat.Skip(1).Take(3));
+        }
+
+        [Fact]
         public void Vsafaanallistacsv_writes_one_semicolon_line_per_record_with_hungarian_numbers()
         {
             csvcreate csv = new csvcreate { filename = TempFajl("vsafa.csv") };

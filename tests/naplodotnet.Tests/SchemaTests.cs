@@ -75,5 +75,21 @@ namespace naplodotnet.Tests
             Assert.Empty(hibak.Select(h => h.Message));
             Assert.StartsWith("select akkpb.* from akkpb", sql);
         }
+
+        /// <summary>
+        /// The work-number list's query, with the SELECT that it lacks put in front, parses: its
+        /// account filter stands before its one ORDER BY, which ends in the grouping's columns.
+        /// </summary>
+        [Fact]
+        public void Munkaszamlista1_query_filters_before_its_one_order_by()
+        {
+            IList<ParseError> hibak;
+            Listaparams par = new Listaparams { mkell = true, mtipus = 1, nemaktivmkell = true, teljes = true, fokonyviszamtol = "1", fokonyviszamig = "5",
+                csoportszempont = new Listacsoportszempont { orderbyteljes = "brsz" } };
+            string sql = new naplodataprovider().Munkaszamlista1Sql(par);
+            new TSql160Parser(true).Parse(new StringReader("select " + sql), out hibak);
+            Assert.Empty(hibak.Select(h => h.Message));
+            Assert.EndsWith(",brsz", sql);
+        }
     }
 }
